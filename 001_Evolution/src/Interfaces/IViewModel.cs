@@ -1,0 +1,10 @@
+namespace Evolution.Interfaces
+{
+    /// <summary>
+    /// Exposes the wrapped model read-only.
+    /// </summary>
+    public interface IViewModel<T>
+    {
+        T Model { get; }
+    }
+}

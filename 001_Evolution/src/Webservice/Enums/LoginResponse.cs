@@ -1,0 +1,14 @@
+namespace Evolution.Webservice.Enums
+{
+    public enum LoginResponse
+    {
+        /// <summary>
+        /// Its numbers differ from StatusCode, so StatusCode values cannot simply be cast to this
+        /// enum.
+        /// </summary>
+        Success = 0,
+        Failed = 1,
+        PlayerNotFound = 2,
+        NewerVersionRequired = 3,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evolution.Webservice.RestModels
+{
+    class AddFriendGetRequest
+    {
+        public int FriendId;
+    }
+}

@@ -1,0 +1,8 @@
+namespace Evolution.Webservice.RestModels
+{
+    public class ChallengeUserRequest
+    {
+        public string ChallengerId;
+        public string OpponentId;
+    }
+}

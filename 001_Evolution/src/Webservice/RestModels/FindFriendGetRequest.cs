@@ -1,0 +1,7 @@
+namespace Evolution.Webservice.RestModels
+{
+    public class FindFriendGetRequest
+    {
+        public string lookupString;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evolution.Webservice.RestModels
+{
+    public class ForfeitMatchRequest {
+        public int UserId;
+        public int SessionId;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evolution.Webservice.RestModels
+{
+    public class GetDistrictRankResponse : GetUserRankResponse
+    {
+        public string City;
+    }
+}

@@ -1,0 +1,10 @@
+using Evolution.Social;
+
+namespace Evolution.Webservice.RestModels
+{
+    public class GetFriendsGetResponse
+    {
+        public User[] Friends;
+
+    }
+}

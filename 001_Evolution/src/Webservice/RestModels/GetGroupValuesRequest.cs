@@ -1,0 +1,7 @@
+namespace Evolution.Webservice.RestModels
+{
+    class GetGroupValuesRequest
+    {
+        public string Group;
+    }
+}

@@ -1,0 +1,18 @@
+namespace Evolution.Webservice.RestModels
+{
+    public class GetPlayersInVicinityRequest
+    {
+        public string Zipcode { get;private set; }
+        public float Radius { get; private set; }
+        public int UserId { get; private set; }
+        public int MaxPlayers { get; private set; }
+
+        public GetPlayersInVicinityRequest(string zipcode, float radius, int userId, int maxPlayers)
+        {
+            Zipcode = zipcode;
+            Radius = radius;
+            UserId = userId;
+            MaxPlayers = maxPlayers;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Evolution.Webservice.RestModels
+{
+    public class GetRankingByZipcodeRequest
+    {
+        public int UserId;
+        public string Zipcode;
+        public string Country;
+    }
+}

@@ -1,0 +1,8 @@
+namespace Evolution.Webservice.RestModels
+{
+    public class GetStateRankResponse : GetUserRankResponse
+    {
+        public string FederalState;
+
+    }
+}

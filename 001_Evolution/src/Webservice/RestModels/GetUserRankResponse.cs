@@ -1,0 +1,9 @@
+namespace Evolution.Webservice.RestModels
+{
+    public class GetUserRankResponse
+    {
+        public int MaxRank;
+        public int MyRank;
+
+    }
+}

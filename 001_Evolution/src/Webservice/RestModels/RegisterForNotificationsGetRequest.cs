@@ -1,0 +1,9 @@
+namespace Evolution.Webservice.RestModels
+{
+    class RegisterForNotificationsGetRequest
+    {
+        public string Os;
+        public string DeviceId;
+        public int UserId;
+    }
+}

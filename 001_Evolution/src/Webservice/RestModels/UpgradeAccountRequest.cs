@@ -1,0 +1,7 @@
+namespace Evolution.Webservice.RestModels
+{
+    class UpgradeAccountRequest
+    {
+        public int UserId;
+    }
+}

@@ -1,0 +1,63 @@
+using Evolution.Common;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Evolution.UI.Components
+{
+    /// <summary>
+    /// Stores each option's original text as a localisation key and rewrites the labels whenever
+    /// the language changes.
+    /// </summary>
+    [RequireComponent(typeof(Dropdown))]
+    public class LocalizeDropdownItems : MonoBehaviour
+    {
+        private ILocalization _localization;
+        private Dropdown _dropdown;
+        private string[] _keys;
+
+        private void Awake() 
+        {
+            _localization = ServiceLocator<ServiceContainer>.Instance.GetService<ILocalization>();
+            _localization.LanguageChanged += OnLanguageChanged;
+
+            _dropdown = GetComponent<Dropdown>();
+            // The keys are read once, so options added after Awake have no key and make Localize
+            // index past the array.
+            _keys = new string[_dropdown.options.Count];
+            GetKeys();
+            Localize();
+        }
+
+        private void GetKeys()
+        {
+            var options = _dropdown.options;
+            for (var i = 0; i < options.Count; i++)
+            {
+                _keys[i] = options[i].text;
+            }
+        }
+
+        private void OnLanguageChanged()
+        {
+            Localize();
+        }
+
+        private void Localize()
+        {
+            var options = _dropdown.options;
+            for (var i = 0; i < options.Count; i++)
+            {
+                options[i].text = _localization.GetText(_keys[i]);
+            }
+            // The caption is refreshed separately because changing option text does not update the
+            // visible caption.
+            _dropdown.captionText.text = _localization.GetText(_keys[_dropdown.value]);
+        }
+
+        private void OnDestroy()
+        {
+            // Unsubscribing stops the localisation service from calling into a destroyed dropdown.
+            _localization.LanguageChanged -= OnLanguageChanged;
+        }
+    }
+}

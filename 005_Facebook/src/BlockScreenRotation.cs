@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class BlockScreenRotation : MonoBehaviour
+{
+
+	public BlockScreenRotation()
+	{
+	}
+
+	private void Start()
+	{
+	}
+}

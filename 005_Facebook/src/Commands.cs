@@ -1,0 +1,15 @@
+/// <summary>
+/// Values follow declaration order from 0. Inserting an entry renumbers the ones after it.
+/// </summary>
+public enum Commands
+{
+    StartNewGameButtonClicked,
+    RegisterClickedCommand,
+    UpdateSessions,
+    ChallengeRandomUserCommand,
+    LogoutCommand,
+    ResumeGameCommand,
+    FindLiveMatch,
+    ForfeitMatchCommand,
+    DeletePlayerPrefsCommand,
+};

@@ -1,0 +1,62 @@
+using Evolution;
+using Evolution.Common;
+using Evolution.Multiplayer;
+using Evolution.UI.Popup;
+using Evolution.Webservice;
+using KamisadoCore.Model;
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Searches for a live opponent on start and keeps asking until the service returns one, then
+/// switches the indicator and button to the found state.
+/// </summary>
+public class CreateLiveMatchViewController : MonoBehaviour
+{
+    public Text ButtonLabel;
+    public ActivityIndicatorViewController ActivityIndicator;
+    public float WaitTime = 2f;
+
+    public void Start()
+    {
+        ActivityIndicator.Text = ServiceLocator<ServiceContainer>.Instance.GetService<ILocalization>().GetText("LookingForPlayer");
+        ServiceLocator<WebserviceLocator>.Instance.GetService<ISessionService<GameStateInfo>>().FindLiveMatch(OnRespond);
+    }
+
+    /// <summary>
+    /// An OpponentId of -1 means no opponent yet; any other value is treated as a match.
+    /// </summary>
+    private void OnRespond(GameSessionService<GameStateInfo>.FindLiveMatchResponse obj)
+    {
+        // if we are good, we can proceed
+        if (obj.OpponentId != -1)
+        {
+            ActivityIndicator.Text = ServiceLocator<ServiceContainer>.Instance.GetService<ILocalization>().GetText("Foundplayer");
+            // Zero rotation stops the spinner so the indicator reads as finished rather than still
+            // searching.
+            ActivityIndicator.RotationSpeed = 0;
+            ButtonLabel.text = ServiceLocator<ServiceContainer>.Instance.GetService<ILocalization>().GetText("GoToSession");
+        }
+        else
+        {
+            // otherwise retry every few seconds
+            StartCoroutine(WaitAndFireAgain());
+        }
+    }
+
+    public void Cancel()
+    {
+        gameObject.GetInterface<IPopup>().Kill();
+    }
+
+    /// <summary>
+    /// Each failed response schedules exactly one new request after WaitTime seconds, so only one
+    /// search is pending at a time.
+    /// </summary>
+    private IEnumerator WaitAndFireAgain()
+    {
+        yield return new WaitForSeconds(WaitTime);
+        ServiceLocator<WebserviceLocator>.Instance.GetService<ISessionService<GameStateInfo>>().FindLiveMatch(OnRespond);
+    }
+}

@@ -1,0 +1,38 @@
+using System.Linq;
+using Evolution;
+using Evolution.Common;
+using KamisadoCore;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Enables the resume button only when a saved game with Id 1 exists.
+/// </summary>
+public class ResumeButtonViewController : MonoBehaviour {
+
+    public GameObject button;
+
+
+    public UiPlaySound Sound;
+
+    private void Awake()
+    {
+
+        if (ServiceLocator.Instance.GetService<ISaveGameService>().GetSavedGames().Any(x => x.Id == 1))
+        {
+            Sound.enabled = true;
+        }
+        else
+        {
+            disableButton();
+        }
+    }
+
+    private void disableButton()
+    {
+        var button1 = button.GetComponent<Button>();
+        button1.interactable = false;
+       // The click sound is turned off together with the button.
+       Sound.enabled = false;
+    }
+}

@@ -1,0 +1,67 @@
+using Evolution;
+using Evolution.Common;
+using Evolution.Interfaces;
+using Evolution.UI.Popup;
+using UnityEngine;
+
+/// <summary>
+/// Base for one-time tutorials whose seen state is kept in the local key value store under the
+/// TUTORIAL section and TutorialKey.
+/// </summary>
+public abstract class TutorialTrigger : MonoCommand
+{
+    public bool StartOnAwake = false;
+
+    public MonoCommand[] StartTriggers;
+    public MonoCommand[] ExitTriggers;
+    public string TutorialKey;
+
+    private ILocalKeyValueStore _keyValueStore;
+
+    protected virtual void Awake()
+    {
+        _keyValueStore = Singleton<ServiceContainer>.Instance.GetService<ILocalKeyValueStore>();
+    }
+
+    protected virtual void Start()
+    {
+        // On start, an unseen tutorial runs its start triggers; a seen one runs its exit triggers
+        // when they are set.
+        if (StartOnAwake && !HasSeenTutorial())
+        {
+             Invoke();
+        }
+        else if (StartOnAwake && HasSeenTutorial() && ExitTriggers != null)
+        {
+            Exit();
+        }
+    }
+
+    protected bool HasSeenTutorial()
+    {
+        string o;
+        // Only the stored value "1" counts as seen; a missing key or any other value means not
+        // seen.
+        return _keyValueStore.TryGetValue("TUTORIAL", TutorialKey, out o) ? o == "1" : false;
+    }
+
+    public override void Invoke(object args = null)
+    {
+        if (StartTriggers == null)
+            return;
+        foreach (MonoCommand t in StartTriggers)
+            t.Invoke((object)null);
+    }
+
+    public virtual void Exit()
+    {
+        // Throws if ExitTriggers is null.
+        foreach (MonoCommand exitTrigger in ExitTriggers)
+            exitTrigger.Invoke();
+    }
+
+    protected void SetAsSeen()
+    {
+        _keyValueStore.SetValue("TUTORIAL", TutorialKey, "1", true);
+    }
+}
