@@ -10,5 +10,6 @@ namespace Evolution
         Paused,
         Continued,
         Cancelled,
+        PreAction,
     }
 }

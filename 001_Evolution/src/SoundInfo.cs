@@ -30,7 +30,8 @@ namespace Evolution
         Lostcue,
         Notification,
         SelectPiece,
-        MovePiece
+        MovePiece,
+        Push
     }
 
     public enum TriggerSoundOn
@@ -43,6 +44,9 @@ namespace Evolution
         OnEnable,
         OnDisable,
         OnDestroy,
-        Custom
+        Custom,
+        OnPress = OnDown,
+        Awake = OnAwake,
+        Start = OnStart
     }
 }

@@ -23,6 +23,44 @@ namespace Evolution.Multiplayer
         public bool UserGaveUp { get; set; } = false;
         public int MyDeltaElo { get; set; } = 0;
 	    
+        public GameSession()
+        {
+        }
+
+        /// <summary>
+        /// Builds the client view of a session from the server's answer; the payload decides the
+        /// status, a session without one takes it from the server status and the turn. A null
+        /// answer gives an empty session.
+        /// </summary>
+        public GameSession(GameSessionResponse<T> response)
+        {
+            if (response == null) return;
+            Id = response.SessionId;
+            MyId = response.MyId;
+            MyName = response.MyName;
+            MyOpponentId = response.OpponentId;
+            MyOpponentsName = response.OpponentName;
+            UserInitiatedChallenge = response.InitiatedChallenge;
+            LastResponseTime = response.LastResponseTime;
+            IsMyTurn = response.IsMyTurn;
+            NewMessageCount = response.NewMessageCount;
+            NeedsSynchronization = response.NeedsSynchronization;
+            UserGaveUp = response.UserHasGivenUp;
+            OpponentGaveUp = response.OpponentHasGivenUp;
+            MyDeltaElo = response.MyDeltaElo;
+            PayLoad = response.Data;
+            if (PayLoad != null)
+                Status = PayLoad.GetStatus(response.Status, UserGaveUp, OpponentGaveUp, IsMyTurn);
+            else if (response.Status == GameSessionStatus.PendingAgreement)
+                Status = Webservice.Enums.SessionStatus.WaitingForAgreement;
+            else if (response.Status == GameSessionStatus.Rejected)
+                Status = Webservice.Enums.SessionStatus.Rejected;
+            else if (response.Status == GameSessionStatus.TimedOut)
+                Status = Webservice.Enums.SessionStatus.Timeout;
+            else if (response.Status == GameSessionStatus.Running)
+                Status = IsMyTurn ? Webservice.Enums.SessionStatus.UsersTurn : Webservice.Enums.SessionStatus.WaitingForOpponentsTurn;
+        }
+
         private event Action<string, object, object> _onPropertyChanged;
 
         public event Action<string, object, object> OnPropertyChanged

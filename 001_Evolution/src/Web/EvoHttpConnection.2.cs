@@ -31,5 +31,10 @@ namespace Evolution.Web
         InvalidEmail = 1 << 2,
         InvalidPassword = 1 << 3,
         InvalidValidationPassword = 1 << 4,
+        Ok = Success,
+        Valid = Success,
+        InvalidMail = InvalidUsername,
+        EmptyPassword = InvalidPassword,
+        PasswordsDontMatch = InvalidValidationPassword,
     }
 }

@@ -8,6 +8,10 @@ namespace Evolution.Webservice.Enums
         Failed = -1,
         OK = 0,
         SessionAlreadyRunning = 6000,
-        OpponentNotFound = 6001
+        OpponentNotFound = 6001,
+        ConnectionError = Failed,
+        RequestSuccessful = OK,
+        ExistentMatchSessionToStartBetweenPlayers = SessionAlreadyRunning,
+        PlayerWithPendingMatch = OpponentNotFound
     }
 }

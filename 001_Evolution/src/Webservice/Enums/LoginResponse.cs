@@ -10,5 +10,7 @@ namespace Evolution.Webservice.Enums
         Failed = 1,
         PlayerNotFound = 2,
         NewerVersionRequired = 3,
+        Logged_in = Success,
+        Newer_version_required = NewerVersionRequired,
     }
 }

@@ -10,6 +10,10 @@ namespace Evolution.Webservice.Enums
         UserAlreadyRegistered = 2,
         InvalidZipcode = 3,
         NewerVersionRequired = 4,
-        Failed = 5
+        Failed = 5,
+        Username_Already_In_Use = NameAlreadyInUse,
+        Email_Already_In_Use = UserAlreadyRegistered,
+        Invalid = Failed,
+        Zipcode_Not_Found = InvalidZipcode
     }
 }

@@ -1,0 +1,8 @@
+namespace Evolution.Common
+{
+    public enum FileType
+    {
+        File,
+        Image
+    }
+}
