@@ -1,0 +1,130 @@
+// Stand-in for the Unity engine (UnityEngine): EngineHost is the stand-in's own entry point (not a Unity API).
+// It plays the role of Unity's player loop: the host (app or test) calls RunFrame to advance one frame:
+// pending Start, Update, coroutines (null / WaitForSeconds / custom yields), LateUpdate, WaitForEndOfFrame, destroys.
+// Nothing runs on wall-clock timers of its own. Reset() destroys every object and resets time, input, PlayerPrefs cache.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static class EngineHost
+    {
+        // Exceptions thrown by scripts inside the loop (Unity logs and goes on); cleared by Reset.
+        public static readonly List<Exception> Exceptions = new List<Exception>();
+
+        internal static void Report(Exception e)
+        {
+            Exceptions.Add(e);
+            Debug.LogException(e);
+        }
+
+        public static void RunFrames(int count, float deltaTime = 1f / 60f)
+        {
+            for (int i = 0; i < count; i++) RunFrame(deltaTime);
+        }
+
+        public static void RunFrame(float deltaTime = 1f / 60f)
+        {
+            Time.Advance(deltaTime);
+            Input.BeginFrame();
+            RunStarts();
+            foreach (var mb in Scene.behaviours.ToArray())
+                if (mb.started && mb.enabledState && !mb.destroyed) mb.CallMessage("Update");
+            Coroutine.Poll(false);
+            foreach (var mb in Scene.behaviours.ToArray())
+                if (mb.started && mb.enabledState && !mb.destroyed) mb.CallMessage("LateUpdate");
+            Coroutine.Poll(true);
+            ProcessDestroys();
+            Input.EndFrame();
+        }
+
+        private static void RunStarts()
+        {
+            List<MonoBehaviour> pending;
+            while ((pending = Scene.behaviours.Where(mb => !mb.started && mb.enabledState && !mb.destroyed).ToList()).Count > 0)
+                foreach (var mb in pending)
+                    if (!mb.started && mb.enabledState && !mb.destroyed) mb.RunStart();
+        }
+
+        private static void ProcessDestroys()
+        {
+            while (Scene.destroyQueue.Count > 0)
+            {
+                var queue = Scene.destroyQueue.ToArray();
+                Scene.destroyQueue.Clear();
+                foreach (var obj in queue) Object.DestroyImmediate(obj);
+            }
+        }
+
+        // Presses a key for the next frame: Input.GetKeyDown/GetKey answer true during that frame.
+        public static void PressKey(KeyCode key) { Input.Press(key); }
+
+        public static void Reset()
+        {
+            foreach (var go in Scene.objects.ToArray())
+                if (go.transform.parent == null) go.DestroyNow();
+            foreach (var go in Scene.objects.ToArray()) go.DestroyNow();
+            Scene.objects.Clear();
+            Scene.behaviours.Clear();
+            Scene.destroyQueue.Clear();
+            Coroutine.running.Clear();
+            Time.Reset();
+            Input.Reset();
+            PlayerPrefs.ResetCache();
+            Application.Reset();
+            Camera.ResetMain();
+            EventSystems.EventSystem.current = null;
+            Exceptions.Clear();
+        }
+    }
+
+    public static class Time
+    {
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static int frameCount { get; private set; }
+
+        internal static void Advance(float dt)
+        {
+            deltaTime = dt;
+            time += dt;
+            frameCount++;
+        }
+
+        internal static void Reset()
+        {
+            time = 0f;
+            deltaTime = 0f;
+            frameCount = 0;
+        }
+    }
+
+    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
+
+    public static class Input
+    {
+        private static readonly HashSet<KeyCode> _pressed = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> _down = new HashSet<KeyCode>();
+
+        public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
+        public static bool GetKey(KeyCode key) { return _down.Contains(key); }
+
+        internal static void Press(KeyCode key) { _pressed.Add(key); }
+
+        internal static void BeginFrame()
+        {
+            _down.Clear();
+            _down.UnionWith(_pressed);
+            _pressed.Clear();
+        }
+
+        internal static void EndFrame() { _down.Clear(); }
+
+        internal static void Reset()
+        {
+            _pressed.Clear();
+            _down.Clear();
+        }
+    }
+}

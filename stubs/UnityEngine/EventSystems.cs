@@ -1,0 +1,88 @@
+// Stand-in for the Unity engine (UnityEngine.EventSystems): handler interfaces, event data and selection dispatch.
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler { }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
+    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+
+    public class UIBehaviour : MonoBehaviour { }
+
+    public class EventSystem : UIBehaviour
+    {
+        private bool _selecting;
+
+        public static EventSystem current { get; set; }
+        public GameObject currentSelectedGameObject { get; private set; }
+
+        protected virtual void OnEnable() { if (current == null) current = this; }
+        protected virtual void OnDisable() { if (current == this) current = null; }
+
+        public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, new BaseEventData(this)); }
+
+        // OnDeselect on the handlers of the old selection, then OnSelect on those of the new one.
+        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+        {
+            if (_selecting)
+            {
+                Debug.LogError("Attempting to select " + selected + " while already selecting an object.");
+                return;
+            }
+            if (selected == currentSelectedGameObject) return;
+            _selecting = true;
+            try
+            {
+                var old = currentSelectedGameObject;
+                if (old != null)
+                    foreach (var h in old.GetComponents<IDeselectHandler>())
+                        if (!(h is Behaviour b) || b.isActiveAndEnabled) h.OnDeselect(pointer);
+                currentSelectedGameObject = selected;
+                if (selected != null)
+                    foreach (var h in selected.GetComponents<ISelectHandler>())
+                        if (!(h is Behaviour b) || b.isActiveAndEnabled) h.OnSelect(pointer);
+            }
+            finally { _selecting = false; }
+        }
+    }
+
+    public abstract class AbstractEventData
+    {
+        public bool used { get; private set; }
+        public virtual void Use() { used = true; }
+    }
+
+    public class BaseEventData : AbstractEventData
+    {
+        private readonly EventSystem _eventSystem;
+
+        public BaseEventData(EventSystem eventSystem) { _eventSystem = eventSystem; }
+
+        // Without an event system one is created (as a scene's EventSystem object would provide).
+        private EventSystem System
+        {
+            get
+            {
+                if (_eventSystem != null) return _eventSystem;
+                if (EventSystem.current == null) new GameObject("EventSystem").AddComponent<EventSystem>();
+                return EventSystem.current;
+            }
+        }
+
+        public GameObject selectedObject
+        {
+            get { return System.currentSelectedGameObject; }
+            set { System.SetSelectedGameObject(value, this); }
+        }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+    }
+}

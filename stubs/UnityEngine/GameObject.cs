@@ -1,0 +1,415 @@
+// Stand-in for the Unity engine (UnityEngine): GameObject, Component, Behaviour, MonoBehaviour and their lifecycle.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+    // The loaded "scene": every live GameObject and MonoBehaviour, plus the end-of-frame destroy queue.
+    internal static class Scene
+    {
+        internal static readonly List<GameObject> objects = new List<GameObject>();
+        internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        internal static readonly List<Object> destroyQueue = new List<Object>();
+    }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        private readonly Transform _transform;
+        private bool _activeSelf;
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, true) { }
+
+        internal GameObject(string name, bool active)
+        {
+            this.name = name;
+            _activeSelf = active;
+            _transform = new RectTransform();
+            _transform.Attach(this);
+            components.Add(_transform);
+            Scene.objects.Add(this);
+        }
+
+        public Transform transform { get { return _transform; } }
+        public GameObject gameObject { get { return this; } }
+        public string tag { get; set; } = "Untagged";
+
+        public bool activeSelf
+        {
+            get { return _activeSelf; }
+            internal set { _activeSelf = value; }
+        }
+
+        public bool activeInHierarchy
+        {
+            get { return _activeSelf && !destroyed && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy); }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (_activeSelf == value || destroyed) return;
+            bool was = activeInHierarchy;
+            _activeSelf = value;
+            bool now = activeInHierarchy;
+            if (!was && now) Activate();
+            else if (was && !now) Deactivate();
+        }
+
+        internal void Activate()
+        {
+            foreach (var c in components.ToArray())
+                if (c is Behaviour b && !b.destroyed && activeInHierarchy) b.OnActivated();
+            foreach (var child in _transform.children.ToArray())
+                if (child.gameObject.activeSelf && activeInHierarchy) child.gameObject.Activate();
+        }
+
+        internal void Deactivate()
+        {
+            foreach (var c in components.ToArray())
+                if (c is Behaviour b && !b.destroyed) b.OnDeactivated();
+            foreach (var child in _transform.children.ToArray())
+                if (child.gameObject.activeSelf) child.gameObject.Deactivate();
+        }
+
+        internal void DestroyNow()
+        {
+            if (destroyed) return;
+            foreach (var child in _transform.children.ToArray()) child.gameObject.DestroyNow();
+            foreach (var c in components.ToArray().Reverse()) c.DestroyNow(false);
+            _transform.Detach();
+            destroyed = true;
+            Scene.objects.Remove(this);
+        }
+
+        internal Component CreateComponent(Type type)
+        {
+            var c = (Component)Activator.CreateInstance(type, true);
+            c.Attach(this);
+            components.Add(c);
+            if (c is MonoBehaviour mb) Scene.behaviours.Add(mb);
+            return c;
+        }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        public Component AddComponent(Type type)
+        {
+            if (typeof(Transform).IsAssignableFrom(type)) return _transform;
+            foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (var t in new[] { req.m_Type0, req.m_Type1 })
+                    if (t != null && !t.IsAbstract && GetComponent(t) == null) AddComponent(t);
+            var c = CreateComponent(type);
+            if (c is Behaviour b && activeInHierarchy) b.OnActivated();
+            return c;
+        }
+
+        internal Component GetComponent(Type type)
+        {
+            foreach (var c in components)
+                if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+
+        public T GetComponent<T>()
+        {
+            foreach (var c in components)
+                if (!c.destroyed && c is T t) return t;
+            return default(T);
+        }
+
+        public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
+
+        public bool TryGetComponent<T>(out T component)
+        {
+            component = GetComponent<T>();
+            return component != null;
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            var result = new List<T>();
+            CollectInChildren(result, includeInactive);
+            return result.ToArray();
+        }
+
+        private void CollectInChildren<T>(List<T> result, bool includeInactive)
+        {
+            if (!includeInactive && !activeInHierarchy) return;
+            result.AddRange(GetComponents<T>());
+            foreach (var child in _transform.children) child.gameObject.CollectInChildren(result, includeInactive);
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            for (var t = _transform; t != null; t = t.parent)
+            {
+                if (!t.gameObject.activeInHierarchy) continue;
+                var c = t.gameObject.GetComponent<T>();
+                if (c != null) return c;
+            }
+            return default(T);
+        }
+
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            if (!Broadcast(methodName, parameter) && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+        }
+
+        private bool Broadcast(string methodName, object parameter)
+        {
+            if (!activeInHierarchy) return false;
+            bool received = false;
+            foreach (var c in components.ToArray())
+            {
+                if (!(c is MonoBehaviour mb) || mb.destroyed) continue;
+                received |= mb.SendMessageInternal(methodName, parameter);
+            }
+            foreach (var child in _transform.children.ToArray()) received |= child.gameObject.Broadcast(methodName, parameter);
+            return received;
+        }
+
+        public static GameObject Find(string name)
+        {
+            if (string.IsNullOrEmpty(name)) return null;
+            bool path = name.Contains("/");
+            string[] parts = name.TrimStart('/').Split('/');
+            foreach (var go in Scene.objects)
+            {
+                if (go.destroyed || !go.activeInHierarchy) continue;
+                if (!path && go.name == name) return go;
+                if (path && go.transform.parent == null && go.name == parts[0])
+                {
+                    var t = parts.Length == 1 ? go.transform : go.transform.Find(string.Join("/", parts.Skip(1)));
+                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                }
+            }
+            return null;
+        }
+
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            return Scene.objects.FirstOrDefault(go => !go.destroyed && go.activeInHierarchy && go.tag == tag);
+        }
+
+        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+    }
+
+    public class Component : Object
+    {
+        private GameObject _gameObject;
+        internal void Attach(GameObject go) { _gameObject = go; }
+
+        public GameObject gameObject { get { return _gameObject; } }
+        public Transform transform { get { return _gameObject == null ? null : _gameObject.transform; } }
+
+        public override string name
+        {
+            get { return _gameObject == null ? base.name : _gameObject.name; }
+            set { if (_gameObject == null) base.name = value; else _gameObject.name = value; }
+        }
+
+        public string tag
+        {
+            get { return _gameObject.tag; }
+            set { _gameObject.tag = value; }
+        }
+
+        public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
+        public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
+        public bool TryGetComponent<T>(out T component) { return _gameObject.TryGetComponent(out component); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
+        public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
+
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            _gameObject.BroadcastMessage(methodName, parameter, options);
+        }
+
+        internal virtual void DestroyNow(bool detach)
+        {
+            if (destroyed) return;
+            if (this is Transform && detach) { _gameObject.DestroyNow(); return; }
+            destroyed = true;
+            if (detach) _gameObject.components.Remove(this);
+        }
+    }
+
+    public class Behaviour : Component
+    {
+        private bool _enabled = true;
+        internal bool awoken;
+        internal bool enabledState;
+
+        public bool enabled
+        {
+            get { return _enabled; }
+            set
+            {
+                if (_enabled == value) return;
+                _enabled = value;
+                if (destroyed || gameObject == null || !gameObject.activeInHierarchy) return;
+                if (value) OnActivated(); else OnDeactivated();
+            }
+        }
+
+        public bool isActiveAndEnabled { get { return enabledState; } }
+
+        internal void OnActivated()
+        {
+            if (!awoken)
+            {
+                awoken = true;
+                OnAwake();
+                if (destroyed || !gameObject.activeInHierarchy) return;
+            }
+            if (_enabled && !enabledState)
+            {
+                enabledState = true;
+                OnEnabled();
+            }
+        }
+
+        internal void OnDeactivated()
+        {
+            if (!enabledState) return;
+            enabledState = false;
+            OnDisabled();
+        }
+
+        internal virtual void OnAwake() { }
+        internal virtual void OnEnabled() { }
+        internal virtual void OnDisabled() { }
+        internal virtual void OnDestroyed() { }
+
+        internal override void DestroyNow(bool detach)
+        {
+            if (destroyed) return;
+            OnDeactivated();
+            if (awoken) OnDestroyed();
+            base.DestroyNow(detach);
+        }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        private static readonly Dictionary<string, MethodInfo> _messages = new Dictionary<string, MethodInfo>();
+        internal bool started;
+
+        internal static MethodInfo FindMessage(Type type, string name)
+        {
+            string key = type.FullName + "::" + name;
+            lock (_messages)
+            {
+                if (_messages.TryGetValue(key, out var cached)) return cached;
+                MethodInfo found = null;
+                for (var t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
+                    found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .Where(m => m.Name == name && m.GetParameters().Length == 0 && !m.IsGenericMethodDefinition).FirstOrDefault();
+                _messages[key] = found;
+                return found;
+            }
+        }
+
+        internal object CallMessage(string name)
+        {
+            var m = FindMessage(GetType(), name);
+            if (m == null) return null;
+            try { return m.Invoke(this, null); }
+            catch (TargetInvocationException e) { EngineHost.Report(e.InnerException ?? e); }
+            return null;
+        }
+
+        internal bool HasMessage(string name) { return FindMessage(GetType(), name) != null; }
+
+        internal bool SendMessageInternal(string methodName, object parameter)
+        {
+            MethodInfo target = null;
+            for (var t = GetType(); t != null && t != typeof(MonoBehaviour) && target == null; t = t.BaseType)
+            {
+                var candidates = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(m => m.Name == methodName).ToArray();
+                target = candidates.FirstOrDefault(m => m.GetParameters().Length == 1 && (parameter == null || m.GetParameters()[0].ParameterType.IsInstanceOfType(parameter)))
+                    ?? candidates.FirstOrDefault(m => m.GetParameters().Length == 0);
+            }
+            if (target == null) return false;
+            try { target.Invoke(this, target.GetParameters().Length == 1 ? new[] { parameter } : null); }
+            catch (TargetInvocationException e) { EngineHost.Report(e.InnerException ?? e); }
+            return true;
+        }
+
+        internal override void OnAwake() { CallMessage("Awake"); }
+        internal override void OnEnabled() { CallMessage("OnEnable"); }
+
+        internal override void OnDisabled()
+        {
+            CallMessage("OnDisable");
+            if (!gameObject.activeInHierarchy || destroyQueued || destroyed) StopAllCoroutines();
+        }
+
+        internal override void OnDestroyed()
+        {
+            StopAllCoroutines();
+            CallMessage("OnDestroy");
+        }
+
+        internal override void DestroyNow(bool detach)
+        {
+            if (destroyed) return;
+            base.DestroyNow(detach);
+            StopAllCoroutines();
+            Scene.behaviours.Remove(this);
+        }
+
+        internal void RunStart()
+        {
+            started = true;
+            if (CallMessage("Start") is IEnumerator routine) StartCoroutine(routine);
+        }
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (routine == null) throw new NullReferenceException("routine is null");
+            if (destroyed || !gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                return null;
+            }
+            return Coroutine.Start(this, routine, null);
+        }
+
+        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            MethodInfo m = null;
+            for (var t = GetType(); t != null && m == null; t = t.BaseType)
+                m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == (value == null ? 0 : 1) && typeof(IEnumerator).IsAssignableFrom(x.ReturnType))
+                    ?? (value == null ? t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == 1 && typeof(IEnumerator).IsAssignableFrom(x.ReturnType)) : null);
+            if (m == null)
+            {
+                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+                return null;
+            }
+            var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
+            var co = StartCoroutine(routine);
+            if (co != null) co.methodName = methodName;
+            return co;
+        }
+
+        public void StopCoroutine(IEnumerator routine) { Coroutine.StopWhere(c => c.owner == this && c.routine == routine); }
+        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
+        public void StopCoroutine(string methodName) { Coroutine.StopWhere(c => c.owner == this && c.methodName == methodName); }
+        public void StopAllCoroutines() { Coroutine.StopWhere(c => c.owner == this); }
+    }
+}
