@@ -71,6 +71,17 @@ namespace Evolution.Interfaces
             StoreIndices();
         }
 
+        /// <summary>
+        /// Stores the item under the smallest id not yet used.
+        /// </summary>
+        public void Store(T t)
+        {
+            var id = 0;
+            while (_indices.ContainsKey(id))
+                id++;
+            Store(id, t);
+        }
+
         public T Get(int id)
         {
             var jsonString = PlayerPrefs.GetString($"{_keyPrefix}{id}");
