@@ -85,10 +85,10 @@ public class BoardBuilder : ObservableBehaviour
 
         serviceContainer.GetService<IScreenManager>().ChangeScreen(
             UIScreen.InGame, 
-            anim: true,
-            enter: Transition.SlideLeft,
-            leave: Transition.SlideLeft,
-            order: TransitionOrder.LeaveEnter);
+            dontPushOnStack: false,
+            inTrans: Transition.SlideLeft,
+            outTrans: Transition.SlideLeft,
+            playSynchronously: TransitionOrder.LeaveEnter);
     }
 
     /// <summary>

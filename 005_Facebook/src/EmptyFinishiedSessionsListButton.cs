@@ -1,3 +1,4 @@
+using ServiceLocator = Evolution.Common.ServiceLocator<Evolution.ServiceContainer>;
 using System.Collections.Generic;
 using System.Linq;
 using Evolution;

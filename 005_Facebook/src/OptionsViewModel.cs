@@ -1,3 +1,4 @@
+using ServiceLocator = Evolution.Common.ServiceLocator<Evolution.ServiceContainer>;
 using Evolution;
 using Evolution.Common;
 using Evolution.Interfaces;

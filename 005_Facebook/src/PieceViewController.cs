@@ -1,3 +1,4 @@
+using ServiceLocator = Evolution.Common.ServiceLocator<Evolution.ServiceContainer>;
 using System;
 using Evolution.UI;
 using Foundation.Databinding;

@@ -74,7 +74,7 @@ public class PopupTutorialTrigger : TutorialTrigger
 
         // Sent through the popup queue at the configured priority rather than shown directly.
         PopupRequest
-            .Send(Priority, view, async: false);
+            .Send(Priority, view, flip: false);
     }
 
     protected virtual void OnPopupResponseReceived(PopupElements response)

@@ -12,7 +12,6 @@ using Evolution.UI;
 using Evolution.Webservice;
 using Evolution.Webservice.Consumers;
 using Evolution.Webservice.Interfaces;
-using Evolution.Webservice.Models;
 using KamisadoCore;
 using KamisadoCore.Model;
 using KamisadoCore.Services;

@@ -30,7 +30,7 @@ public class TryAutoLoginCommand : MonoCommand
 		var password = PlayerPrefs.GetString("Password", "NotSet");
 		var authorizationMethod = PlayerPrefs.GetInt("AuthorizationMethod", -1);
 
-		if (email != "NotSet" && password != "NotSet" && authorizationMethod == (int)AuthorizationMethod.Evolution)
+		if (email != "NotSet" && password != "NotSet" && authorizationMethod == (int)AuthentificationMethod.Standard)
 		{
 			_loadingPopup = MonoSingleton<PopupFactory>.Instance.CreateLoadingPopup(ServiceLocator.Instance.GetService<Evolution.ILocalization>().GetText("LoggingIn"));
 
@@ -39,7 +39,7 @@ public class TryAutoLoginCommand : MonoCommand
 			PopupRequest.Send(PopupPriority.High, _loadingPopup, false);
 
 		}
-		else if (email != "NotSet" && authorizationMethod == (int)AuthorizationMethod.Facebook)
+		else if (email != "NotSet" && authorizationMethod == (int)AuthentificationMethod.Facebook)
 		{
 			_loadingPopup = MonoSingleton<PopupFactory>.Instance.CreateLoadingPopup(ServiceLocator.Instance.GetService<Evolution.ILocalization>().GetText("LoggingIn"));
 

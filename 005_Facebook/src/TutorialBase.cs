@@ -110,7 +110,7 @@ public abstract class TutorialBase : IDisposable
     /// title and description are localization keys. The popup always sits at x 110, and y is used
     /// exactly as passed in fieldY.
     /// </summary>
-    protected void CreateTutorialPopup(string title, string description, Action<PopupElements> onClick, int fieldY)
+    protected void CreateTutorialPopup(string title, string description, Action<PopupElements> onClick = null, int fieldY = 0)
     {
         Vector2 position = new Vector2(110,fieldY);
 

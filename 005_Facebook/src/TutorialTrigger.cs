@@ -15,12 +15,16 @@ public abstract class TutorialTrigger : MonoCommand
     public MonoCommand[] StartTriggers;
     public MonoCommand[] ExitTriggers;
     public string TutorialKey;
+    public string PlayerPrefKey;
+
+    protected IPlayerPrefs _playerPrefService;
 
     private ILocalKeyValueStore _keyValueStore;
 
     protected virtual void Awake()
     {
         _keyValueStore = Singleton<ServiceContainer>.Instance.GetService<ILocalKeyValueStore>();
+        _playerPrefService = Singleton<ServiceContainer>.Instance.GetService<IPlayerPrefs>();
     }
 
     protected virtual void Start()
@@ -40,9 +44,16 @@ public abstract class TutorialTrigger : MonoCommand
     protected bool HasSeenTutorial()
     {
         string o;
+        if (!string.IsNullOrEmpty(PlayerPrefKey))
+            return PlayerPrefs.GetString(PlayerPrefKey, "0") == "1";
         // Only the stored value "1" counts as seen; a missing key or any other value means not
         // seen.
         return _keyValueStore.TryGetValue("TUTORIAL", TutorialKey, out o) ? o == "1" : false;
+    }
+
+    public virtual void Invoke()
+    {
+        Invoke(null);
     }
 
     public override void Invoke(object args = null)

@@ -286,7 +286,7 @@ public class UITransitionController : MonoBehaviour, ITransition
     /// </summary>
     public void OpenPanel(Action onOpened = null, Transition transition = Transition.None, float duration = 1f)
     {
-        // Fade has no case here, so opening with Fade throws ArgumentOutOfRangeException.
+        // Fade opens like PopUp, with a fade-in.
         switch (transition)
         {
             case Transition.None:
@@ -308,6 +308,7 @@ public class UITransitionController : MonoBehaviour, ITransition
             }
                 break;
             case Transition.PopUp:
+            case Transition.Fade:
                 Anim.enabled = false;
                 StartCoroutine(FadeIn(1f, onOpened));
                 break;

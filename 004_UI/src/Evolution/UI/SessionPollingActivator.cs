@@ -1,3 +1,4 @@
+using ServiceLocator = Evolution.Common.ServiceLocator<Evolution.ServiceContainer>;
 using Evolution.Common;
 using Evolution.EVODebug;
 using Evolution.Multiplayer;

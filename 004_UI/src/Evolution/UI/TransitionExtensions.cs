@@ -27,6 +27,8 @@ namespace Evolution.UI
                     return Transition.AlphaFadeOut;
                 case Transition.AlphaFadeOut:
                     return Transition.AlphaFadeIn;
+                case Transition.Fade:
+                    return Transition.Fade;
                 default:
                     // Any enum value added later must get a case here or this throws.
                     throw new ArgumentOutOfRangeException("trans", trans, null);

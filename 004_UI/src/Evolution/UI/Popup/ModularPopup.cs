@@ -10,6 +10,8 @@ namespace Evolution.UI.Popup
     {
         private Action<PopupElements> _callback;
         private bool _recievedClick;
+        private PopupElements _yesElement = PopupElements.Yes;
+        private PopupElements _noElement = PopupElements.No;
 
         public string Description;
         public string No = "No";
@@ -22,7 +24,8 @@ namespace Evolution.UI.Popup
         public string Yes;
 
         /// <summary>
-        /// Text keys outside Title, Description, Yes and No throw. The flags, not the dictionary,
+        /// Header is a title, Body and Message are descriptions; the button keys fill the Yes or the No
+        /// button, which then answers with that key. Other keys throw. The flags, not the dictionary,
         /// decide which parts are shown.
         /// </summary>
         public void Init(Dictionary<PopupElements, string> text, PopupElements popupElements, Action<PopupElements> callback)
@@ -32,16 +35,35 @@ namespace Evolution.UI.Popup
                 switch (kve.Key)
                 {
                     case PopupElements.Title:
+                    case PopupElements.Header:
                         Title = kve.Value;
                         break;
                     case PopupElements.Description:
+                    case PopupElements.Body:
+                    case PopupElements.Message:
                         Description = kve.Value;
                         break;
+                    // RightButton is the No button beside a LeftButton, else the Yes button (beside a CloseButton).
+                    case PopupElements.RightButton when !text.ContainsKey(PopupElements.LeftButton):
                     case PopupElements.Yes:
+                    case PopupElements.OkButton:
+                    case PopupElements.OkButtonText:
+                    case PopupElements.LeftButton:
+                    case PopupElements.ButtonOne:
+                    case PopupElements.PrimaryButton:
+                    case PopupElements.OptionA:
                         Yes = kve.Value;
+                        _yesElement = kve.Key;
                         break;
                     case PopupElements.No:
+                    case PopupElements.CancelButton:
+                    case PopupElements.CloseButton:
+                    case PopupElements.RightButton:
+                    case PopupElements.ButtonTwo:
+                    case PopupElements.SecondaryButton:
+                    case PopupElements.OptionB:
                         No = kve.Value;
+                        _noElement = kve.Key;
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -49,10 +71,10 @@ namespace Evolution.UI.Popup
             }
             _callback = callback;
 
-            ShowTitle = EnumX.HasFlag(popupElements, PopupElements.Title);
-            ShowDescription = EnumX.HasFlag(popupElements, PopupElements.Description);
-            ShowYesButton = EnumX.HasFlag(popupElements, PopupElements.Yes);
-            ShowNoButton = EnumX.HasFlag(popupElements, PopupElements.No);
+            ShowTitle = (popupElements & (PopupElements.Title | PopupElements.Header)) != 0;
+            ShowDescription = (popupElements & (PopupElements.Description | PopupElements.Body | PopupElements.Message)) != 0;
+            ShowYesButton = EnumX.HasFlag(popupElements, _yesElement);
+            ShowNoButton = EnumX.HasFlag(popupElements, _noElement);
         }
 
         public void OnOk()
@@ -60,14 +82,14 @@ namespace Evolution.UI.Popup
             // Blocks a second answer while the close transition is still running.
             if (_recievedClick) return;
             _recievedClick = true;
-            Kill(() => { if (_callback != null) _callback(PopupElements.Yes); });
+            Kill(() => { if (_callback != null) _callback(_yesElement); });
         }
 
         public void OnNo()
         {
             if (_recievedClick) return;
             _recievedClick = true;
-            Kill(() => { if (_callback != null) _callback(PopupElements.No); });
+            Kill(() => { if (_callback != null) _callback(_noElement); });
         }
 
         public event Action Closed;

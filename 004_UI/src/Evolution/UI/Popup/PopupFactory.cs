@@ -18,7 +18,7 @@ namespace Evolution.UI.Popup
         public GameObject TutorialPopupRoundOverPrefab;
         public GameObject MultiplayerPopupGameOver;
 
-        public IPopup Create(Dictionary<PopupElements, string> text, PopupElements popupElements, Action<PopupElements> callback)
+        public IPopup Create(Dictionary<PopupElements, string> text, PopupElements popupElements, Action<PopupElements> callback = null)
         {
             if (prefab == null)
             {

@@ -1,0 +1,10 @@
+using System;
+
+namespace Evolution.UI
+{
+    public interface ITab
+    {
+        int Index { get; }
+        event Action<int> Clicked;
+    }
+}

@@ -1,0 +1,11 @@
+namespace Evolution.UI.Tweening
+{
+    public enum TweenDirection
+    {
+        Forwards,
+        Backwards,
+        Toggle,
+
+        Forward = Forwards
+    }
+}

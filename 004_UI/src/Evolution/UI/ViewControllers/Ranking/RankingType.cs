@@ -1,0 +1,9 @@
+namespace Evolution.UI.ViewControllers.Ranking
+{
+    public enum RankingType
+    {
+        World,
+        State,
+        City
+    }
+}
