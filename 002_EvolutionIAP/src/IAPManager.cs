@@ -1,4 +1,5 @@
 using Evolution.IAP;
+using Evolution.EVODebug;
 using UnityEngine;
 using System.Collections.Generic;
 using Prime31;
@@ -645,19 +646,6 @@ namespace Evolution.IAP
             if(_IABProducts != null)
                 _IABProducts.Clear();
 		}
-        #endregion
-        #region IHDebug
-        public class IHDebug{
-            public class Logger{
-                public static void Info(string debugString){
-                    Debug.Log("[INFO] "+ debugString);
-                }
-                public static void Warn(string debugString){
-                    Debug.LogWarning("[WARNING] "+ debugString);
-
-                }
-            }
-        }
         #endregion
 		}
 }
