@@ -6,20 +6,15 @@ using Xunit;
 namespace Game.Tests.IAP
 {
     [Collection("Engine")]
-    public class IAPManagerTests : IDisposable
+    public class IAPManagerTests : EngineTest
     {
         private static readonly IAPIdentifier Unlimited = new IAPIdentifier { Id = "UnlimitedVersion" };
         private readonly string _platform = Environment.GetEnvironmentVariable("UNITY_PLATFORM");
 
-        public IAPManagerTests()
+        public override void Dispose()
         {
-            EngineHost.Reset();
-        }
-
-        public void Dispose()
-        {
-            // Reset while the platform is still set, so OnDisable unsubscribes from the store it subscribed to.
-            EngineHost.Reset();
+            // The base resets the engine while the platform is still set, so OnDisable unsubscribes from its store.
+            base.Dispose();
             Environment.SetEnvironmentVariable("UNITY_PLATFORM", _platform);
             EngineHost.Reset();
         }
