@@ -72,7 +72,10 @@ namespace UnityEngine
         internal void Deactivate()
         {
             foreach (var c in components.ToArray())
+            {
                 if (c is Behaviour b && !b.destroyed) b.OnDeactivated();
+                if (c is MonoBehaviour mb) mb.StopAllCoroutines();
+            }
             foreach (var child in _transform.children.ToArray())
                 if (child.gameObject.activeSelf) child.gameObject.Deactivate();
         }
@@ -349,11 +352,7 @@ namespace UnityEngine
         internal override void OnAwake() { CallMessage("Awake"); }
         internal override void OnEnabled() { CallMessage("OnEnable"); }
 
-        internal override void OnDisabled()
-        {
-            CallMessage("OnDisable");
-            if (!gameObject.activeInHierarchy || destroyQueued || destroyed) StopAllCoroutines();
-        }
+        internal override void OnDisabled() { CallMessage("OnDisable"); }
 
         internal override void OnDestroyed()
         {

@@ -132,11 +132,24 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
-                    bool serialized = engineType ? !f.IsDefined(typeof(NoCloneAttribute)) : (f.IsPublic || f.IsDefined(typeof(SerializeField)));
+                    bool serialized = engineType || ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && IsSerialized(f.FieldType, true));
                     if (!serialized) continue;
                     f.SetValue(dst, Remap(f.GetValue(src), map));
                 }
             }
+        }
+
+        // What the serializer keeps: primitives, enums, strings, object references, engine values and events,
+        // [Serializable] types, and one-level arrays / List<T> of those (not dictionaries, delegates, interfaces).
+        private static bool IsSerialized(Type t, bool allowCollection)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+            if (typeof(Events.UnityEventBase).IsAssignableFrom(t) || t.Assembly == typeof(Object).Assembly) return true;
+            if (t.IsArray) return allowCollection && t.GetArrayRank() == 1 && IsSerialized(t.GetElementType(), false);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return allowCollection && IsSerialized(t.GetGenericArguments()[0], false);
+            if (t.IsInterface || t.IsAbstract || typeof(IEnumerable).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t)) return false;
+            if (t.Assembly == typeof(object).Assembly) return false;
+            return t.IsSerializable;
         }
 
         private static object Remap(object value, Dictionary<Object, Object> map)
@@ -160,10 +173,6 @@ namespace UnityEngine
             return value;
         }
     }
-
-    // Marks engine-internal fields that Instantiate must not copy.
-    [AttributeUsage(AttributeTargets.Field)]
-    internal sealed class NoCloneAttribute : Attribute { }
 
     public class MissingReferenceException : Exception
     {
