@@ -80,23 +80,51 @@ namespace UnityEngine
                 if (child.gameObject.activeSelf) child.gameObject.Deactivate();
         }
 
+        // OnDisable for the whole hierarchy, then OnDestroy, then everything is marked destroyed.
         internal void DestroyNow()
         {
             if (destroyed) return;
-            foreach (var child in _transform.children.ToArray()) child.gameObject.DestroyNow();
-            foreach (var c in components.ToArray().Reverse()) c.DestroyNow(false);
+            var all = new List<GameObject>();
+            CollectHierarchy(all);
+            foreach (var go in all)
+                foreach (var c in go.components.ToArray()) c.BeginDestroy();
+            foreach (var go in all)
+                foreach (var c in go.components.ToArray()) c.NotifyDestroy();
             _transform.Detach();
-            destroyed = true;
-            Scene.objects.Remove(this);
+            foreach (var go in all)
+            {
+                foreach (var c in go.components.ToArray()) c.MarkDestroyed(false);
+                go.destroyed = true;
+                Scene.objects.Remove(go);
+            }
+        }
+
+        private void CollectHierarchy(List<GameObject> all)
+        {
+            all.Add(this);
+            foreach (var child in _transform.children.ToArray()) child.gameObject.CollectHierarchy(all);
         }
 
         internal Component CreateComponent(Type type)
         {
-            var c = (Component)Activator.CreateInstance(type, true);
+            var c = (Component)New(type);
             c.Attach(this);
             components.Add(c);
             if (c is MonoBehaviour mb) Scene.behaviours.Add(mb);
             return c;
+        }
+
+        // Without a parameterless constructor the object is created uninitialized (as the engine does);
+        // only the nearest base with one runs.
+        internal static object New(Type type)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            if (type.GetConstructor(flags, null, Type.EmptyTypes, null) != null) return Activator.CreateInstance(type, true);
+            var obj = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            var t = type.BaseType;
+            while (t.GetConstructor(flags, null, Type.EmptyTypes, null) == null) t = t.BaseType;
+            t.GetConstructor(flags, null, Type.EmptyTypes, null).Invoke(obj, null);
+            return obj;
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -211,8 +239,13 @@ namespace UnityEngine
         private GameObject _gameObject;
         internal void Attach(GameObject go) { _gameObject = go; }
 
-        public GameObject gameObject { get { return _gameObject; } }
-        public Transform transform { get { return _gameObject == null ? null : _gameObject.transform; } }
+        public GameObject gameObject { get { CheckAlive(); return _gameObject; } }
+        public Transform transform { get { CheckAlive(); return _gameObject == null ? null : _gameObject.transform; } }
+
+        private void CheckAlive()
+        {
+            if (destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+        }
 
         public override string name
         {
@@ -238,10 +271,20 @@ namespace UnityEngine
             _gameObject.BroadcastMessage(methodName, parameter, options);
         }
 
-        internal virtual void DestroyNow(bool detach)
+        internal void DestroyNow(bool detach)
         {
             if (destroyed) return;
-            if (this is Transform && detach) { _gameObject.DestroyNow(); return; }
+            if (this is Transform) { _gameObject.DestroyNow(); return; }
+            BeginDestroy();
+            NotifyDestroy();
+            MarkDestroyed(detach);
+        }
+
+        internal virtual void BeginDestroy() { }
+        internal virtual void NotifyDestroy() { }
+
+        internal virtual void MarkDestroyed(bool detach)
+        {
             destroyed = true;
             if (detach) _gameObject.components.Remove(this);
         }
@@ -260,7 +303,7 @@ namespace UnityEngine
             {
                 if (_enabled == value) return;
                 _enabled = value;
-                if (destroyed || gameObject == null || !gameObject.activeInHierarchy) return;
+                if (destroyed || !gameObject.activeInHierarchy) return;
                 if (value) OnActivated(); else OnDeactivated();
             }
         }
@@ -294,12 +337,18 @@ namespace UnityEngine
         internal virtual void OnDisabled() { }
         internal virtual void OnDestroyed() { }
 
-        internal override void DestroyNow(bool detach)
+        private bool _destroyNotified;
+
+        internal override void BeginDestroy()
         {
-            if (destroyed) return;
-            OnDeactivated();
+            if (!destroyed) OnDeactivated();
+        }
+
+        internal override void NotifyDestroy()
+        {
+            if (destroyed || _destroyNotified) return;
+            _destroyNotified = true;
             if (awoken) OnDestroyed();
-            base.DestroyNow(detach);
         }
     }
 
@@ -360,10 +409,15 @@ namespace UnityEngine
             CallMessage("OnDestroy");
         }
 
-        internal override void DestroyNow(bool detach)
+        internal override void BeginDestroy()
         {
-            if (destroyed) return;
-            base.DestroyNow(detach);
+            base.BeginDestroy();
+            StopAllCoroutines();
+        }
+
+        internal override void MarkDestroyed(bool detach)
+        {
+            base.MarkDestroyed(detach);
             StopAllCoroutines();
             Scene.behaviours.Remove(this);
         }
