@@ -37,7 +37,7 @@ namespace UnityEngine
         private float _resumeAt;
         private int _lastStepFrame = -1;
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, Coroutine parent)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             var co = new Coroutine { owner = owner, routine = routine };
             running.Add(co);
@@ -82,7 +82,7 @@ namespace UnityEngine
             else if (current is Coroutine c) { if (c.done) { _waitingOn = null; return; } c._waiters.Add(this); }
             else if (current is IEnumerator e && !(current is CustomYieldInstruction))
             {
-                _child = Start(owner, e, this);
+                _child = Start(owner, e);
                 if (_child.done) { _waitingOn = null; _child = null; return; }
                 _child._waiters.Add(this);
                 current = _child;

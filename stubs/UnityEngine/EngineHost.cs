@@ -72,6 +72,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             PlayerPrefs.ResetCache();
+            Resources.ResetCache();
             Application.Reset();
             Camera.ResetMain();
             EventSystems.EventSystem.current = null;

@@ -292,7 +292,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        private bool _enabled = true;
+        internal bool _enabled = true;
         internal bool awoken;
         internal bool enabledState;
 
@@ -436,7 +436,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            return Coroutine.Start(this, routine, null);
+            return Coroutine.Start(this, routine);
         }
 
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }

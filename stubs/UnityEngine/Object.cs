@@ -84,7 +84,7 @@ namespace UnityEngine
                 if (go.destroyed || !go.activeInHierarchy) continue;
                 if (go is T t) result.Add(t);
                 foreach (var c in go.components)
-                    if (c is T tc && !c.destroyed && (!(c is Behaviour b) || b.enabled)) result.Add(tc);
+                    if (c is T tc && !c.destroyed) result.Add(tc);
             }
             return result.ToArray();
         }
@@ -99,7 +99,11 @@ namespace UnityEngine
             var pairs = new List<KeyValuePair<Component, Component>>();
             var root = CreateShell(original, null, map, pairs);
             root.name = original.name + "(Clone)";
-            foreach (var p in pairs) CopyFields(p.Key, p.Value, map, p.Key.GetType().Assembly == typeof(Object).Assembly);
+            foreach (var p in pairs)
+            {
+                CopyFields(p.Key, p.Value, map, p.Key.GetType().Assembly == typeof(Object).Assembly);
+                if (p.Key is Behaviour b) ((Behaviour)p.Value)._enabled = b._enabled;
+            }
             root.transform.localPosition = original.transform.localPosition;
             if (root.activeInHierarchy) root.Activate();
             return root;

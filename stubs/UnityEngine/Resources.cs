@@ -43,6 +43,8 @@ namespace UnityEngine
             return asset;
         }
 
+        internal static void ResetCache() { _cache.Clear(); }
+
         private static string FindFile(string basePath, string[] extensions)
         {
             foreach (var ext in extensions)
