@@ -153,7 +153,7 @@ namespace UnityEngine
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return allowCollection && IsSerialized(t.GetGenericArguments()[0], false);
             if (t.IsInterface || t.IsAbstract || typeof(IEnumerable).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t)) return false;
             if (t.Assembly == typeof(object).Assembly) return false;
-            return (t.Attributes & TypeAttributes.Serializable) != 0;
+            return t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         private static object Remap(object value, Dictionary<Object, Object> map)
