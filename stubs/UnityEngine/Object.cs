@@ -84,7 +84,7 @@ namespace UnityEngine
                 if (go.destroyed || !go.activeInHierarchy) continue;
                 if (go is T t) result.Add(t);
                 foreach (var c in go.components)
-                    if (c is T tc && !c.destroyed && (!(c is Behaviour b) || b.enabled)) result.Add(tc);
+                    if (c is T tc && !c.destroyed) result.Add(tc);
             }
             return result.ToArray();
         }
@@ -99,7 +99,11 @@ namespace UnityEngine
             var pairs = new List<KeyValuePair<Component, Component>>();
             var root = CreateShell(original, null, map, pairs);
             root.name = original.name + "(Clone)";
-            foreach (var p in pairs) CopyFields(p.Key, p.Value, map, p.Key.GetType().Assembly == typeof(Object).Assembly);
+            foreach (var p in pairs)
+            {
+                CopyFields(p.Key, p.Value, map, p.Key.GetType().Assembly == typeof(Object).Assembly);
+                if (p.Key is Behaviour b) ((Behaviour)p.Value)._enabled = b._enabled;
+            }
             root.transform.localPosition = original.transform.localPosition;
             if (root.activeInHierarchy) root.Activate();
             return root;
@@ -132,11 +136,24 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
-                    bool serialized = engineType ? !f.IsDefined(typeof(NoCloneAttribute)) : (f.IsPublic || f.IsDefined(typeof(SerializeField)));
+                    bool serialized = engineType || ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && IsSerialized(f.FieldType, true));
                     if (!serialized) continue;
                     f.SetValue(dst, Remap(f.GetValue(src), map));
                 }
             }
+        }
+
+        // What the serializer keeps: primitives, enums, strings, object references, engine values and events,
+        // [Serializable] types, and one-level arrays / List<T> of those (not dictionaries, delegates, interfaces).
+        private static bool IsSerialized(Type t, bool allowCollection)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+            if (typeof(Events.UnityEventBase).IsAssignableFrom(t) || t.Assembly == typeof(Object).Assembly) return true;
+            if (t.IsArray) return allowCollection && t.GetArrayRank() == 1 && IsSerialized(t.GetElementType(), false);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return allowCollection && IsSerialized(t.GetGenericArguments()[0], false);
+            if (t.IsInterface || t.IsAbstract || typeof(IEnumerable).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t)) return false;
+            if (t.Assembly == typeof(object).Assembly) return false;
+            return t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         private static object Remap(object value, Dictionary<Object, Object> map)
@@ -160,10 +177,6 @@ namespace UnityEngine
             return value;
         }
     }
-
-    // Marks engine-internal fields that Instantiate must not copy.
-    [AttributeUsage(AttributeTargets.Field)]
-    internal sealed class NoCloneAttribute : Attribute { }
 
     public class MissingReferenceException : Exception
     {
