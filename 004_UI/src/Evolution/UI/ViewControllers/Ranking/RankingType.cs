@@ -1,9 +1,0 @@
-namespace Evolution.UI.ViewControllers.Ranking
-{
-    public enum RankingType
-    {
-        World,
-        State,
-        City
-    }
-}
