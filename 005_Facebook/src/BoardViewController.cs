@@ -227,7 +227,7 @@ public class BoardViewController : MonoSingleton<BoardViewController>
         onFinished();
         if (Tutorial != TutorialType.None)
         {
-            ActionData.Broadcast("TUTORIAL", this, "TutorialNewBoardState");
+            ActionData.Broadcast("TUTORIAL", this, "TutorialNewBoardState", ActionState.Stopped);
         }
 
     }

@@ -126,7 +126,7 @@ public class PieceViewController : MonoBehaviour, IPointerClickHandler, ISelectH
             UpdateVisual();
             
             // The push sound plays on every assignment, including deselection.
-            _audioService.PlayEffect(SoundLibrary.Instance.GetSound(SoundType.Push));
+            _audioService.PlayEffect(SoundLibrary.Instance.GetSound(SoundType.Push), 1f, 1f);
         }
     }
 
@@ -139,7 +139,7 @@ public class PieceViewController : MonoBehaviour, IPointerClickHandler, ISelectH
     public void SetVisualSelected(bool value)
     {
         PieceAnimator.SetBool("Selected", value);
-        _audioService.PlayEffect(SoundLibrary.Instance.GetSound(SoundType.Push));
+        _audioService.PlayEffect(SoundLibrary.Instance.GetSound(SoundType.Push), 1f, 1f);
        
         UpdateVisual();
     }

@@ -29,7 +29,7 @@ public class SessionPopupManager : MonoBehaviour
         
         if (_sessionManager == null)
         {
-            EVODebug.IHDebug.Logger.Error("Unable to get SessionManager. Did you forget to initialize it?");
+            Evolution.EVODebug.IHDebug.Logger.Error("Unable to get SessionManager. Did you forget to initialize it?");
             // Without a session manager no handler is attached, and OnDestroy skips the
             // unsubscription.
             return;

@@ -1,5 +1,6 @@
 using ServiceLocator = Evolution.Common.ServiceLocator<Evolution.ServiceContainer>;
 using System.Collections;
+using Evolution;
 using Evolution.Common;
 using UnityEngine;
 using UnityEngine.UI;

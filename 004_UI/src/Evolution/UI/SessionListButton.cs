@@ -67,7 +67,7 @@ namespace Evolution.UI
                 StatusIcon = GetStatusIcon(_model.Status);
                 // Without a payload the score text stays empty instead of failing.
                 if (_model.PayLoad != null)
-                    Result = string.Format("{0} - {1}", _model.PayLoad.GetFinalScore(), _model.PayLoad.GetFinalScore(true));
+                    Result = string.Format("{0} - {1}", _model.PayLoad.GetFinalScore(false), _model.PayLoad.GetFinalScore(true));
                 else
                     Result = "";
             }
