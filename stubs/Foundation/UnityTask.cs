@@ -72,8 +72,11 @@ namespace Foundation.Tasks
                 ExceptionDispatchInfo.Capture(work.Exception.InnerException).Throw();
         }
 
+        // Continuations run whether the work succeeded or failed; a failure is then rethrown so the
+        // engine reports it as it does for any coroutine.
         private IEnumerator Execute()
         {
+            Exception error = null;
             while (true)
             {
                 object current;
@@ -85,7 +88,7 @@ namespace Foundation.Tasks
                 }
                 catch (Exception e)
                 {
-                    Debug.LogException(e);
+                    error = e;
                     break;
                 }
                 yield return current;
@@ -95,6 +98,8 @@ namespace Foundation.Tasks
             _continuations.Clear();
             foreach (var continuation in continuations)
                 continuation(this);
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
         }
     }
 }
