@@ -4,6 +4,7 @@ using Evolution.Interfaces;
 using KamisadoCore.Model;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using Color = KamisadoCore.Model.Color;
 
 
 /// <summary>
@@ -46,7 +47,7 @@ public class FieldViewController : MonoBehaviour, IPointerClickHandler {
     /// <summary>
     /// Derived from <see cref="Color"/>
     /// </summary>
-    public Color UnityColor;
+    public UnityEngine.Color UnityColor;
 
     /// <summary>
     /// Position of this field.

@@ -1,0 +1,9 @@
+namespace KamisadoCore.AI
+{
+    public enum AIState
+    {
+        Idle,
+        MakeMove,
+        Thinking
+    }
+}

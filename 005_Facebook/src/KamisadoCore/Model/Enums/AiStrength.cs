@@ -1,0 +1,9 @@
+namespace KamisadoCore.Model.Enums
+{
+    public enum AiStrength
+    {
+        Easy,
+        Medium,
+        Hard
+    }
+}

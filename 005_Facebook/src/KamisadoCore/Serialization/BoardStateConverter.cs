@@ -1,0 +1,30 @@
+using System.Linq;
+using KamisadoCore.Model;
+
+namespace KamisadoCore.Serialization
+{
+    /// <summary>
+    /// Converts between the live board and its serialisable snapshot. Both directions copy the towers.
+    /// </summary>
+    public static class BoardStateConverter
+    {
+        public static BoardStateInfo ToInfo(Board board)
+        {
+            return new BoardStateInfo
+            {
+                PieceToMove = Copy(board.PieceToMove),
+                Pieces = board.Pieces[0].Concat(board.Pieces[1]).Select(Copy).ToArray()
+            };
+        }
+
+        public static Board ToBoard(BoardStateInfo info)
+        {
+            return new Board(info.Pieces.Select(Copy), info.PieceToMove);
+        }
+
+        private static Piece Copy(Piece piece)
+        {
+            return piece == null ? null : new Piece(piece.BelongsToBlack, new Position(piece.Position.X, piece.Position.Y), piece.Color, piece.Sumoness);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using KamisadoCore.Model;
+
+namespace KamisadoCore.Services
+{
+    public interface IBoardStateInfoFactory
+    {
+        BoardStateInfo CreateInstance();
+    }
+}

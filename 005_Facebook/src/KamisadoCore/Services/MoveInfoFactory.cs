@@ -1,0 +1,6 @@
+namespace KamisadoCore.Services
+{
+    public class MoveInfoFactory : IMoveInfoFactory
+    {
+    }
+}
