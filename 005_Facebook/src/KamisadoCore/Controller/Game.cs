@@ -7,7 +7,6 @@ using KamisadoCore.Model.Interfaces;
 using KamisadoCore.Model.Moves;
 using KamisadoCore.Model.Rules;
 using KamisadoCore.Serialization;
-using KamisadoCore.Services;
 using KamisadoCore.View;
 
 namespace KamisadoCore.Controller
@@ -37,7 +36,7 @@ namespace KamisadoCore.Controller
                 info.GameConfig.BlackPlayer.Score = 0;
                 info.GameConfig.WhitePlayer.Score = 0;
             }
-            Board = BoardStateConverter.ToBoard(info.CurrentBoardState ?? new BoardStateInfoFactory().CreateInstance());
+            Board = BoardStateConverter.ToBoard(info.CurrentBoardState);
             Black = CreatePlayer(info.GameConfig.BlackPlayer, true, tutorial);
             White = CreatePlayer(info.GameConfig.WhitePlayer, false, tutorial);
         }

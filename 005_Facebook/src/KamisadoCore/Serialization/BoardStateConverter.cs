@@ -8,7 +8,7 @@ namespace KamisadoCore.Serialization
     /// </summary>
     public static class BoardStateConverter
     {
-        public static BoardStateInfo ToInfo(Board board)
+        internal static BoardStateInfo ToInfo(Board board)
         {
             return new BoardStateInfo
             {
@@ -17,7 +17,7 @@ namespace KamisadoCore.Serialization
             };
         }
 
-        public static Board ToBoard(BoardStateInfo info)
+        internal static Board ToBoard(BoardStateInfo info)
         {
             return new Board(info.Pieces.Select(Copy), info.PieceToMove);
         }

@@ -23,7 +23,7 @@ namespace KamisadoCore.Model.Rules
         /// The legal moves of a tower: none unless it belongs to the side to move and is the forced
         /// tower (if there is one). A forced tower that cannot move gets its zero move.
         /// </summary>
-        public static List<IMove> GetMoves(Board board, Piece piece)
+        internal static List<IMove> GetMoves(Board board, Piece piece)
         {
             var moves = new List<IMove>();
             var own = board == null || piece == null ? null : board.At(piece.Position);
@@ -48,7 +48,7 @@ namespace KamisadoCore.Model.Rules
         /// <summary>
         /// All legal moves of the side to move.
         /// </summary>
-        public static List<IMove> GetAllMoves(Board board)
+        internal static List<IMove> GetAllMoves(Board board)
         {
             if (board.PieceToMove != null)
             {
@@ -61,7 +61,7 @@ namespace KamisadoCore.Model.Rules
         /// Applies a legal move. The towers are found by position, so a move found on a copy of the
         /// board applies as well. Returns the points the move wins (0 unless it ends the round).
         /// </summary>
-        public static int Apply(Board board, IMove move)
+        internal static int Apply(Board board, IMove move)
         {
             if (move.Type == MoveType.ReorderMove)
             {
