@@ -128,6 +128,8 @@ public class PlayMusicClip : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
     /// </summary>
     public void Play()
     {
+        // Preloader calls Play before this component's Awake has run.
+        if (_audioService == null) _audioService = ServiceLocator<global::Evolution.ServiceContainer>.Instance.GetService<Evolution.Interfaces.IAudioService>();
         _audioSource = _audioService.PlayMusic(Clip, Volume, Loop, Pitch);
     }
 
