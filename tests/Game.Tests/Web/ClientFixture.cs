@@ -1,0 +1,110 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using Evolution;
+using Evolution.Chat;
+using Evolution.Implementations;
+using Evolution.Interfaces;
+using Evolution.Ranking;
+using Evolution.Social;
+using Evolution.Webservice;
+using Evolution.Webservice.Consumers;
+using Evolution.Webservice.Enums;
+using Evolution.Webservice.Interfaces;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Web
+{
+    /// <summary>
+    /// One player's client objects, built the way Preloader.Awake builds them. The registered client
+    /// goes into WebserviceLocator / ServiceContainer; further players stay outside the locators.
+    /// </summary>
+    public class Client
+    {
+        public readonly IWebserviceManager Manager;
+        public readonly IKeyValueService KeyValues;
+        public readonly IPlayerPrefs Prefs;
+        public readonly ISocialService Social;
+        public readonly IUserAuthorization Auth;
+        public readonly IRankingService Ranking;
+        public readonly IUserService Users;
+        public readonly IFriendManager Friends;
+        public readonly IChatService Chat;
+        public readonly INotificationConnectorService Notifications;
+        readonly bool _registered;
+
+        public Client(string url, bool registered)
+        {
+            _registered = registered;
+            Manager = Container<IWebserviceManager>(new WebserviceManager(url, "1"));
+            KeyValues = Web<IKeyValueService>(new KeyValueService(Manager));
+            Prefs = Container<IPlayerPrefs>(new SFPlayerPrefs(KeyValues));
+            Social = Web<ISocialService>(new SocialService(Manager));
+            Auth = Web<IUserAuthorization>(new UserAuthorization(Manager));
+            Ranking = Web<IRankingService>(new RankingService(Manager));
+            Users = Web<IUserService>(new UserService(Manager));
+            Friends = Container<IFriendManager>(new FriendManager(Social));
+            Chat = Container<IChatService>(new ChatService(Manager));
+            Notifications = Web<INotificationConnectorService>(new NotificationConnectorService(Manager));
+        }
+
+        S Web<S>(S service) { return _registered ? WebserviceLocator.Instance.AddService<S>(service) : service; }
+
+        S Container<S>(S service) { return _registered ? ServiceContainer.Instance.AddService<S>(service) : service; }
+    }
+
+    /// <summary>Engine test with a game server stand-in on a free loopback port and helpers to wait for callbacks.</summary>
+    public abstract class WebTest : EngineTest
+    {
+        protected readonly Server Server = Server.Start(0);
+        protected readonly Client Player;
+
+        protected WebTest()
+        {
+            Player = new Client(Server.Url, true);
+        }
+
+        protected Client NewClient()
+        {
+            return new Client(Server.Url, false);
+        }
+
+        /// <summary>Starts a call and runs frames until its callback has fired; returns the value passed to it.</summary>
+        protected static T Wait<T>(Action<Action<T>> call)
+        {
+            var done = false;
+            var result = default(T);
+            call(value => { result = value; done = true; });
+            var clock = Stopwatch.StartNew();
+            var start = Time.time;
+            // Game time runs at most 2 s ahead of real time, so a slow (cold) reply stays within the client's 4 s timeout.
+            RunUntil(() =>
+            {
+                while (!done && Time.time - start - clock.Elapsed.TotalSeconds > 2) Thread.Sleep(5);
+                return done;
+            });
+            Assert.Empty(EngineHost.Exceptions);
+            return result;
+        }
+
+        protected static void Wait(Action<Action> call)
+        {
+            Wait<bool>(back => call(() => back(true)));
+        }
+
+        protected static Client Registered(Client client, string name, string zipcode = "10115")
+        {
+            var result = Wait<RegistrationResponse>(back => client.Auth.RegisterUser(name, "secret", name + "@example.com", Application.systemLanguage.ToString(), zipcode, back));
+            Assert.Equal(RegistrationResponse.Success, result);
+            return client;
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            Server.Dispose();
+        }
+    }
+}
