@@ -1,5 +1,3 @@
-using Evolution.Web;
-
 namespace Evolution.Ranking
 {
     public enum RankingType
@@ -7,10 +5,5 @@ namespace Evolution.Ranking
         World,
         State,
         City
-    }
-
-    public static class WSCode
-    {
-        public const StatusCode FLAG_ERROR_NONE = StatusCode.OK;
     }
 }
