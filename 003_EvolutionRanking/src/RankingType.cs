@@ -1,0 +1,9 @@
+namespace Evolution.Ranking
+{
+    public enum RankingType
+    {
+        World,
+        State,
+        City
+    }
+}
