@@ -112,11 +112,10 @@ public class Preloader : MonoSingleton<Preloader>
                 localKeyValueStore.SetValue("SETTINGS", "SoundEffects", bool.TrueString, true);
             }
 
-            // Uses the value read before seeding, so on first launch music is null and the volume
-            // becomes 0 even though "True" was just stored. Any other stored text than "True" also
-            // means 0.
-            ServiceLocator<global::Evolution.ServiceContainer>.Instance.GetService<IAudioService>().MusicVolume = music == bool.TrueString ? 1 : 0;
-            ServiceLocator<global::Evolution.ServiceContainer>.Instance.GetService<IAudioService>().EffectsVolume = sound == bool.TrueString ? 1 : 0;
+            // Reads the stored values again, so a first launch gets the defaults just seeded. Any
+            // other stored text than "True" means 0.
+            ServiceLocator<global::Evolution.ServiceContainer>.Instance.GetService<IAudioService>().MusicVolume = localKeyValueStore.GetValue("SETTINGS", "Music") == bool.TrueString ? 1 : 0;
+            ServiceLocator<global::Evolution.ServiceContainer>.Instance.GetService<IAudioService>().EffectsVolume = localKeyValueStore.GetValue("SETTINGS", "SoundEffects") == bool.TrueString ? 1 : 0;
         }
         catch (Exception exception)
         {

@@ -197,7 +197,7 @@ namespace Evolution.UI.ViewControllers
             var userID = resultDict["id"];
 
             //generate md5 hash for id for password
-            string passwordID = userID + "YOUR_PASSWORD_SALT";
+            string passwordID = userID + "YOUR_HASH_SALT";
 
             var textArr = System.Text.Encoding.ASCII.GetBytes(passwordID);
             textArr = new System.Security.Cryptography.MD5CryptoServiceProvider().ComputeHash(textArr);

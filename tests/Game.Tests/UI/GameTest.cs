@@ -1,0 +1,125 @@
+using System;
+using System.Linq;
+using Evolution;
+using Evolution.UI.Popup;
+using Evolution.Webservice;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Game.Tests.UI
+{
+    /// <summary>
+    /// Base of the UI tests: the game server stand-in on a loopback port and the game's first scene as Unity
+    /// would build it (popup layer with its prefabs, Preloader with its PlayMusicClip, screen containers).
+    /// </summary>
+    public abstract class GameTest : EngineTest
+    {
+        protected readonly GameServer.Server Server = GameServer.Server.Start(0);
+
+        protected static IScreenManager Screens { get { return ServiceContainer.Instance.GetService<IScreenManager>(); } }
+        protected static IPopup CurrentPopup { get { return PopupManager.Instance.Current; } }
+        protected static ModularPopup Popup { get { return CurrentPopup as ModularPopup; } }
+
+        protected static T Service<T>(string name = null) { return ServiceContainer.Instance.GetService<T>(name); }
+        protected static T WebService<T>() { return WebserviceLocator.Instance.GetService<T>(); }
+
+        /// <summary>Builds the scene and activates the Preloader; with untilMainMenu runs the frames until the main menu shows.</summary>
+        protected Preloader StartGame(float splashTime = 0f, bool untilMainMenu = true, params UIScreen[] screens)
+        {
+            foreach (var screen in screens.Union(new[] { UIScreen.SplashScreen, UIScreen.MainMenu }))
+                AddScreen(screen);
+
+            var popups = new GameObject("Popups");
+            var factory = popups.AddComponent<PopupFactory>();
+            factory.prefab = Prefab<ModularPopup>("ModularPopup");
+            factory.TutorialPrefab = Prefab<ModularPopup>("TutorialPopup");
+            var loading = Prefab<LoadingPopupView>("LoadingPopup");
+            var icon = loading.AddComponent<InstantiatePrefab>();
+            icon.Prefab = Prefab<ActivityIndicatorViewController>("LoadingIcon");
+            icon.Prefab.GetComponent<ActivityIndicatorViewController>().Image = icon.Prefab.transform;
+            loading.GetComponent<LoadingPopupView>().LoadingIconPrefab = icon;
+            factory.LoadingPopupPrefab = loading;
+
+            var preloaderObject = new GameObject("Preloader");
+            preloaderObject.SetActive(false);
+            var preloader = preloaderObject.AddComponent<Preloader>();
+            preloader.WebserviceUrl = Server.Url;
+            preloader.SplashScreenViewTime = splashTime;
+            preloaderObject.AddComponent<PlayMusicClip>().Trigger = TriggerSoundOn.Custom;
+            preloaderObject.SetActive(true);
+
+            if (untilMainMenu)
+                RunUntil(() => Shown(UIScreen.MainMenu), (int) (splashTime * 30) + 60);
+            return preloader;
+        }
+
+        /// <summary>A screen container whose view (with a UITransitionController) shows for the screen.</summary>
+        protected static UIScreenContainer AddScreen(UIScreen screen)
+        {
+            var container = new GameObject(screen + "Container").AddComponent<UIScreenContainer>();
+            container.screen = screen;
+            container.prefab = Prefab<UITransitionController>(screen + "View");
+            return container;
+        }
+
+        protected static bool Shown(UIScreen screen)
+        {
+            return UnityEngine.Object.FindObjectsOfType<UIScreenContainer>().Any(c => c.screen == screen && c.transform.childCount > 0
+                && c.transform.GetChild(0).gameObject.activeSelf && c.transform.GetChild(0).GetComponent<CanvasGroup>().alpha > 0.99f);
+        }
+
+        /// <summary>An inactive object with the component, as a prefab is.</summary>
+        protected static GameObject Prefab<T>(string name) where T : Component
+        {
+            var prefab = new GameObject(name);
+            prefab.SetActive(false);
+            prefab.AddComponent<T>();
+            return prefab;
+        }
+
+        /// <summary>A scene object with the component; setup fills its serialized fields before Awake runs.</summary>
+        protected static T SceneObject<T>(Action<T> setup = null) where T : Component
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.SetActive(false);
+            var component = go.AddComponent<T>();
+            if (setup != null) setup(component);
+            go.SetActive(true);
+            return component;
+        }
+
+        protected static InputField Input(string text)
+        {
+            var field = new GameObject("InputField").AddComponent<InputField>();
+            field.text = text;
+            return field;
+        }
+
+        protected static Dropdown Dropdown(params string[] options)
+        {
+            var dropdown = new GameObject("Dropdown").AddComponent<Dropdown>();
+            dropdown.options = options.Select(o => new Dropdown.OptionData(o)).ToList();
+            dropdown.captionText.text = options[0];
+            return dropdown;
+        }
+
+        protected GameServer.UserRecord AddUser(string name, string email, string password)
+        {
+            var user = new GameServer.UserRecord { Id = Server.Store.Users.Count + 1, Name = name, Email = email, Password = password };
+            Server.Store.Users.Add(user);
+            return user;
+        }
+
+        /// <summary>Waits for the server's answer (real time) while the frames run.</summary>
+        protected static void RunUntilAnswered(Func<bool> condition)
+        {
+            RunUntil(condition, 3000);
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            Server.Dispose();
+        }
+    }
+}
