@@ -68,6 +68,22 @@ namespace Game.Tests.UI
                 && c.transform.GetChild(0).gameObject.activeSelf && c.transform.GetChild(0).GetComponent<CanvasGroup>().alpha > 0.99f);
         }
 
+        /// <summary>Runs until the screen is shown and the previous one hidden.</summary>
+        protected static void Changed(UIScreen screen, UIScreen previous, int maxFrames = 600)
+        {
+            RunUntil(() => Shown(screen) && Hidden(previous), maxFrames);
+            // ScreenManager takes the new visible screens one frame after the hide has ended.
+            EngineHost.RunFrames(2);
+            Xunit.Assert.Equal(screen, Screens.Current.Value);
+        }
+
+        /// <summary>True when no view of the screen is active (its close transition has ended).</summary>
+        protected static bool Hidden(UIScreen screen)
+        {
+            return !UnityEngine.Object.FindObjectsOfType<UIScreenContainer>().Any(c => c.screen == screen && c.transform.childCount > 0
+                && c.transform.GetChild(0).gameObject.activeSelf);
+        }
+
         /// <summary>An inactive object with the component, as a prefab is.</summary>
         protected static GameObject Prefab<T>(string name) where T : Component
         {
