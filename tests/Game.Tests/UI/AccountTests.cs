@@ -50,7 +50,7 @@ namespace Game.Tests.UI
 
             RegistrationScreen("bob", "bob@example.com", "pw", "pw").OnSubmit();
 
-            Changed(UIScreen.Multiplayer, UIScreen.Registration, 3000);
+            Changed(UIScreen.Multiplayer, UIScreen.Registration);
             Assert.Equal("bob", WebService<IUserAuthorization>().User.Name);
             var user = Server.Store.ByName("bob");
             Assert.Equal("bob@example.com", user.Email);

@@ -15,6 +15,7 @@ namespace Game.Tests.UI
     public abstract class GameTest : EngineTest
     {
         protected readonly GameServer.Server Server = GameServer.Server.Start(0);
+        protected bool AnimatedScreens;
 
         protected static IScreenManager Screens { get { return ServiceContainer.Instance.GetService<IScreenManager>(); } }
         protected static IPopup CurrentPopup { get { return PopupManager.Instance.Current; } }
@@ -53,25 +54,26 @@ namespace Game.Tests.UI
             return preloader;
         }
 
-        /// <summary>A screen container whose view (with a UITransitionController) shows for the screen.</summary>
-        protected static UIScreenContainer AddScreen(UIScreen screen)
+        /// <summary>A screen container whose view shows for the screen; with AnimatedScreens the view has a UITransitionController.</summary>
+        protected UIScreenContainer AddScreen(UIScreen screen)
         {
             var container = new GameObject(screen + "Container").AddComponent<UIScreenContainer>();
             container.screen = screen;
-            container.prefab = Prefab<UITransitionController>(screen + "View");
+            container.prefab = AnimatedScreens ? Prefab<UITransitionController>(screen + "View") : Prefab<CanvasGroup>(screen + "View");
             return container;
         }
 
         protected static bool Shown(UIScreen screen)
         {
             return UnityEngine.Object.FindObjectsOfType<UIScreenContainer>().Any(c => c.screen == screen && c.transform.childCount > 0
-                && c.transform.GetChild(0).gameObject.activeSelf && c.transform.GetChild(0).GetComponent<CanvasGroup>().alpha > 0.99f);
+                && c.transform.GetChild(0).gameObject.activeSelf);
         }
 
-        /// <summary>Runs until the screen is shown and the previous one hidden.</summary>
-        protected static void Changed(UIScreen screen, UIScreen previous, int maxFrames = 600)
+        /// <summary>Runs until the screen is current (after a server answer, if any), shown and the previous one hidden.</summary>
+        protected static void Changed(UIScreen screen, UIScreen previous)
         {
-            RunUntil(() => Shown(screen) && Hidden(previous), maxFrames);
+            RunUntilAnswered(() => Screens.Current.Value == screen);
+            RunUntil(() => Shown(screen) && Hidden(previous));
             // ScreenManager takes the new visible screens one frame after the hide has ended.
             EngineHost.RunFrames(2);
             Xunit.Assert.Equal(screen, Screens.Current.Value);
@@ -80,8 +82,7 @@ namespace Game.Tests.UI
         /// <summary>True when no view of the screen is active (its close transition has ended).</summary>
         protected static bool Hidden(UIScreen screen)
         {
-            return !UnityEngine.Object.FindObjectsOfType<UIScreenContainer>().Any(c => c.screen == screen && c.transform.childCount > 0
-                && c.transform.GetChild(0).gameObject.activeSelf);
+            return !Shown(screen);
         }
 
         /// <summary>An inactive object with the component, as a prefab is.</summary>
@@ -126,10 +127,19 @@ namespace Game.Tests.UI
             return user;
         }
 
-        /// <summary>Waits for the server's answer (real time) while the frames run.</summary>
-        protected static void RunUntilAnswered(Func<bool> condition)
+        /// <summary>Runs frames in real time (the web requests time out in game time) until the condition holds.</summary>
+        protected static void RunUntilAnswered(Func<bool> condition, double seconds = 10)
         {
-            RunUntil(condition, 3000);
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            var last = 0.0;
+            while (!condition() && clock.Elapsed.TotalSeconds < seconds)
+            {
+                System.Threading.Thread.Sleep(2);
+                var now = clock.Elapsed.TotalSeconds;
+                EngineHost.RunFrame((float) (now - last));
+                last = now;
+            }
+            Xunit.Assert.True(condition(), "no answer within " + seconds + " s");
         }
 
         public override void Dispose()

@@ -35,7 +35,7 @@ namespace Game.Tests.UI
 
             Submit(login, "alice@example.com", "secret");
 
-            Changed(UIScreen.Multiplayer, UIScreen.Login, 3000);
+            Changed(UIScreen.Multiplayer, UIScreen.Login);
             Assert.Equal("alice", WebService<IUserAuthorization>().User.Name);
             Assert.Equal("alice@example.com", PlayerPrefs.GetString("Email"));
             Assert.Equal("secret", PlayerPrefs.GetString("Password"));

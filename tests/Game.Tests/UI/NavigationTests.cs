@@ -7,6 +7,11 @@ namespace Game.Tests.UI
 {
     public class NavigationTests : GameTest
     {
+        public NavigationTests()
+        {
+            AnimatedScreens = true;
+        }
+
         [Fact]
         public void CommandsChangeTheScreenForEachOrderAndGoBackReturns()
         {
