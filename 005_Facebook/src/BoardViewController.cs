@@ -620,6 +620,12 @@ public class BoardViewController : MonoSingleton<BoardViewController>
             if (Game.GameState != GameState.Over)
             {
                 new SaveGameCommand().Invoke(Game.Id);
+                // Once the online opponent is to move, the state goes to the session and the server.
+                if (Game.Type == GameType.Online && !Game.Board.BlackWon.HasValue && (Game.IsBlackPlayer(Game.ActivePlayer) ? GameConfig.BlackPlayer : GameConfig.WhitePlayer).Type == PlayerType.OnlineOpponent)
+                {
+                    ServiceLocator<ServiceContainer>.Instance.GetService<Evolution.UI.ViewControllers.ICommand>("SaveGameToCurrentSessionCommand").Invoke(null);
+                    Evolution.Webservice.WebserviceLocator.Instance.GetService<Evolution.Multiplayer.ISessionService<GameStateInfo>>().UpdateSession(ServiceLocator<ServiceContainer>.Instance.GetService<Evolution.Multiplayer.IGameSessionManager<GameStateInfo>>().GameSession, null);
+                }
             }
             else
             {

@@ -5,6 +5,7 @@ using Evolution.UI.Popup;
 using Evolution.Webservice;
 using KamisadoCore.Model;
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -17,6 +18,7 @@ public class CreateLiveMatchViewController : MonoBehaviour
     public Text ButtonLabel;
     public ActivityIndicatorViewController ActivityIndicator;
     public float WaitTime = 2f;
+    private int _opponentId = -1;
 
     public void Start()
     {
@@ -37,6 +39,7 @@ public class CreateLiveMatchViewController : MonoBehaviour
             // searching.
             ActivityIndicator.RotationSpeed = 0;
             ButtonLabel.text = ServiceLocator<ServiceContainer>.Instance.GetService<ILocalization>().GetText("GoToSession");
+            _opponentId = obj.OpponentId;
         }
         else
         {
@@ -48,6 +51,22 @@ public class CreateLiveMatchViewController : MonoBehaviour
     public void Cancel()
     {
         gameObject.GetInterface<IPopup>().Kill();
+        if (_opponentId != -1)
+            OpenSession(_opponentId);
+    }
+
+    /// <summary>
+    /// After a match was found the button goes to the session: the sessions are fetched, the new one with
+    /// the opponent becomes the active session and opens as a click on it in the session list does.
+    /// </summary>
+    private static void OpenSession(int opponentId)
+    {
+        var sessions = ServiceLocator<ServiceContainer>.Instance.GetService<IGameSessionManager<GameStateInfo>>();
+        sessions.DoRefresh(synchronized =>
+        {
+            sessions.GameSession = sessions.GameSessions.Values.First(s => s.MyOpponentId == opponentId && !s.IsOver);
+            ServiceLocator<ServiceContainer>.Instance.GetService<Evolution.UI.ViewControllers.ICommand>("SessionListButtonClickedCommand").Invoke();
+        });
     }
 
     /// <summary>

@@ -20,6 +20,9 @@ public class SessionListButtonClickedCommand : ICommand
 	public void Invoke(object args = null)
 	{
 		_activeSession = ServiceLocator.Instance.GetService<IGameSessionManager<GameStateInfo>>().GameSession;
+		// A running session opened before its first move has no payload yet; the registered factory makes it.
+		if (_activeSession.PayLoad == null && (_activeSession.Status == SessionStatus.Desynchronised || _activeSession.Status == SessionStatus.Synchronized))
+			_activeSession.PayLoad = ServiceLocator.Instance.GetService<IPayloadFactory<GameStateInfo>>().CreateInstance(_activeSession);
 
 		switch (_activeSession.Status)
 		{

@@ -58,8 +58,6 @@ namespace Evolution.UI
             get { return _model; }
             set
             {
-                // Skips the refresh when an equal session is assigned again.
-                if (_model != null && _model.Equals(value)) return;
                 _model = value;
                 OpponentName = _model.MyOpponentsName;
                 Status = GetStatusFriendlyName(_model.Status);

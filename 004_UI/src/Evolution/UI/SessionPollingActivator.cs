@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace Evolution.UI
 {
-    public class SessionPollingActivator<T> where T : IStateConverter
+    public class SessionPollingActivator<T> : MonoBehaviour where T : IStateConverter
     {
         private bool _connectionLost;
         private bool _isSynchronizing;

@@ -64,11 +64,11 @@ namespace Evolution.UI.Popup
             _current = _popupRequests.Dequeue();
 
             var popup = _current.Popup;
-            // A request whose popup is null is dropped along with one more queued entry, and
-            // _current still points at the dropped request.
-            if (popup == null)
+            // A request whose popup is gone (null, or killed while it waited in the queue) is dropped
+            // and the next one is shown.
+            if (popup as UnityEngine.Object == null)
             {
-                _popupRequests.Dequeue();
+                OnCurrentPopupClosed();
             }
             else
             {
