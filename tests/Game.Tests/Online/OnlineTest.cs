@@ -117,7 +117,7 @@ namespace Game.Tests.Online
             board.PieceMoveSpeedCurve = AnimationCurve.EaseInOut(0, 0, 1, 1);
             board.FieldWidth = 0.01f;
             Child<ColorLib>(p.Root).Colors = new List<ColorInfo>();
-            Child<SoundLibrary>(p.Root).Sounds = new List<SoundInfo> { new SoundInfo { Type = SoundType.Push } };
+            Child<SoundLibrary>(p.Root).Sounds = new List<SoundInfo> { new SoundInfo { Type = SoundType.Push, Clip = new AudioClip { name = "Push" } } };
 
             _players.Add(p);
             Use(p);
@@ -214,6 +214,20 @@ namespace Game.Tests.Online
             RunUntilAnswered(() => done);
             Sessions.SessionsRefreshed -= refreshed;
             EngineHost.RunFrames(2);
+        }
+
+        /// <summary>The challenger challenges the opponent (as from the friend list), the opponent accepts; returns the session id.</summary>
+        protected int Running(Player challenger, Player opponent)
+        {
+            Use(challenger);
+            Service<ICommand>("ChallengeUserCommand").Invoke(opponent.Id);
+            RunUntilAnswered(() => Sessions.GameSessions.Values.Any(s => s.MyOpponentId == opponent.Id && !s.IsOver));
+            var id = Sessions.GameSessions.Values.Last(s => s.MyOpponentId == opponent.Id).Id;
+            Use(opponent);
+            Refresh();
+            Popup.OnOk();
+            RunUntilAnswered(() => Sessions.GetGameSession(id).Status == SessionStatus.WaitingForOpponentsTurn);
+            return id;
         }
 
         protected List<KamisadoSessionListButton> Buttons(Transform list)

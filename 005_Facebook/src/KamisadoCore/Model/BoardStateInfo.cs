@@ -11,6 +11,11 @@ namespace KamisadoCore.Model
         public Piece PieceToMove { get; set; }
         public Piece[] Pieces { get; set; }
 
+        /// <summary>
+        /// The side to move while no tower is forced (after a round the loser starts the next one).
+        /// </summary>
+        public bool IsBlacksTurn { get; set; }
+
         public override string ToString()
         {
             return "PieceToMove: " + PieceToMove + ", Pieces: [" + (Pieces == null ? "" : string.Join("; ", Pieces.Select(p => p.ToString()))) + "]";

@@ -13,13 +13,19 @@ namespace KamisadoCore.Serialization
             return new BoardStateInfo
             {
                 PieceToMove = Copy(board.PieceToMove),
+                IsBlacksTurn = board.IsBlacksTurn,
                 Pieces = board.Pieces[0].Concat(board.Pieces[1]).Select(Copy).ToArray()
             };
         }
 
         internal static Board ToBoard(BoardStateInfo info)
         {
-            return new Board(info.Pieces.Select(Copy), info.PieceToMove);
+            var board = new Board(info.Pieces.Select(Copy), info.PieceToMove);
+            if (info.PieceToMove == null && !board.BlackWon.HasValue)
+            {
+                board.IsBlacksTurn = info.IsBlacksTurn;
+            }
+            return board;
         }
 
         private static Piece Copy(Piece piece)
