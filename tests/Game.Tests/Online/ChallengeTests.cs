@@ -20,7 +20,7 @@ namespace Game.Tests.Online
             Use(alice);
             Screens.ChangeScreen(UIScreen.FindOpponent);
             Press(Commands.ChallengeRandomUserCommand);
-            RunUntilAnswered(() => Sessions.GameSessions.Count == 1 && Screens.Current.Value == UIScreen.Multiplayer);
+            Answered(() => Sessions.GameSessions.Count == 1 && Screens.Current.Value == UIScreen.Multiplayer);
             var waiting = Buttons(alice.Lists.WaitingForAgreement).Single();
             Assert.Equal("bob", waiting.OpponentName);
             Assert.Equal("Waiting for reply", waiting.Status);
@@ -29,7 +29,7 @@ namespace Game.Tests.Online
             Assert.Equal("New challenge", Popup.Title);
             Assert.Equal("alice has challenged you. Do you accept?", Popup.Description);
             Popup.OnNo();
-            RunUntilAnswered(() => Sessions.GameSessions.Values.Single().Status == SessionStatus.Rejected);
+            Answered(() => Sessions.GameSessions.Values.Single().Status == SessionStatus.Rejected);
             Use(alice);
             Refresh();
             Assert.Equal("Declined", Buttons(alice.Lists.WaitingForAgreement).Single().Status);
@@ -46,15 +46,15 @@ namespace Game.Tests.Online
             });
             EngineHost.RunFrame();
             find.Find();
-            RunUntilAnswered(() => find.VerticalLayoutGroupTransform.childCount == 1);
+            Answered(() => find.VerticalLayoutGroupTransform.childCount == 1);
             var found = find.VerticalLayoutGroupTransform.GetChild(0).GetComponent<FriendListButtonController>();
             found.OnClick();
-            RunUntilAnswered(() => Sessions.GameSessions.Count == 2 && Screens.Current.Value == UIScreen.Multiplayer);
+            Answered(() => Sessions.GameSessions.Count == 2 && Screens.Current.Value == UIScreen.Multiplayer);
             var id = Sessions.GameSessions.Keys.Max();
             Use(bob);
             Refresh();
             Popup.OnOk();
-            RunUntilAnswered(() => Sessions.GetGameSession(id).Status == SessionStatus.WaitingForOpponentsTurn);
+            Answered(() => Sessions.GetGameSession(id).Status == SessionStatus.WaitingForOpponentsTurn);
             Assert.Equal("Opponent's turn (0-0)", Buttons(bob.Lists.RunningSessions).Single().Status);
             Use(alice);
             Refresh();
@@ -64,7 +64,7 @@ namespace Game.Tests.Online
             // A friend from the friend list while a game with them runs: the "already running" popup.
             var added = false;
             Service<IFriendManager>().AddFriend(found.Model, () => added = true);
-            RunUntilAnswered(() => added);
+            Answered(() => added);
             Screens.ChangeScreen(UIScreen.FindOpponent);
             var friends = Child<PlayVersusFriendViewController>(alice.Root, c =>
             {
@@ -73,15 +73,15 @@ namespace Game.Tests.Online
                 c.FriendElementPrefab = FriendPrefab;
                 c.ListTransform = Child<RectTransform>(alice.Root);
             });
-            RunUntilAnswered(() => friends.ListTransform.childCount == 1);
+            Answered(() => friends.ListTransform.childCount == 1);
             friends.ListTransform.GetChild(0).GetComponent<FriendListButtonController>().OnClick();
-            RunUntilAnswered(() => Popup != null && Popup.Title == "Game already running");
+            Answered(() => Popup != null && Popup.Title == "Game already running");
             Popup.OnOk();
             Assert.Equal(UIScreen.FindOpponent, Screens.Current.Value);
 
             // No random opponent without a running game left: the popup closes and nothing else happens.
             Press(Commands.ChallengeRandomUserCommand);
-            RunUntilAnswered(() => CurrentPopup == null);
+            Answered(() => CurrentPopup == null);
             EngineHost.RunFrames(5);
             Assert.Equal(2, Server.Store.Games.Count);
             Assert.Equal(UIScreen.FindOpponent, Screens.Current.Value);

@@ -40,7 +40,7 @@ namespace Game.Tests.Online
                 Child<EmptyFinishiedSessionsListButton>(p.Root).OnClick();
                 Assert.Equal("Clear list", Popup.Title);
                 Popup.OnOk();
-                RunUntilAnswered(() => p.Lists.FinishedSessions.childCount == 0);
+                Answered(() => p.Lists.FinishedSessions.childCount == 0);
                 Refresh();
                 Assert.Empty(Sessions.GameSessions);
             }

@@ -125,7 +125,7 @@ namespace Game.Tests.Online
             RunUntil(() => Screens.Current.Value == UIScreen.MainMenu);
             var login = LoginResponse.Failed;
             WebService<IUserAuthorization>().Login(p.Name + "@example.com", "secret", r => login = r);
-            RunUntilAnswered(() => login == LoginResponse.Success);
+            Answered(() => login == LoginResponse.Success);
             Screens.ChangeScreen(UIScreen.Multiplayer);
 
             Child<SessionPopupManager>(p.Root);
@@ -137,8 +137,28 @@ namespace Game.Tests.Online
                 l.FinishedSessions = Child<RectTransform>(p.Root).transform;
                 l.SessionButtonPrefab = _sessionButton;
             });
-            RunUntilAnswered(() => CurrentPopup == null);
+            Answered(() => CurrentPopup == null);
             return p;
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds: in real time while a web request is open (the client times them out
+        /// in game time), else 50 ms a frame, so the request queue's pauses and the animations pass quickly.
+        /// </summary>
+        protected static void Answered(Func<bool> condition, double seconds = 20)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            var last = 0.0;
+            while (!condition())
+            {
+                Assert.True(clock.Elapsed.TotalSeconds < seconds, "no answer within " + seconds + " s");
+                var open = UnityEngine.Object.FindObjectsOfType<global::Evolution.Web.EvoHttpConnection>().Any(c => c.openConnections > 0);
+                if (open)
+                    System.Threading.Thread.Sleep(1);
+                var now = clock.Elapsed.TotalSeconds;
+                EngineHost.RunFrame(open ? (float) (now - last) : 0.05f);
+                last = now;
+            }
         }
 
         /// <summary>A component on a new child of the parent; setup fills its serialized fields before Awake runs.</summary>
@@ -211,7 +231,7 @@ namespace Game.Tests.Online
             Action<Dictionary<int, GameSession<GameStateInfo>>> refreshed = _ => done = true;
             Sessions.SessionsRefreshed += refreshed;
             Press(Commands.UpdateSessions);
-            RunUntilAnswered(() => done);
+            Answered(() => done);
             Sessions.SessionsRefreshed -= refreshed;
             EngineHost.RunFrames(2);
         }
@@ -221,12 +241,12 @@ namespace Game.Tests.Online
         {
             Use(challenger);
             Service<ICommand>("ChallengeUserCommand").Invoke(opponent.Id);
-            RunUntilAnswered(() => Sessions.GameSessions.Values.Any(s => s.MyOpponentId == opponent.Id && !s.IsOver));
+            Answered(() => Sessions.GameSessions.Values.Any(s => s.MyOpponentId == opponent.Id && !s.IsOver));
             var id = Sessions.GameSessions.Values.Last(s => s.MyOpponentId == opponent.Id).Id;
             Use(opponent);
             Refresh();
             Popup.OnOk();
-            RunUntilAnswered(() => Sessions.GetGameSession(id).Status == SessionStatus.WaitingForOpponentsTurn);
+            Answered(() => Sessions.GetGameSession(id).Status == SessionStatus.WaitingForOpponentsTurn);
             return id;
         }
 
@@ -259,7 +279,7 @@ namespace Game.Tests.Online
             Open(p, sessionId);
             while (true)
             {
-                RunUntilAnswered(() => Board.AllowInput || ServerGame(sessionId).TurnUserId != p.Id);
+                Answered(() => Board.AllowInput || ServerGame(sessionId).TurnUserId != p.Id);
                 if (ServerGame(sessionId).TurnUserId != p.Id)
                     break;
                 var board = Board.Game.Board;
@@ -273,7 +293,7 @@ namespace Game.Tests.Online
             }
             if (ServerGame(sessionId).Status == GameServer.GameRecord.Running)
                 return true;
-            RunUntilAnswered(() => Popup != null && Popup.Title == "Game over");
+            Answered(() => Popup != null && Popup.Title == "Game over");
             Popup.OnOk();
             return false;
         }
