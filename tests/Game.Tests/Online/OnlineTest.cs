@@ -136,8 +136,15 @@ namespace Game.Tests.Online
                 l.WaitingForAgreement = Child<RectTransform>(p.Root).transform;
                 l.FinishedSessions = Child<RectTransform>(p.Root).transform;
                 l.SessionButtonPrefab = _sessionButton;
+                l.RefreshDrag = Child<UIRefreshDrag>(p.Root, d =>
+                {
+                    d.Center = Child<RectTransform>(p.Root);
+                    d.scrollRect = Child<ScrollRect>(p.Root);
+                    d.onThresholdExceeded = new UnityEngine.Events.UnityEvent();
+                });
             });
             Answered(() => CurrentPopup == null);
+            Assert.Empty(EngineHost.Exceptions);
             return p;
         }
 
