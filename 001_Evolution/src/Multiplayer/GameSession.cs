@@ -59,6 +59,8 @@ namespace Evolution.Multiplayer
                 Status = Webservice.Enums.SessionStatus.Timeout;
             else if (response.Status == GameSessionStatus.Running)
                 Status = IsMyTurn ? Webservice.Enums.SessionStatus.UsersTurn : Webservice.Enums.SessionStatus.WaitingForOpponentsTurn;
+            else if (response.Status == GameSessionStatus.Ended && (UserGaveUp || OpponentGaveUp))
+                Status = UserGaveUp ? Webservice.Enums.SessionStatus.UserGaveUp : Webservice.Enums.SessionStatus.OpponentGaveUp;
         }
 
         private event Action<string, object, object> _onPropertyChanged;
