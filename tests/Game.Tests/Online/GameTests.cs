@@ -24,6 +24,8 @@ namespace Game.Tests.Online
             var winner = game.WinnerId == alice.Id ? alice : bob;
             var loser = winner == alice ? bob : alice;
 
+            // The emptied list drops sessions whose last answer is not newer than the (whole second) time of emptying.
+            NextSecond();
             foreach (var p in new[] { winner, loser })
             {
                 Use(p);

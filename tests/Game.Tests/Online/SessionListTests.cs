@@ -19,8 +19,8 @@ namespace Game.Tests.Online
             GameRecord older, oldest;
             lock (Server.Store)
             {
-                older = Server.Store.NewGame(alice.Id, bob.Id, GameRecord.Running, now - 3 * 3600);
-                oldest = Server.Store.NewGame(bob.Id, alice.Id, GameRecord.Running, now - 2 * 86400);
+                older = Server.Store.NewGame(alice.Id, bob.Id, GameRecord.Running, now - 3 * 3600 - 600);
+                oldest = Server.Store.NewGame(bob.Id, alice.Id, GameRecord.Running, now - 2 * 86400 - 3600);
                 Server.Store.NewGame(alice.Id, bob.Id, GameRecord.Running, now - 60);
             }
 
