@@ -66,6 +66,13 @@ namespace Game.Tests.Online
             live.ActivityIndicator = _liveMatchPrefab.AddComponent<ActivityIndicatorViewController>();
             live.ActivityIndicator.Image = _liveMatchPrefab.transform;
             MessagePrefab = Asset<MessageViewController>("Message");
+            var message = MessagePrefab.GetComponent<MessageViewController>();
+            message.MessageBackground = MessagePrefab.AddComponent<Image>();
+            message.Text = Child<Text>(MessagePrefab);
+            message.User = Child<Text>(MessagePrefab);
+            message.Time = Child<Text>(MessagePrefab);
+            message.SenderIndicator = Child<Image>(MessagePrefab);
+            message.Empty = Child<RectTransform>(MessagePrefab).gameObject;
             FriendPrefab = Asset<FriendListButtonController>("Friend");
             FriendPrefab.GetComponent<FriendListButtonController>().NameLabel = FriendPrefab.AddComponent<Text>();
         }
@@ -159,13 +166,24 @@ namespace Game.Tests.Online
             while (!condition())
             {
                 Assert.True(clock.Elapsed.TotalSeconds < seconds, "no answer within " + seconds + " s");
-                var open = UnityEngine.Object.FindObjectsOfType<global::Evolution.Web.EvoHttpConnection>().Any(c => c.openConnections > 0);
+                var open = Connections.Any(c => c.openConnections > 0);
                 if (open)
                     System.Threading.Thread.Sleep(1);
                 var now = clock.Elapsed.TotalSeconds;
                 EngineHost.RunFrame(open ? (float) (now - last) : 0.05f);
                 last = now;
             }
+        }
+
+        private static global::Evolution.Web.EvoHttpConnection[] Connections
+        {
+            get { return UnityEngine.Object.FindObjectsOfType<global::Evolution.Web.EvoHttpConnection>(); }
+        }
+
+        /// <summary>Runs until no web request is queued or open.</summary>
+        protected static void Settle()
+        {
+            Answered(() => Connections.All(c => c.openConnections == 0 && c.PendingRequestCount == 0));
         }
 
         /// <summary>A component on a new child of the parent; setup fills its serialized fields before Awake runs.</summary>
