@@ -74,7 +74,10 @@ namespace Game.Tests.Online
             message.SenderIndicator = Child<Image>(MessagePrefab);
             message.Empty = Child<RectTransform>(MessagePrefab).gameObject;
             FriendPrefab = Asset<FriendListButtonController>("Friend");
-            FriendPrefab.GetComponent<FriendListButtonController>().NameLabel = FriendPrefab.AddComponent<Text>();
+            var friend = FriendPrefab.GetComponent<FriendListButtonController>();
+            friend.NameLabel = FriendPrefab.AddComponent<Text>();
+            friend.AddButtonGameObject = Child<RectTransform>(FriendPrefab).gameObject;
+            friend.RemoveButtonGameObject = Child<RectTransform>(FriendPrefab).gameObject;
         }
 
         /// <summary>A prefab that instantiates active (Awake runs at once), kept under an inactive holder.</summary>
