@@ -316,7 +316,7 @@ namespace Evolution.Ranking {
 
                       string strRespData = JsonConvert.SerializeObject(wsresp.data);
                       GetUserRankResponse respData = JsonConvert.DeserializeObject<GetUserRankResponse>(strRespData);
-
+                      if (callBack != null) callBack.Invoke(respData.MyRank);
                   }, true);
         }
 
