@@ -1,23 +1,25 @@
 using System.Linq;
 using Evolution.Ranking;
 using Evolution.Ranking.RestModel;
+using Game.Tests.Web;
 using Xunit;
 
 namespace Game.Tests.Ranking
 {
-    public class RankingServiceTests : RankingTest
+    public class RankingServiceTests : WebTest
     {
         /// <summary>The service calls no screen makes: regional stats, map stats and minigame scores; logged out, each reports null.</summary>
         [Fact]
         public void RegionalMapsAndMinigameScores()
         {
+            Matches.AddPlaces(Server.Store);
             var bob = Registered(NewClient(), "bob", "90402");
             var carol = Registered(NewClient(), "carol", "80331");
             Registered(NewClient(), "dave", "10115");
             Registered(Player, "alice", "80331");
-            Finish(Player, bob, 3, 0);
-            Finish(carol, Player, 3, 1);
-            Finish(bob, carol, 2, 2);
+            Matches.Finish(Player.Manager, bob.Manager, 3, 0);
+            Matches.Finish(carol.Manager, Player.Manager, 3, 1);
+            Matches.Finish(bob.Manager, carol.Manager, 2, 2);
             var ranking = Player.Ranking;
 
             var regional = Wait<GetRegionalStatsResponse>(back => ranking.GetRegionalStats("Bavaria", 10, back));
