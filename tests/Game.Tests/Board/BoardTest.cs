@@ -1,0 +1,200 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Threading;
+using Evolution;
+using Evolution.UI.ViewControllers;
+using Game.Tests.UI;
+using KamisadoCore.Model;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Game.Tests.Board
+{
+    /// <summary>
+    /// The started game (GameTest) plus the board part of the scene: the board object with its field and piece
+    /// prefabs, sound and colour libraries, event system, the tutorial canvas with its popup layer and arrow, and the
+    /// offline set-up and in-game screens (BoardBuilder with two PlayerConfigViewControllers; the in-game buttons and
+    /// the game-over sound listener). The main thread's SynchronizationContext is pumped every frame, as Unity does.
+    /// </summary>
+    public abstract class BoardTest : GameTest
+    {
+        protected BoardViewController Board;
+
+        protected KamisadoCore.View.IGame Game { get { return Board.Game; } }
+
+        protected void StartBoard()
+        {
+            var context = new FrameContext();
+            SynchronizationContext.SetSynchronizationContext(context);
+            StartGame();
+            SceneObject<FramePump>(p => p.Context = context);
+            SceneObject<SoundLibrary>(s => s.Sounds = Enum.GetValues(typeof(SoundType)).Cast<SoundType>()
+                .Select(t => new SoundInfo { Type = t, Clip = new AudioClip { name = t.ToString() } }).ToList());
+            SceneObject<ColorLib>(c => c.Colors = Enum.GetValues(typeof(KamisadoCore.Model.Color)).Cast<KamisadoCore.Model.Color>()
+                .Select(color => new ColorInfo { Color = color, Sprite = Sprite(color.ToString()) }).ToList());
+            SceneObject<EventSystem>();
+            new GameObject("Canvas").AddComponent<Canvas>();
+            var tutorialCanvas = new GameObject("TutorialCanvas").AddComponent<Canvas>();
+            ((RectTransform) tutorialCanvas.transform).sizeDelta = new Vector2(1080, 1920);
+            var layer = new GameObject("TutorialPopupLayer") { tag = "TutorialPopupLayer" };
+            layer.transform.SetParent(tutorialCanvas.transform, false);
+            SceneObject<ArrowManager>(a =>
+            {
+                a.ArrowPrefab = Asset("Arrow");
+                a.Parent = layer;
+            });
+
+            var field = Asset("Field");
+            field.AddComponent<SpriteRenderer>();
+            field.AddComponent<FieldViewController>().ColorBlindIconRenderer = Child(field, "ColorBlindIcon");
+            var piece = Asset("Piece");
+            var pieceView = piece.AddComponent<PieceViewController>();
+            pieceView.PieceRenderer = piece.AddComponent<SpriteRenderer>();
+            pieceView.PieceAnimator = piece.AddComponent<Animator>();
+            pieceView.UpgradeRenderer = Child(piece, "Upgrade");
+            pieceView.ColorBlindIconRederer = Child(piece, "ColorBlindIcon");
+            pieceView.WhiteSprites = Sprites("White");
+            pieceView.BlackSprites = Sprites("Black");
+            var background = new GameObject("Background").AddComponent<SpriteRenderer>();
+            background.sprite = Sprite("Board", 512);
+            Board = SceneObject<BoardViewController>(b =>
+            {
+                b.tag = "GameController";
+                b.FieldPrefab = field;
+                b.PiecePrefab = piece;
+                b.BoardAnchor = new GameObject("BoardAnchor").transform;
+                b.BackgroundSprite = background;
+                b.PieceMoveSpeedCurve = AnimationCurve.EaseInOut(0, 0, 1, 1);
+            });
+
+            var offline = Prefab<CanvasGroup>("StartOfflineGameView");
+            var builder = offline.AddComponent<BoardBuilder>();
+            builder.BlackConfig = new GameObject("Black").AddComponent<PlayerConfigViewController>();
+            builder.BlackConfig.transform.SetParent(offline.transform, false);
+            builder.WhiteConfig = new GameObject("White").AddComponent<PlayerConfigViewController>();
+            builder.WhiteConfig.transform.SetParent(offline.transform, false);
+            AddScreen(UIScreen.StartOfflineGame).prefab = offline;
+
+            var inGame = Prefab<CanvasGroup>("InGameView");
+            inGame.AddComponent<StopGameCommand>();
+            inGame.AddComponent<RestartGameBehaviour>();
+            var sound = inGame.AddComponent<PlayGameOverSoundListener>();
+            sound.PlaySoundWin = Sound(inGame, SoundType.Woncue);
+            sound.PlaySoundLost = Sound(inGame, SoundType.Lostcue);
+            AddScreen(UIScreen.InGame).prefab = inGame;
+            EngineHost.RunFrame();
+        }
+
+        /// <summary>The main menu's Resume button without a save opens the set-up screen.</summary>
+        protected BoardBuilder OpenOfflineSetUp()
+        {
+            SceneObject<CommandInvoker>(c => c.Command = Commands.ResumeGameCommand).InvokeCommand();
+            Changed(UIScreen.StartOfflineGame, UIScreen.MainMenu);
+            return UnityEngine.Object.FindObjectOfType<BoardBuilder>();
+        }
+
+        protected PieceViewController PieceAt(int x, int y)
+        {
+            return Board.Pieces.Single(p => p.Piece.Position.X == x && p.Piece.Position.Y == y);
+        }
+
+        protected static void Click(Component target)
+        {
+            foreach (var handler in target.GetComponents<IPointerClickHandler>())
+                handler.OnPointerClick(new PointerEventData(EventSystem.current));
+        }
+
+        /// <summary>The player clicks the field and the frames run until the move's animation and its turn change are over.</summary>
+        protected void Move(int x, int y, int toX, int toY)
+        {
+            var piece = Game.Board.BoardPositions[x][y];
+            if (Game.Board.PieceToMove == null) Click(PieceAt(x, y));
+            Click(Board.Fields[toX, toY]);
+            RunUntil(() => piece.Position.X == toX && piece.Position.Y == toY);
+        }
+
+        protected static bool Selected(PieceViewController piece)
+        {
+            return piece.PieceAnimator.GetBool("Selected");
+        }
+
+        protected bool Lit(int x, int y)
+        {
+            return Board.Fields[x, y].Active && Board.Fields[x, y].Animator.GetBool("Active");
+        }
+
+        /// <summary>True when every piece view stands where its piece is on the board.</summary>
+        protected bool ViewsMatchBoard()
+        {
+            return Board.Pieces.Count == 16 && Board.Pieces.All(p =>
+            {
+                var d = p.transform.localPosition - Board.Fields[p.Piece.Position.X, p.Piece.Position.Y].transform.localPosition;
+                return Mathf.Abs(d.x) < 0.01f && Mathf.Abs(d.y) < 0.01f;
+            });
+        }
+
+        private static SpriteRenderer Child(GameObject parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child.AddComponent<SpriteRenderer>();
+        }
+
+        private static UiPlaySound Sound(GameObject parent, SoundType type)
+        {
+            var child = new GameObject(type.ToString());
+            child.transform.SetParent(parent.transform, false);
+            var sound = child.AddComponent<UiPlaySound>();
+            sound.Sound = type;
+            sound.StartTrigger = TriggerSoundOn.Custom;
+            return sound;
+        }
+
+        /// <summary>A prefab asset: active itself, kept under an inactive holder so that only its copies run.</summary>
+        private static GameObject Asset(string name)
+        {
+            var holder = new GameObject(name + "Asset");
+            holder.SetActive(false);
+            var asset = new GameObject(name);
+            asset.transform.SetParent(holder.transform, false);
+            return asset;
+        }
+
+        private static Sprite Sprite(string name, int size = 64)
+        {
+            var sprite = UnityEngine.Sprite.Create(new Texture2D(size, size), new Rect(0, 0, size, size), new Vector2(0.5f, 0.5f));
+            sprite.name = name;
+            return sprite;
+        }
+
+        private static PieceViewController.PieceSpriteCollection Sprites(string side)
+        {
+            return new PieceViewController.PieceSpriteCollection
+            {
+                PieceSprite = Sprite(side), SumoSprite = Sprite(side + "Sumo"), DSumoSprite = Sprite(side + "DSumo"),
+                TSumoSprite = Sprite(side + "TSumo"), QSumoSprite = Sprite(side + "QSumo")
+            };
+        }
+
+        private sealed class FrameContext : SynchronizationContext
+        {
+            private readonly ConcurrentQueue<Tuple<SendOrPostCallback, object>> _posted = new ConcurrentQueue<Tuple<SendOrPostCallback, object>>();
+
+            public override void Post(SendOrPostCallback d, object state) { _posted.Enqueue(Tuple.Create(d, state)); }
+
+            public void Pump()
+            {
+                Tuple<SendOrPostCallback, object> item;
+                while (_posted.TryDequeue(out item)) item.Item1(item.Item2);
+            }
+        }
+
+        private class FramePump : MonoBehaviour
+        {
+            public FrameContext Context;
+
+            private void Update() { Context.Pump(); }
+        }
+    }
+}
