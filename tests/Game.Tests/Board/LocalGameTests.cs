@@ -1,5 +1,6 @@
 using System.Linq;
 using Evolution.UI;
+using KamisadoCore.Model.Enums;
 using UnityEngine;
 using Xunit;
 
@@ -35,6 +36,36 @@ namespace Game.Tests.Board
             Assert.False(Game.Board.IsBlacksTurn);
             Assert.True(Selected(PieceAt(4, 7)));
             Assert.True(Lit(3, 6));
+            Assert.True(ViewsMatchBoard());
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Theory]
+        [InlineData(AiStrength.Easy)]
+        [InlineData(AiStrength.Medium)]
+        [InlineData(AiStrength.Hard)]
+        public void AgainstTheAiAtEachStrength_TheAiMovesByItselfAfterThePlayersMove(AiStrength strength)
+        {
+            StartBoard();
+            var builder = OpenOfflineSetUp();
+            builder.Score = 1;
+            Assert.Equal(new[] { "Easy", "Medium", "Hard" }, builder.BlackConfig.AiStrengths.Select(o => o.OptionLabel));
+            Assert.All(builder.BlackConfig.AiStrengths, o => Assert.NotNull(o.OptionImage));
+            builder.BlackConfig.IsAi = true;
+            builder.BlackConfig.CurrentAiStrength = builder.BlackConfig.AiStrengths[(int) strength];
+            builder.StartGame();
+            Changed(UIScreen.InGame, UIScreen.StartOfflineGame);
+            Assert.Equal(strength, Board.GameConfig.BlackPlayer.Strength);
+
+            Move(5, 7, 5, 2);
+            Assert.True(Game.Board.IsBlacksTurn);
+            Assert.False(Board.AllowInput);
+            var forced = Game.Board.PieceToMove;
+            // The AI searches on a worker thread (UnityTask.Run); the frames run in real time until its move is shown.
+            RunUntilAnswered(() => !Game.Board.IsBlacksTurn);
+            Assert.NotEqual(0, forced.Position.Y);
+            Assert.True(Board.AllowInput);
+            Assert.True(Selected(PieceAt(Game.Board.PieceToMove.Position.X, Game.Board.PieceToMove.Position.Y)));
             Assert.True(ViewsMatchBoard());
             Assert.Empty(EngineHost.Exceptions);
         }
