@@ -5,6 +5,7 @@ using System.Threading;
 using Evolution;
 using Evolution.UI.ViewControllers;
 using Game.Tests.UI;
+using KamisadoCore;
 using KamisadoCore.Model;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -94,6 +95,29 @@ namespace Game.Tests.Board
             return UnityEngine.Object.FindObjectOfType<BoardBuilder>();
         }
 
+        /// <summary>A stored game (as SaveGameCommand writes it) resumed with the main menu's Resume button.</summary>
+        protected void Resume(PlayerType black, PlayerType white, int maxScore, Piece forced, params Piece[] pieces)
+        {
+            Service<ISaveGameService>().Savegame(new GameStateInfo(1)
+            {
+                CurrentBoardState = new BoardStateInfo { PieceToMove = forced, Pieces = pieces.Concat(new[] { forced }).Where(p => p != null).ToArray() },
+                GameConfig = new GameConfig { BlackPlayer = new PlayerInfo { Type = black }, WhitePlayer = new PlayerInfo { Type = white }, MaxScore = maxScore },
+                State = GameState.Running
+            });
+            SceneObject<CommandInvoker>(c => c.Command = Commands.ResumeGameCommand).InvokeCommand();
+            Changed(UIScreen.InGame, UIScreen.MainMenu);
+        }
+
+        protected static Piece B(int x, int y, KamisadoCore.Model.Color color, int sumoness = 0)
+        {
+            return new Piece(true, new Position(x, y), color, sumoness);
+        }
+
+        protected static Piece W(int x, int y, KamisadoCore.Model.Color color, int sumoness = 0)
+        {
+            return new Piece(false, new Position(x, y), color, sumoness);
+        }
+
         protected PieceViewController PieceAt(int x, int y)
         {
             return Board.Pieces.Single(p => p.Piece.Position.X == x && p.Piece.Position.Y == y);
@@ -127,7 +151,7 @@ namespace Game.Tests.Board
         /// <summary>True when every piece view stands where its piece is on the board.</summary>
         protected bool ViewsMatchBoard()
         {
-            return Board.Pieces.Count == 16 && Board.Pieces.All(p =>
+            return Board.Pieces.Count == Game.Board.Pieces.Sum(side => side.Length) && Board.Pieces.All(p =>
             {
                 var d = p.transform.localPosition - Board.Fields[p.Piece.Position.X, p.Piece.Position.Y].transform.localPosition;
                 return Mathf.Abs(d.x) < 0.01f && Mathf.Abs(d.y) < 0.01f;
