@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Evolution;
@@ -123,8 +124,14 @@ namespace Game.Tests.Board
             return Board.Pieces.Single(p => p.Piece.Position.X == x && p.Piece.Position.Y == y);
         }
 
+        /// <summary>
+        /// A tap: as Unity's input module does on the press, the selection is dropped unless the target is the selected
+        /// object; then the target's click handlers run.
+        /// </summary>
         protected static void Click(Component target)
         {
+            if (EventSystem.current.currentSelectedGameObject != target.gameObject || target.GetComponent<ISelectHandler>() == null)
+                EventSystem.current.SetSelectedGameObject(null);
             foreach (var handler in target.GetComponents<IPointerClickHandler>())
                 handler.OnPointerClick(new PointerEventData(EventSystem.current));
         }
@@ -136,6 +143,17 @@ namespace Game.Tests.Board
             if (Game.Board.PieceToMove == null) Click(PieceAt(x, y));
             Click(Board.Fields[toX, toY]);
             RunUntil(() => piece.Position.X == toX && piece.Position.Y == toY);
+        }
+
+        /// <summary>The effects the audio service plays while the action runs (it logs each one).</summary>
+        protected static string[] EffectsPlayed(Action action)
+        {
+            var console = Console.Out;
+            var log = new StringWriter();
+            Console.SetOut(log);
+            try { action(); }
+            finally { Console.SetOut(console); }
+            return log.ToString().Split('\n').Where(l => l.StartsWith("Playing Effect:")).Select(l => l.Substring(15).Trim()).ToArray();
         }
 
         protected static bool Selected(PieceViewController piece)
