@@ -177,6 +177,7 @@ public class FieldViewController : MonoBehaviour, IPointerClickHandler {
             switch (key) {
                 case UseColorBlindMode:
                     ShowColorBlindHelp = bool.Parse(value);
+                    ColorBlindIconRenderer.gameObject.SetActive(ShowColorBlindHelp);
                     break;
                 case UsePreview:
                     ShowMovePreview = bool.Parse(value);
@@ -211,6 +212,7 @@ public class FieldViewController : MonoBehaviour, IPointerClickHandler {
         if (_keyValueStore.TryGetValue("SETTINGS", UseColorBlindMode, out temp)) {
             ShowColorBlindHelp = bool.Parse(temp);
         }
+        ColorBlindIconRenderer.gameObject.SetActive(ShowColorBlindHelp);
         if (_keyValueStore.TryGetValue("SETTINGS", UsePreview, out temp)) {
             ShowMovePreview = bool.Parse(temp);
         }

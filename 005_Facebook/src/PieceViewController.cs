@@ -203,6 +203,7 @@ public class PieceViewController : MonoBehaviour, IPointerClickHandler, ISelectH
         try
         {
             ColorBlindSupport = bool.Parse(value);
+            ColorBlindIconRederer.gameObject.SetActive(ColorBlindSupport);
         }
         catch (Exception ex)
         {
@@ -272,6 +273,7 @@ public class PieceViewController : MonoBehaviour, IPointerClickHandler, ISelectH
         
         PieceRenderer.material.SetColor("_ChromaColor", _piece.Color.UnityColor());
         ColorBlindIconRederer.sprite = ColorLib.Instance.GetSprite(_piece.Color);
+        ColorBlindIconRederer.gameObject.SetActive(ColorBlindSupport);
     }
 
     /// <summary>
