@@ -136,7 +136,7 @@ namespace Game.Tests.Board
                 handler.OnPointerClick(new PointerEventData(EventSystem.current));
         }
 
-        /// <summary>The player clicks the field and the frames run until the move's animation and its turn change are over.</summary>
+        /// <summary>The player clicks the piece (unless it is forced) and the field; the frames run until the animated move is applied.</summary>
         protected void Move(int x, int y, int toX, int toY)
         {
             var piece = Game.Board.BoardPositions[x][y];
