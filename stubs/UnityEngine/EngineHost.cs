@@ -2,9 +2,13 @@
 // It plays the role of Unity's player loop: the host (app or test) calls RunFrame to advance one frame:
 // pending Start, Update, coroutines (null / WaitForSeconds / custom yields), LateUpdate, WaitForEndOfFrame, destroys.
 // Nothing runs on wall-clock timers of its own. Reset() destroys every object and resets time, input, PlayerPrefs cache.
+// The thread that runs the frames gets a main-thread SynchronizationContext, as in Unity: work posted to it
+// (e.g. from a worker thread) runs in the next frame, after Update.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -12,6 +16,30 @@ namespace UnityEngine
     {
         // Exceptions thrown by scripts inside the loop (Unity logs and goes on); cleared by Reset.
         public static readonly List<Exception> Exceptions = new List<Exception>();
+
+        private sealed class MainThreadContext : SynchronizationContext
+        {
+            internal readonly ConcurrentQueue<Tuple<SendOrPostCallback, object>> Posted = new ConcurrentQueue<Tuple<SendOrPostCallback, object>>();
+
+            public override void Post(SendOrPostCallback d, object state) { Posted.Enqueue(Tuple.Create(d, state)); }
+
+            internal void Pump()
+            {
+                Tuple<SendOrPostCallback, object> item;
+                while (Posted.TryDequeue(out item))
+                {
+                    try { item.Item1(item.Item2); }
+                    catch (Exception e) { Report(e); }
+                }
+            }
+        }
+
+        private static readonly MainThreadContext MainContext = new MainThreadContext();
+
+        private static void EnterMainThread()
+        {
+            if (SynchronizationContext.Current != MainContext) SynchronizationContext.SetSynchronizationContext(MainContext);
+        }
 
         internal static void Report(Exception e)
         {
@@ -26,11 +54,13 @@ namespace UnityEngine
 
         public static void RunFrame(float deltaTime = 1f / 60f)
         {
+            EnterMainThread();
             Time.Advance(deltaTime);
             Input.BeginFrame();
             RunStarts();
             foreach (var mb in Scene.behaviours.ToArray())
                 if (mb.started && mb.enabledState && !mb.destroyed) mb.CallMessage("Update");
+            MainContext.Pump();
             Coroutine.Poll(false);
             foreach (var mb in Scene.behaviours.ToArray())
                 if (mb.started && mb.enabledState && !mb.destroyed) mb.CallMessage("LateUpdate");
@@ -77,6 +107,8 @@ namespace UnityEngine
             Camera.ResetMain();
             EventSystems.EventSystem.current = null;
             Exceptions.Clear();
+            MainContext.Posted.Clear();
+            EnterMainThread();
         }
     }
 

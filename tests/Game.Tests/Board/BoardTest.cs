@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Evolution;
 using Evolution.UI.ViewControllers;
 using Game.Tests.UI;
@@ -17,7 +15,7 @@ namespace Game.Tests.Board
     /// The started game (GameTest) plus the board part of the scene: the board object with its field and piece
     /// prefabs, sound and colour libraries, event system, the tutorial canvas with its popup layer and arrow, and the
     /// offline set-up and in-game screens (BoardBuilder with two PlayerConfigViewControllers; the in-game buttons and
-    /// the game-over sound listener). The main thread's SynchronizationContext is pumped every frame, as Unity does.
+    /// the game-over sound listener).
     /// </summary>
     public abstract class BoardTest : GameTest
     {
@@ -27,10 +25,7 @@ namespace Game.Tests.Board
 
         protected void StartBoard()
         {
-            var context = new FrameContext();
-            SynchronizationContext.SetSynchronizationContext(context);
             StartGame();
-            SceneObject<FramePump>(p => p.Context = context);
             SceneObject<SoundLibrary>(s => s.Sounds = Enum.GetValues(typeof(SoundType)).Cast<SoundType>()
                 .Select(t => new SoundInfo { Type = t, Clip = new AudioClip { name = t.ToString() } }).ToList());
             SceneObject<ColorLib>(c => c.Colors = Enum.GetValues(typeof(KamisadoCore.Model.Color)).Cast<KamisadoCore.Model.Color>()
@@ -217,26 +212,6 @@ namespace Game.Tests.Board
                 PieceSprite = Sprite(side), SumoSprite = Sprite(side + "Sumo"), DSumoSprite = Sprite(side + "DSumo"),
                 TSumoSprite = Sprite(side + "TSumo"), QSumoSprite = Sprite(side + "QSumo")
             };
-        }
-
-        private sealed class FrameContext : SynchronizationContext
-        {
-            private readonly ConcurrentQueue<Tuple<SendOrPostCallback, object>> _posted = new ConcurrentQueue<Tuple<SendOrPostCallback, object>>();
-
-            public override void Post(SendOrPostCallback d, object state) { _posted.Enqueue(Tuple.Create(d, state)); }
-
-            public void Pump()
-            {
-                Tuple<SendOrPostCallback, object> item;
-                while (_posted.TryDequeue(out item)) item.Item1(item.Item2);
-            }
-        }
-
-        private class FramePump : MonoBehaviour
-        {
-            public FrameContext Context;
-
-            private void Update() { Context.Pump(); }
         }
     }
 }
