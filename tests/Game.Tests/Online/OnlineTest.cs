@@ -55,11 +55,13 @@ namespace Game.Tests.Online
             _sessionButton = Asset<KamisadoSessionListButton>("SessionButton");
             _fieldPrefab = Asset<FieldViewController>("Field");
             _fieldPrefab.AddComponent<SpriteRenderer>();
-            _fieldPrefab.GetComponent<FieldViewController>().ColorBlindIconRenderer = _fieldPrefab.GetComponent<SpriteRenderer>();
+            _fieldPrefab.GetComponent<FieldViewController>().ColorBlindIconRenderer = Child<SpriteRenderer>(_fieldPrefab);
             _piecePrefab = Asset<PieceViewController>("Piece");
             var piece = _piecePrefab.GetComponent<PieceViewController>();
             piece.PieceAnimator = _piecePrefab.AddComponent<Animator>();
-            piece.PieceRenderer = piece.UpgradeRenderer = piece.ColorBlindIconRederer = _piecePrefab.AddComponent<SpriteRenderer>();
+            piece.PieceRenderer = _piecePrefab.AddComponent<SpriteRenderer>();
+            piece.UpgradeRenderer = Child<SpriteRenderer>(_piecePrefab);
+            piece.ColorBlindIconRederer = Child<SpriteRenderer>(_piecePrefab);
             _liveMatchPrefab = Prefab<LiveMatchPoup>("FindLiveMatch");
             var live = _liveMatchPrefab.AddComponent<CreateLiveMatchViewController>();
             live.ButtonLabel = _liveMatchPrefab.AddComponent<Text>();
@@ -318,6 +320,7 @@ namespace Game.Tests.Online
                 if (move.EndPosition.Y == home)
                     NextSecond();
                 Click(move);
+                Assert.False(Board.AllowInput);
             }
             if (ServerGame(sessionId).Status == GameServer.GameRecord.Running)
                 return true;
