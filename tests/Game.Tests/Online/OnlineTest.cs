@@ -305,8 +305,14 @@ namespace Game.Tests.Online
         protected bool Turn(Player p, int sessionId)
         {
             Use(p);
+            Assert.Equal(p.Id, ServerGame(sessionId).TurnUserId);
             Refresh();
             Open(p, sessionId);
+            // The board shows the state the opponent uploaded.
+            var uploaded = ServerGame(sessionId).Payload;
+            if (uploaded != null)
+                Assert.Equal(uploaded["CurrentBoardState"]["Pieces"].Select(t => (int) t["Position"]["X"] * 8 + (int) t["Position"]["Y"]).OrderBy(i => i),
+                    Board.Game.Board.Pieces.SelectMany(side => side).Select(piece => piece.Position.X * 8 + piece.Position.Y).OrderBy(i => i));
             while (true)
             {
                 Answered(() => Board.AllowInput || ServerGame(sessionId).TurnUserId != p.Id);
