@@ -66,13 +66,7 @@ namespace Game.Tests.Online
             Service<IFriendManager>().AddFriend(found.Model, () => added = true);
             Answered(() => added);
             Screens.ChangeScreen(UIScreen.FindOpponent);
-            var friends = Child<PlayVersusFriendViewController>(alice.Root, c =>
-            {
-                c.Input = Input("");
-                c.ActivityIndicator = Indicator(alice.Root);
-                c.FriendElementPrefab = FriendPrefab;
-                c.ListTransform = Child<RectTransform>(alice.Root);
-            });
+            var friends = FriendList(alice);
             Answered(() => friends.ListTransform.childCount == 1);
             friends.ListTransform.GetChild(0).GetComponent<FriendListButtonController>().OnClick();
             Answered(() => Popup != null && Popup.Title == "Game already running");

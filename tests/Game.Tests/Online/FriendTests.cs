@@ -50,13 +50,7 @@ namespace Game.Tests.Online
             Assert.False(find.NoFriendsFoundText.activeSelf);
 
             // Removed from the friend list; the element leaves the list.
-            var friends = Child<PlayVersusFriendViewController>(alice.Root, c =>
-            {
-                c.Input = Input("");
-                c.ActivityIndicator = Indicator(alice.Root);
-                c.FriendElementPrefab = FriendPrefab;
-                c.ListTransform = Child<RectTransform>(alice.Root);
-            });
+            var friends = FriendList(alice);
             Answered(() => friends.ListTransform.childCount == 1);
             var element = friends.ListTransform.GetChild(0).GetComponent<FriendListButtonController>();
             Assert.True(element.RemoveButtonGameObject.activeSelf);

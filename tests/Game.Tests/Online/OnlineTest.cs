@@ -107,12 +107,7 @@ namespace Game.Tests.Online
             var factory = Child<PopupFactory>(p.Root);
             factory.prefab = factory.MultiplayerPopupGameOver = Prefab<ModularPopup>("ModularPopup");
             factory.FindLiveMatchPrefab = _liveMatchPrefab;
-            var loading = Prefab<LoadingPopupView>("LoadingPopup");
-            var icon = loading.AddComponent<InstantiatePrefab>();
-            icon.Prefab = Prefab<ActivityIndicatorViewController>("LoadingIcon");
-            icon.Prefab.GetComponent<ActivityIndicatorViewController>().Image = icon.Prefab.transform;
-            loading.GetComponent<LoadingPopupView>().LoadingIconPrefab = icon;
-            factory.LoadingPopupPrefab = loading;
+            factory.LoadingPopupPrefab = LoadingPopupPrefab();
             p.Events = Child<EventSystem>(p.Root);
             foreach (var screen in new[] { UIScreen.SplashScreen, UIScreen.MainMenu, UIScreen.Multiplayer, UIScreen.InGame })
             {
@@ -204,6 +199,18 @@ namespace Game.Tests.Online
         }
 
         /// <summary>An activity indicator spawner as the search screens have.</summary>
+        /// <summary>The friend list screen (PlayVersusFriendViewController) of a player.</summary>
+        protected PlayVersusFriendViewController FriendList(Player player)
+        {
+            return Child<PlayVersusFriendViewController>(player.Root, c =>
+            {
+                c.Input = Input("");
+                c.ActivityIndicator = Indicator(player.Root);
+                c.FriendElementPrefab = FriendPrefab;
+                c.ListTransform = Child<RectTransform>(player.Root);
+            });
+        }
+
         protected static InstantiatePrefab Indicator(GameObject parent)
         {
             var indicator = Child<InstantiatePrefab>(parent);

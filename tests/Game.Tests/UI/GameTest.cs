@@ -34,12 +34,7 @@ namespace Game.Tests.UI
             var factory = popups.AddComponent<PopupFactory>();
             factory.prefab = Prefab<ModularPopup>("ModularPopup");
             factory.TutorialPrefab = Prefab<ModularPopup>("TutorialPopup");
-            var loading = Prefab<LoadingPopupView>("LoadingPopup");
-            var icon = loading.AddComponent<InstantiatePrefab>();
-            icon.Prefab = Prefab<ActivityIndicatorViewController>("LoadingIcon");
-            icon.Prefab.GetComponent<ActivityIndicatorViewController>().Image = icon.Prefab.transform;
-            loading.GetComponent<LoadingPopupView>().LoadingIconPrefab = icon;
-            factory.LoadingPopupPrefab = loading;
+            factory.LoadingPopupPrefab = LoadingPopupPrefab();
 
             var preloaderObject = new GameObject("Preloader");
             preloaderObject.SetActive(false);
@@ -86,6 +81,17 @@ namespace Game.Tests.UI
         }
 
         /// <summary>An inactive object with the component, as a prefab is.</summary>
+        /// <summary>The loading popup prefab with its activity icon, as PopupFactory expects it.</summary>
+        protected static GameObject LoadingPopupPrefab()
+        {
+            var loading = Prefab<LoadingPopupView>("LoadingPopup");
+            var icon = loading.AddComponent<InstantiatePrefab>();
+            icon.Prefab = Prefab<ActivityIndicatorViewController>("LoadingIcon");
+            icon.Prefab.GetComponent<ActivityIndicatorViewController>().Image = icon.Prefab.transform;
+            loading.GetComponent<LoadingPopupView>().LoadingIconPrefab = icon;
+            return loading;
+        }
+
         protected static GameObject Prefab<T>(string name) where T : Component
         {
             var prefab = new GameObject(name);
