@@ -1,5 +1,4 @@
 using Evolution.IAP;
-using Evolution.EVODebug;
 using UnityEngine;
 using System.Collections.Generic;
 using Prime31;
@@ -646,6 +645,19 @@ namespace Evolution.IAP
             if(_IABProducts != null)
                 _IABProducts.Clear();
 		}
+        #endregion
+        #region IHDebug
+        public class IHDebug{
+            public class Logger{
+                public static void Info(string debugString){
+                    Debug.Log("[INFO] "+ debugString);
+                }
+                public static void Warn(string debugString){
+                    Debug.LogWarning("[WARNING] "+ debugString);
+
+                }
+            }
+        }
         #endregion
 		}
 }

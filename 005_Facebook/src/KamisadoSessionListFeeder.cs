@@ -3,7 +3,7 @@ using KamisadoCore.Model;
 using UnityEngine;
 
 /// <summary>
-/// Specialization for Kamisado: the Multiplayer screen's running, awaiting-reply and finished lists of
+/// Fills the Multiplayer screen's running, awaiting-reply and finished lists with
 /// KamisadoSessionListButtons. Sessions are synchronized when the screen is built and on application focus
 /// (SessionPollingActivator), and when the list is pulled down (UpdateSessionListCommand).
 /// </summary>

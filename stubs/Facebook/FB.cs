@@ -28,7 +28,7 @@ namespace Facebook.Unity
     {
         public string Error { get; set; }
         public IDictionary<string, object> ResultDictionary { get; set; }
-        public bool Cancelled { get; set; }
+        public bool Cancelled { get; }
     }
 
     public static class FB

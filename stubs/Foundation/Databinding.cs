@@ -63,29 +63,22 @@ namespace Foundation.Databinding
 
     /// <summary>
     /// A binder: each of its BindingInfo fields receives the values of one member of the nearest
-    /// ObservableBehaviour at or above it (MemberName, or BindingName when no member name is set).
+    /// ObservableBehaviour at or above it (its BindingName).
     /// </summary>
     public abstract class BindingBase : MonoBehaviour
     {
         public enum BindingFilter
         {
-            Commands,
-            Properties
+            Properties = 1
         }
 
         [Serializable]
         public class BindingInfo
         {
             public string BindingName;
-            public string MemberName;
             public BindingFilter Filters;
             public Type[] FilterTypes;
             public Action<object> Action { get; set; }
-
-            internal string Member
-            {
-                get { return string.IsNullOrEmpty(MemberName) ? BindingName : MemberName; }
-            }
 
             internal void Deliver(object value)
             {
@@ -127,7 +120,7 @@ namespace Foundation.Databinding
             foreach (var info in Bindings())
             {
                 object value;
-                if (TryRead(context, info.Member, out value))
+                if (TryRead(context, info.BindingName, out value))
                     info.Deliver(value);
             }
         }
@@ -136,7 +129,7 @@ namespace Foundation.Databinding
         {
             foreach (var info in Bindings())
             {
-                if (info.Member == memberName)
+                if (info.BindingName == memberName)
                     info.Deliver(value);
             }
         }

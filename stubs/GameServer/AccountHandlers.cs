@@ -86,10 +86,10 @@ namespace GameServer
             return true;
         }
 
+        /// <summary>No payment reaches this stand-in: the upgrade is refused as unpaid, unless a test has marked the account paid in the store.</summary>
         Reply UpgradeAccount(Call c)
         {
-            c.User.Premium = true;
-            return Ok(UserJson(c.User));
+            return c.User.Premium ? Ok(UserJson(c.User)) : Fail(1, "NotPaid");
         }
 
         Reply GetUserData(Call c)

@@ -51,12 +51,12 @@ namespace Prime31
             GoogleIABManager.Report(GoogleIABManager.BillingSupported);
         }
 
-        // Nothing is owned; every SKU asked for is on sale, its details made from the SKU.
+        // Nothing is owned; every SKU asked for is listed under its own name, with no price or description set up.
         public static void queryInventory(string[] skus)
         {
             var skuInfos = new List<GoogleSkuInfo>();
             foreach (var sku in skus ?? new string[0])
-                skuInfos.Add(new GoogleSkuInfo { productId = sku, title = sku, description = "Product " + sku, price = "$0.99" });
+                skuInfos.Add(new GoogleSkuInfo { productId = sku, title = sku, description = "", price = "" });
             GoogleIABManager.Report(() => GoogleIABManager.QueryInventorySucceeded(new List<GooglePurchase>(), skuInfos));
         }
 

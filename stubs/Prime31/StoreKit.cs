@@ -45,12 +45,12 @@ namespace Prime31
 
     public static class StoreKitBinding
     {
-        // The store knows every SKU it is asked for; its details are made from the SKU.
+        // The store lists every SKU it is asked for under its own name, with no price or description set up.
         public static void requestProductData(string[] productIdentifiers)
         {
             var products = new List<StoreKitProduct>();
             foreach (var sku in productIdentifiers ?? new string[0])
-                products.Add(new StoreKitProduct { productIdentifier = sku, title = sku, description = "Product " + sku, formattedPrice = "$0.99" });
+                products.Add(new StoreKitProduct { productIdentifier = sku, title = sku, description = "", formattedPrice = "" });
             StoreKitManager.Report(() => StoreKitManager.ProductListReceived(products));
         }
 

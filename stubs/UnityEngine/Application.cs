@@ -15,20 +15,16 @@ namespace UnityEngine
         public static void LogException(Exception exception) { Console.Out.WriteLine("Exception: " + exception); }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
     public enum SystemLanguage
     {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish,
-        French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian,
-        Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian,
-        Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+        Chinese, Dutch, English, French, German, Italian, Japanese, Polish, Russian, Spanish, Turkish
     }
 
     public static class Application
     {
         // What the code asked of the platform (read by the host).
-        public static string LastOpenedUrl { get; private set; }
         public static bool QuitRequested { get; private set; }
 
         // Writable folder; env UNITY_PERSISTENT_DATA_PATH overrides the default under local app data (or temp).
@@ -64,12 +60,11 @@ namespace UnityEngine
             return !string.IsNullOrEmpty(value) && Enum.TryParse(value, true, out T parsed) ? parsed : fallback;
         }
 
-        public static void OpenURL(string url) { LastOpenedUrl = url; }
+        public static void OpenURL(string url) { }
         public static void Quit() { QuitRequested = true; }
 
         internal static void Reset()
         {
-            LastOpenedUrl = null;
             QuitRequested = false;
         }
     }
@@ -146,8 +141,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1080;
-        public static int height { get; set; } = 1920;
+        public static int width { get; } = 1080;
+        public static int height { get; } = 1920;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 

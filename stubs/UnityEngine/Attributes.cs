@@ -20,9 +20,7 @@ namespace UnityEngine
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0;
-        public Type m_Type1;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -31,8 +29,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class AddComponentMenu : Attribute
     {
-        public AddComponentMenu(string menuName) { componentMenu = menuName; }
-        public string componentMenu { get; }
+        public AddComponentMenu(string menuName) { }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true)]

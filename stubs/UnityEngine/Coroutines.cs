@@ -29,7 +29,6 @@ namespace UnityEngine
 
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal bool done;
         private Coroutine _child;
         private readonly List<Coroutine> _waiters = new List<Coroutine>();

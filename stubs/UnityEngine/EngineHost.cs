@@ -87,7 +87,7 @@ namespace UnityEngine
             }
         }
 
-        // Presses a key for the next frame: Input.GetKeyDown/GetKey answer true during that frame.
+        // Presses a key for the next frame: Input.GetKeyDown answers true during that frame.
         public static void PressKey(KeyCode key) { Input.Press(key); }
 
         public static void Reset()
@@ -133,7 +133,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {
@@ -141,7 +141,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> _down = new HashSet<KeyCode>();
 
         public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return _down.Contains(key); }
 
         internal static void Press(KeyCode key) { _pressed.Add(key); }
 

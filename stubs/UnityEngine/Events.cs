@@ -12,8 +12,6 @@ namespace UnityEngine.Events
     {
         internal readonly List<Delegate> listeners = new List<Delegate>();
 
-        public void RemoveAllListeners() { listeners.Clear(); }
-
         // Instantiate gives the copy its own event holding the same listeners (as wired in a prefab).
         internal UnityEventBase Copy()
         {
@@ -27,7 +25,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 
         public void Invoke()
         {
@@ -39,7 +36,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
 
         public void Invoke(T0 arg0)
         {

@@ -23,7 +23,6 @@ namespace UnityEngine
         private readonly Transform _transform;
         private bool _activeSelf;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
 
         internal GameObject(string name, bool active)
@@ -37,7 +36,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return _transform; } }
-        public GameObject gameObject { get { return this; } }
         public string tag { get; set; } = "Untagged";
 
         public bool activeSelf
@@ -133,8 +131,7 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(type)) return _transform;
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { req.m_Type0, req.m_Type1 })
-                    if (t != null && !t.IsAbstract && GetComponent(t) == null) AddComponent(t);
+                if (req.m_Type0 != null && !req.m_Type0.IsAbstract && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             var c = CreateComponent(type);
             if (c is Behaviour b && activeInHierarchy) b.OnActivated();
             return c;
@@ -161,8 +158,6 @@ namespace UnityEngine
             component = GetComponent<T>();
             return component != null;
         }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -230,8 +225,6 @@ namespace UnityEngine
         {
             return Scene.objects.FirstOrDefault(go => !go.destroyed && go.activeInHierarchy && go.tag == tag);
         }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
     }
 
     public class Component : Object
@@ -261,8 +254,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
-        public bool TryGetComponent<T>(out T component) { return _gameObject.TryGetComponent(out component); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
 
@@ -381,8 +372,6 @@ namespace UnityEngine
             return null;
         }
 
-        internal bool HasMessage(string name) { return FindMessage(GetType(), name) != null; }
-
         internal bool SendMessageInternal(string methodName, object parameter)
         {
             MethodInfo target = null;
@@ -439,8 +428,6 @@ namespace UnityEngine
             return Coroutine.Start(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
         public Coroutine StartCoroutine(string methodName, object value)
         {
             MethodInfo m = null;
@@ -454,15 +441,11 @@ namespace UnityEngine
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-            var co = StartCoroutine(routine);
-            if (co != null) co.methodName = methodName;
-            return co;
+            return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
         }
 
         public void StopCoroutine(IEnumerator routine) { Coroutine.StopWhere(c => c.owner == this && c.routine == routine); }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-        public void StopCoroutine(string methodName) { Coroutine.StopWhere(c => c.owner == this && c.methodName == methodName); }
         public void StopAllCoroutines() { Coroutine.StopWhere(c => c.owner == this); }
     }
 }

@@ -1,10 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.Assertions, UnityEngine.SocialPlatforms): the project only imports these namespaces.
 namespace UnityEngine.Assertions
 {
-    public class AssertionException : System.Exception
-    {
-        public AssertionException(string message, string userMessage) : base(message + " " + userMessage) { }
-    }
+    public class AssertionException : System.Exception { }
 }
 
 namespace UnityEngine.SocialPlatforms

@@ -21,8 +21,6 @@ namespace UnityEngine
             set { _name = value; }
         }
 
-        public int GetInstanceID() { return _id; }
-
         public override bool Equals(object other) { return other is Object o ? this == o : (other == null && destroyed); }
         public override int GetHashCode() { return _id; }
         public override string ToString() { return (name ?? "") + " (" + GetType().FullName + ")"; }
@@ -180,7 +178,6 @@ namespace UnityEngine
 
     public class MissingReferenceException : Exception
     {
-        public MissingReferenceException() { }
         public MissingReferenceException(string message) : base(message) { }
     }
 }

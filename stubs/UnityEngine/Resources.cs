@@ -56,15 +56,14 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         private readonly byte[] _bytes;
-        public TextAsset(string text) { _bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { _bytes = bytes; }
         public byte[] bytes { get { return (byte[])_bytes.Clone(); } }
         public string text { get { return new StreamReader(new MemoryStream(_bytes), Encoding.UTF8, true).ReadToEnd(); } }
         public override string ToString() { return text; }
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum TextureWrapMode { Repeat, Clamp }
+    public enum TextureFormat { RGBA32 = 4 }
+    public enum TextureWrapMode { Clamp = 1 }
 
     public class Texture : Object
     {
@@ -120,7 +119,7 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite(texture); }
         public Texture2D texture { get; }
         // 100 pixels per unit, centred pivot.
-        public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(texture.width / 100f, texture.height / 100f, 0f)); } }
+        public Bounds bounds { get { return new Bounds(new Vector3(texture.width / 100f, texture.height / 100f, 0f)); } }
     }
 
     public sealed class AudioClip : Object { }
@@ -130,7 +129,6 @@ namespace UnityEngine
         private readonly Dictionary<string, object> _properties = new Dictionary<string, object>();
         public void SetColor(string name, Color value) { _properties[name] = value; }
         public void SetColor(int nameID, Color value) { _properties[Shader.NameOf(nameID)] = value; }
-        public Color GetColor(string name) { return _properties.TryGetValue(name, out var v) ? (Color)v : new Color(0f, 0f, 0f, 0f); }
         public void SetTextureOffset(string name, Vector2 value) { _properties[name + "_ST_Offset"] = value; }
         public void SetTextureScale(string name, Vector2 value) { _properties[name + "_ST_Scale"] = value; }
     }

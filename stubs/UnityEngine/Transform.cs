@@ -31,7 +31,6 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
 
         public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; } }
-        public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; } }
         public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
 
         public Vector3 lossyScale
@@ -54,7 +53,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
@@ -75,8 +73,6 @@ namespace UnityEngine
             position = point + q * (position - point);
             rotation = q * rotation;
         }
-
-        public void SetParent(Transform parent) { SetParent(parent, true); }
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
@@ -119,8 +115,6 @@ namespace UnityEngine
             if (index < 0 || index >= children.Count) throw new IndexOutOfRangeException("Transform child out of bounds");
             return children[index];
         }
-
-        public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
 
         public void SetSiblingIndex(int index)
         {

@@ -2,30 +2,27 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public abstract class Graphic : UIBehaviour
+    public abstract class Graphic : MonoBehaviour
     {
         private Material _material;
         public Color color { get; set; } = Color.white;
-        public Material material { get { return _material ?? (_material = new Material()); } set { _material = value; } }
+        public Material material { get { return _material ?? (_material = new Material()); } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text { get; set; } = "";
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-        public enum Origin360 { Bottom, Right, Top, Left }
+        public enum Type { Filled = 3 }
+        public enum FillMethod { Radial360 = 4 }
+        public enum Origin360 { Right = 1 }
 
         private float _fillAmount = 1f;
         public Sprite sprite { get; set; }
@@ -35,28 +32,17 @@ namespace UnityEngine.UI
         public float fillAmount { get { return _fillAmount; } set { _fillAmount = Mathf.Clamp01(value); } }
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         public Texture texture { get; set; }
     }
 
-    public class Selectable : UIBehaviour
+    public class Selectable : MonoBehaviour
     {
         public bool interactable { get; set; } = true;
     }
 
-    public class Button : Selectable, IPointerClickHandler
-    {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent { }
-
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (isActiveAndEnabled && interactable) onClick.Invoke();
-        }
-    }
+    public class Button : Selectable { }
 
     public class InputField : Selectable
     {
@@ -96,10 +82,8 @@ namespace UnityEngine.UI
         [Serializable]
         public class OptionData
         {
-            public OptionData() { }
             public OptionData(string text) { this.text = text; }
             public string text { get; set; }
-            public Sprite image { get; set; }
         }
 
         [Serializable]
@@ -109,13 +93,12 @@ namespace UnityEngine.UI
         private int _value;
 
         public List<OptionData> options { get; set; } = new List<OptionData>();
-        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
+        public DropdownEvent onValueChanged { get; } = new DropdownEvent();
 
         // Without an assigned one, a child "Label" is created (as the default Dropdown has).
         public Text captionText
         {
             get { return _captionText != null ? _captionText : (_captionText = InputField.ChildText(this, "Label")); }
-            set { _captionText = value; }
         }
 
         // Setting a new value shows the option's text and raises onValueChanged.
@@ -133,7 +116,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : MonoBehaviour
     {
         public float verticalNormalizedPosition { get; set; } = 1f;
     }

@@ -36,7 +36,6 @@ namespace UnityEngine
 
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             var request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, url);
             if (form != null)
             {
@@ -61,7 +60,6 @@ namespace UnityEngine
             finally { _done = true; }
         }
 
-        public string url { get; }
         public bool isDone { get { return _done || _disposed; } }
         public float progress { get { return isDone ? 1f : 0f; } }
         public override bool keepWaiting { get { return !isDone; } }

@@ -16,7 +16,7 @@ namespace Evolution.Common
             return gameObject.GetComponents<Component>().OfType<T>().FirstOrDefault();
         }
 
-        public static bool TryGetComponent<T>(this GameObject gameObject, out T component) where T : class
+        public static bool TryGetComponent<T>(this GameObject gameObject, ref T component) where T : class
         {
             component = gameObject.GetInterface<T>();
             return component != null;

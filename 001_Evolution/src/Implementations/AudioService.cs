@@ -83,7 +83,7 @@ namespace Evolution.Implementations
                 if (_audioSource != null)
                     return _audioSource;
 
-                if (!AudioListener.gameObject.TryGetComponent(out _audioSource))
+                if (!AudioListener.gameObject.TryGetComponent(ref _audioSource))
                 {
                     _audioSource = AudioListener.gameObject.AddComponent<AudioSource>();
                 }

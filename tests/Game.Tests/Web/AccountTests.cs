@@ -78,7 +78,7 @@ namespace Game.Tests.Web
         }
 
         [Fact]
-        public void GetUserDataAndUpgrade_AnswerTheStoredUser()
+        public void GetUserDataAnswersTheStoredUser_UpgradeUnpaidIsRefused()
         {
             Registered(Player, "frank");
             Server.Store.ByName("frank").Elo = 1234;
@@ -87,10 +87,9 @@ namespace Game.Tests.Web
             Assert.Equal(1234, user.Elo);
             Assert.False(user.HasPremiumAccount);
 
-            Assert.True(Wait<bool>(back => Player.Auth.UpgradeToPremium(back)));
-            Assert.True(Player.Auth.User.HasPremiumAccount);
-            Assert.Equal("frank", Player.Auth.User.Name);
-            Assert.True(Server.Store.ByName("frank").Premium);
+            Assert.False(Wait<bool>(back => Player.Auth.UpgradeToPremium(back)));
+            Assert.False(Player.Auth.User.HasPremiumAccount);
+            Assert.False(Server.Store.ByName("frank").Premium);
         }
 
         [Fact]
