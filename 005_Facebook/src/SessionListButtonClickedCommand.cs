@@ -47,6 +47,13 @@ public class SessionListButtonClickedCommand : ICommand
 			case SessionStatus.ErrorUnknownClient:
 			case SessionStatus.ErrorTokenExpired:
 			case SessionStatus.ErrorProtocoll:
+			case SessionStatus.Won:
+			case SessionStatus.Lost:
+			case SessionStatus.Draw:
+			case SessionStatus.Rejected:
+			case SessionStatus.UserGaveUp:
+			case SessionStatus.OpponentGaveUp:
+			case SessionStatus.Timeout:
 				break;
 			default:
 				throw new ArgumentOutOfRangeException();

@@ -9,7 +9,6 @@ using ServiceLocator = Evolution.Common.ServiceLocator<Evolution.ServiceContaine
 
 public class UpdateSessionsCommand : ICommand
 {
-	private IPopup _loadingPopup;
 	private readonly ILocalization _localization;
 
 	public UpdateSessionsCommand()
@@ -19,14 +18,14 @@ public class UpdateSessionsCommand : ICommand
 
 	public void Invoke(object args = null)
 	{
-		_loadingPopup = MonoSingleton<PopupFactory>.Instance.CreateLoadingPopup(_localization.GetText("FetchingSessions"));
-		PopupRequest.Send(PopupPriority.Low, _loadingPopup, false);
+		var loadingPopup = MonoSingleton<PopupFactory>.Instance.CreateLoadingPopup(_localization.GetText("FetchingSessions"));
+		PopupRequest.Send(PopupPriority.Low, loadingPopup, false);
 
 		ServiceLocator.Instance.GetService<IGameSessionManager<GameStateInfo>>().DoRefresh(x =>				
 		{
-				if (_loadingPopup != null)
+				if (loadingPopup != null)
 				{
-					_loadingPopup.Kill();
+					loadingPopup.Kill();
 				}
 			});
 	}

@@ -37,6 +37,7 @@ namespace Game.Tests.Online
                 Popup.OnOk();
                 var finished = Buttons(p.Lists.FinishedSessions).Single();
                 Assert.StartsWith(p == winner ? "Won (3-" : "Lost (", finished.Status);
+                finished.OnClick();
                 Assert.Empty(Buttons(p.Lists.RunningSessions));
 
                 Child<EmptyFinishiedSessionsListButton>(p.Root).OnClick();

@@ -22,6 +22,9 @@ namespace Game.Tests.Online
                 older = Server.Store.NewGame(alice.Id, bob.Id, GameRecord.Running, now - 3 * 3600 - 600);
                 oldest = Server.Store.NewGame(bob.Id, alice.Id, GameRecord.Running, now - 2 * 86400 - 3600);
                 Server.Store.NewGame(alice.Id, bob.Id, GameRecord.Running, now - 60);
+                Server.Store.NewGame(alice.Id, bob.Id, GameRecord.Rejected, now - 30);
+                Server.Store.NewGame(bob.Id, alice.Id, GameRecord.Ended, now - 20).GaveUpUserId = bob.Id;
+                Server.Store.NewGame(alice.Id, bob.Id, GameRecord.Ended, now - 10).GaveUpUserId = bob.Id;
             }
 
             // Pulled down past the threshold: UpdateSessionListCommand synchronizes.
@@ -41,6 +44,18 @@ namespace Game.Tests.Online
             alice.Root.BroadcastMessage("OnApplicationFocus", true);
             Answered(() => alice.Lists.RunningSessions.childCount == 4 && CurrentPopup == null);
             Assert.Equal(new[] { accepted.Id, buttons[0].Model.Id, older.Id, oldest.Id }, Buttons(alice.Lists.RunningSessions).Select(b => b.Model.Id));
+
+            // The refresh button pressed twice: each press's loading popup closes with its own answer.
+            Press(Commands.UpdateSessions);
+            Press(Commands.UpdateSessions);
+            Settle();
+            Assert.Null(CurrentPopup);
+
+            // A finished session does nothing when clicked.
+            Assert.Equal(3, alice.Lists.FinishedSessions.childCount);
+            foreach (var finished in Buttons(alice.Lists.FinishedSessions))
+                finished.OnClick();
+            Assert.Equal(UIScreen.Multiplayer, Screens.Current.Value);
 
             Buttons(alice.Lists.RunningSessions)[0].OnClick();
             Answered(() => Screens.Current.Value == UIScreen.InGame);

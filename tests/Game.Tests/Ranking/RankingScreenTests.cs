@@ -230,6 +230,7 @@ namespace Game.Tests.Ranking
             RunUntilAnswered(() => Object.FindObjectsOfType<OpponentStatsViewController>().Length == 1);
 
             var stats = Object.FindObjectOfType<OpponentStatsViewController>();
+            Assert.Same(stats, CurrentPopup);
             Assert.Equal("bob", stats.Username);
             Assert.Equal(new[] { Percent("Won: 1 ({0:P0})", 1 / 3f), Percent("Draw: 1 ({0:P0})", 1 / 3f), Percent("Lost: 1 ({0:P0})", 1 / 3f) },
                 Lines(stats.ResultsStatsView.transform));

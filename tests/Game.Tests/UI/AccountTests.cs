@@ -87,6 +87,9 @@ namespace Game.Tests.UI
             SceneObject<OpenCustomPopup>(c => { c.Popup = prefab; c.Priority = PopupPriority.Low; }).OnClick();
             var forgot = Assert.IsType<ForgotPasswordViewController>(CurrentPopup);
 
+            forgot.OnSubmit();
+            Assert.Equal("Invalid e-mail", Popup.Title);
+            Popup.OnOk();
             forgot.OnEmailAddressChanged("alice");
             forgot.OnSubmit();
             Assert.Equal("Invalid e-mail", Popup.Title);
@@ -155,8 +158,11 @@ namespace Game.Tests.UI
             autoLogin.Invoke();
             RunUntilAnswered(() => events.Count == 1);
 
+            // Once the login's device registration is answered, the session list refresh is the request that finds
+            // the session gone; it kills its loading popup after the popup layer was cleared for "Connection lost".
+            RunUntilAnswered(() => Server.Store.Devices.Count == 1);
             Server.Store.Sessions.Clear();
-            WebService<IKeyValueService>().GetGroupValues("STATISTICS", values => { });
+            Service<ICommand>("UpdateSessions").Invoke();
             RunUntilAnswered(() => Popup != null);
             Assert.Equal("Connection lost", Popup.Title);
             Assert.Equal("Yes", Popup.Yes);

@@ -38,7 +38,7 @@ namespace Game.Tests.UI
         [Fact]
         public void ProfileHeaderShowsTheLoggedInUser()
         {
-            AddUser("alice", "alice@example.com", "secret");
+            AddUser("alice", "alice@example.com", "secret").Elo = 1234;
             StartGame();
             LogIn("alice", "secret");
 
@@ -46,6 +46,7 @@ namespace Game.Tests.UI
 
             Assert.Equal("alice", header.Username);
             Assert.Equal("1", header.Rank);
+            RunUntilAnswered(() => header.Elo == "1234");
         }
 
         [Fact]
@@ -96,12 +97,15 @@ namespace Game.Tests.UI
                 c.Dropdown.onValueChanged.AddListener(c.OnSelectionChanged);
             });
             Assert.Equal(1, selection.Dropdown.value);
+            Assert.Equal(new[] { "German", "English", "French" }, selection.Dropdown.options.ConvertAll(o => o.text));
             Assert.Equal("Yes", label.GetComponent<Text>().text);
             Assert.Equal("Won", results.GetComponent<Dropdown>().options[0].text);
 
             selection.Dropdown.value = 0;
 
             Assert.Equal(SystemLanguage.German, Service<ILocalization>().Language);
+            Assert.Equal(new[] { "Deutsch", "Englisch", "Französisch" }, selection.Dropdown.options.ConvertAll(o => o.text));
+            Assert.Equal("Deutsch", selection.Dropdown.captionText.text);
             Assert.Equal("Ja", label.GetComponent<Text>().text);
             Assert.Equal(new[] { "Gewonnen", "Verloren", "Unentschieden" }, results.GetComponent<Dropdown>().options.ConvertAll(o => o.text));
             Assert.Equal("Gewonnen", results.GetComponent<Dropdown>().captionText.text);

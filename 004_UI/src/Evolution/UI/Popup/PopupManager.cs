@@ -79,6 +79,7 @@ namespace Evolution.UI.Popup
 
         public void OnCurrentPopupClosed()
         {
+            _current.Popup.Closed -= OnCurrentPopupClosed;
             _current = null;
             if (_popupRequests.Count != 0) ShowNextPopup();
         }
@@ -92,6 +93,7 @@ namespace Evolution.UI.Popup
 
             if (_current != null && _current.Popup != null)
             {
+                _current.Popup.Closed -= OnCurrentPopupClosed;
                 _current.Popup.Kill();
             }
             _current = null;

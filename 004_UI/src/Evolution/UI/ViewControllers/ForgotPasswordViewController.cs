@@ -10,7 +10,7 @@ namespace Evolution.UI.ViewControllers
 {
     public class ForgotPasswordViewController : GenericPopup
     {
-        private string _email;
+        private string _email = "";
         private ILocalization _localization;
         private IUserService _userService;
 

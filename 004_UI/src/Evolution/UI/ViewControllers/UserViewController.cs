@@ -14,8 +14,11 @@ namespace Evolution.UI.ViewControllers
         private void OnEnable()
         {
             Username = WebserviceLocator.Instance.GetService<IUserAuthorization>().User.Name;
-            Elo = WebserviceLocator.Instance.GetService<IUserAuthorization>().User.Elo.ToString();
-            Rank = WebserviceLocator.Instance.GetService<IUserAuthorization>().User.Rank.ToString();
+            WebserviceLocator.Instance.GetService<IUserAuthorization>().GetUserData(user =>
+            {
+                Elo = user.Elo.ToString();
+                Rank = user.Rank.ToString();
+            });
         }
     }
 }
