@@ -37,6 +37,11 @@ public class BoardViewController : MonoSingleton<BoardViewController>
         set;
     }
 
+    /// <summary>
+    /// Raised by Restart once the new Game is in place, so the views of the board screen follow it.
+    /// </summary>
+    public event Action Restarted;
+
     public bool AllowInput
     {
         get;
@@ -459,6 +464,10 @@ public class BoardViewController : MonoSingleton<BoardViewController>
         ResetPieces();
         Game.AnimateMove += ManagerOnAnimateMove;
         Game.GameOver += OnGameOver;
+        if (Restarted != null)
+        {
+            Restarted();
+        }
         Game.StartGame();
         SetPlayerInput();
         SelectActivePiece();

@@ -12,8 +12,10 @@ public class PlayGameOverSoundListener : MonoBehaviour
 
     void Awake()
     {
-        // Subscribes only if a game already exists at Awake; a game created later raises no sound
-        // here.
+        // Subscribes to the game that exists at Awake, and again to each game Restart starts (taken
+        // off first so it is added once); a game a later Initialize creates raises no sound here.
+        MonoSingleton<BoardViewController>.Instance.Restarted -= Awake;
+        MonoSingleton<BoardViewController>.Instance.Restarted += Awake;
         if (MonoSingleton<BoardViewController>.Instance.Game != null)
             MonoSingleton<BoardViewController>.Instance.Game.GameOver += OnGameOver;
     }
@@ -68,6 +70,8 @@ public class PlayGameOverSoundListener : MonoBehaviour
         // could recreate or fail.
         if (MonoSingleton<BoardViewController>.Instance.Game != null && !_isQuitting)
             MonoSingleton<BoardViewController>.Instance.Game.GameOver -= OnGameOver;
+        if (!_isQuitting)
+            MonoSingleton<BoardViewController>.Instance.Restarted -= Awake;
     }
 
     void OnApplicationQuit()

@@ -52,6 +52,9 @@ public class PointsViewController : ObservableBehaviour
 
     protected override void Awake()
     {
+        // Runs again for each game Restart starts; taken off first so it is added once.
+        MonoSingleton<BoardViewController>.Instance.Restarted -= Awake;
+        MonoSingleton<BoardViewController>.Instance.Restarted += Awake;
         if (IsBlack)
         {
             // Reading the score before base.Awake lets the initial value be in place when the view
@@ -66,6 +69,12 @@ public class PointsViewController : ObservableBehaviour
         }
         
         base.Awake();
+    }
+
+    protected override void OnDestroy()
+    {
+        MonoSingleton<BoardViewController>.Instance.Restarted -= Awake;
+        base.OnDestroy();
     }
 
     private void HandleScoreChanged(int score)

@@ -205,6 +205,7 @@ public class Preloader : MonoSingleton<Preloader>
 
 	    ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new LogoutCommand(), Commands.LogoutCommand.ToString());
 	    ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ResumeGameCommand(), Commands.ResumeGameCommand.ToString());
+	    ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChangeUiScreenCommand(UIScreen.StartOfflineGame, false, Transition.Forvards, Transition.Forvards), Commands.StartNewGameButtonClicked.ToString());
 	    ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ForfeitGameCommand(), Commands.ForfeitMatchCommand.ToString());
         ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new DeletePlayerPrefsCommand(), Commands.DeletePlayerPrefsCommand.ToString());
         // Yes in the ranking list's no-postcode popup (RankingListPopulator) opens the change-profile screen.

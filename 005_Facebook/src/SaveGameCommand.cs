@@ -16,6 +16,7 @@ public class SaveGameCommand
 		var gameState = new GameStateInfo(id) { 
 			CurrentBoardState = new BoardStateInfo {
 				PieceToMove = MonoSingleton<BoardViewController>.Instance.Game.Board.PieceToMove, 
+				IsBlacksTurn = MonoSingleton<BoardViewController>.Instance.Game.Board.IsBlacksTurn,
 				Pieces =
 					MonoSingleton<BoardViewController>.Instance.Game.Board.Pieces[0].Concat(
 						MonoSingleton<BoardViewController>.Instance.Game.Board.Pieces[1]).ToArray()

@@ -38,7 +38,7 @@ namespace KamisadoUI {
         public GameStateInfo Model {
             set {
                 _model = value;
-                EnemyType = value.GameConfig.BlackPlayer.Type == PlayerType.Local || value.GameConfig.WhitePlayer.Type == PlayerType.Local ? PlayerType.Local : PlayerType.Stockfish;
+                EnemyType = value.GameConfig.BlackPlayer.Type == PlayerType.Local && value.GameConfig.WhitePlayer.Type == PlayerType.Local ? PlayerType.Local : PlayerType.Stockfish;
                 var dtDateTime = new System.DateTime(1970, 1, 1, 0, 0, 0, 0, System.DateTimeKind.Utc);
                 dtDateTime = dtDateTime.AddSeconds(value.TimeStamp).ToLocalTime();
                 var timeDifference = System.DateTime.Now - dtDateTime;

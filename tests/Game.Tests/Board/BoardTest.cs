@@ -8,14 +8,15 @@ using KamisadoCore;
 using KamisadoCore.Model;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Game.Tests.Board
 {
     /// <summary>
     /// The started game (GameTest) plus the board part of the scene: the board object with its field and piece
     /// prefabs, sound and colour libraries, event system, the tutorial canvas with its popup layer and arrow, and the
-    /// offline set-up and in-game screens (BoardBuilder with two PlayerConfigViewControllers; the in-game buttons and
-    /// the game-over sound listener).
+    /// offline set-up and in-game screens (BoardBuilder with two PlayerConfigViewControllers; the in-game buttons, white's
+    /// points and player views and the game-over sound listener).
     /// </summary>
     public abstract class BoardTest : GameTest
     {
@@ -79,6 +80,8 @@ namespace Game.Tests.Board
             var sound = inGame.AddComponent<PlayGameOverSoundListener>();
             sound.PlaySoundWin = Sound(inGame, SoundType.Woncue);
             sound.PlaySoundLost = Sound(inGame, SoundType.Lostcue);
+            inGame.AddComponent<PointsViewController>();
+            inGame.AddComponent<PlayerViewController>().PlayerName = inGame.AddComponent<Text>();
             AddScreen(UIScreen.InGame).prefab = inGame;
             EngineHost.RunFrame();
         }

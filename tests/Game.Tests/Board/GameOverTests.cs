@@ -40,6 +40,9 @@ namespace Game.Tests.Board
             Assert.False(Board.AllowInput);
 
             var first = Game;
+            var points = Object.FindObjectOfType<PointsViewController>();
+            var player = Object.FindObjectOfType<PlayerViewController>();
+            Assert.Equal(1, points.Score);
             Popup.OnOk();
             EngineHost.RunFrame();
             Assert.Null(CurrentPopup);
@@ -47,14 +50,18 @@ namespace Game.Tests.Board
             Assert.Equal(0, Game.White.Score);
             Assert.True(ViewsMatchBoard());
             Assert.True(Board.AllowInput);
+            // The board screen's views follow the new game: its score, its turn and its end's sound.
+            Assert.Equal(0, points.Score);
             Move(5, 7, 5, 2);
+            Assert.False(player.IsPlayersTurn);
 
             // The in-game restart button starts the match again from the first position.
             Object.FindObjectOfType<RestartGameBehaviour>().OnClick();
             Assert.Null(Game.Board.PieceToMove);
             Assert.Equal(new Position(5, 7), Game.Board.BoardPositions[5][7].Position);
             Assert.True(ViewsMatchBoard());
-            PlayUntilWhiteWins();
+            Assert.Contains("Woncue", EffectsPlayed(PlayUntilWhiteWins));
+            Assert.Equal(1, points.Score);
 
             Popup.OnNo();
             Changed(UIScreen.StartOfflineGame, UIScreen.InGame);

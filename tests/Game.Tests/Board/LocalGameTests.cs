@@ -12,7 +12,10 @@ namespace Game.Tests.Board
         public void TwoPlayersOnOneDevice_ALitFieldMovesThePiece_TheTurnPasses_TheNextForcedPieceIsSelected()
         {
             StartBoard();
-            var builder = OpenOfflineSetUp();
+            // The main menu's New game button: a CommandInvoker with the default key opens the set-up screen.
+            SceneObject<CommandInvoker>().InvokeCommand();
+            Changed(UIScreen.StartOfflineGame, UIScreen.MainMenu);
+            var builder = Object.FindObjectOfType<BoardBuilder>();
             builder.Score = 3;
             builder.StartGame();
             Changed(UIScreen.InGame, UIScreen.StartOfflineGame);

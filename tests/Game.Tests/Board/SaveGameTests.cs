@@ -28,7 +28,7 @@ namespace Game.Tests.Board
         {
             StartBoard();
             var builder = OpenOfflineSetUp();
-            builder.Score = 1;
+            builder.Score = 2;
             builder.StartGame();
             Changed(UIScreen.InGame, UIScreen.StartOfflineGame);
             Assert.Empty(Service<ISaveGameService>().GetSavedGames());
@@ -59,8 +59,32 @@ namespace Game.Tests.Board
             Move(4, 7, 3, 6);
             Move(1, 0, 1, 3);
             Move(5, 2, 7, 0);
+            RunUntil(() => Game.Board.BlackWon == null);
+
+            // White has won the round: black, to move with a free choice, has the move again after Resume.
+            EngineHost.PressKey(KeyCode.Escape);
+            Changed(UIScreen.MainMenu, UIScreen.InGame);
+            SceneObject<CommandInvoker>(c => c.Command = Commands.ResumeGameCommand).InvokeCommand();
+            Changed(UIScreen.InGame, UIScreen.MainMenu);
+            Assert.True(Game.Board.IsBlacksTurn);
+            Assert.Null(Game.Board.PieceToMove);
+            Move(1, 0, 2, 1);
+            Move(1, 7, 1, 0);
             Assert.Equal(GameState.Over, Board.GameState);
             Assert.Empty(Service<ISaveGameService>().GetSavedGames());
+
+            // A game against the computer is listed with the computer as the enemy.
+            Popup.OnNo();
+            Changed(UIScreen.MainMenu, UIScreen.InGame);
+            builder = OpenOfflineSetUp();
+            builder.BlackConfig.IsAi = true;
+            builder.StartGame();
+            Changed(UIScreen.InGame, UIScreen.StartOfflineGame);
+            Move(5, 7, 5, 2);
+            RunUntilAnswered(() => !Game.Board.IsBlacksTurn);
+            list.gameObject.SetActive(false);
+            list.gameObject.SetActive(true);
+            Assert.Equal(PlayerType.AI, list.Games.Single().EnemyType);
             Assert.Empty(EngineHost.Exceptions);
         }
     }
