@@ -71,12 +71,6 @@ public class PointsViewController : ObservableBehaviour
         base.Awake();
     }
 
-    protected override void OnDestroy()
-    {
-        MonoSingleton<BoardViewController>.Instance.Restarted -= Awake;
-        base.OnDestroy();
-    }
-
     private void HandleScoreChanged(int score)
     {
         Score = score;
