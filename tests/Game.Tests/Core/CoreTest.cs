@@ -6,15 +6,14 @@ using KamisadoCore.Model;
 using KamisadoCore.Model.Enums;
 using KamisadoCore.Model.Interfaces;
 using KamisadoCore.Model.Moves;
-using KamisadoCore.Services;
 
 namespace Game.Tests.Core
 {
     using Game = KamisadoCore.Controller.Game;
 
     /// <summary>
-    /// Drives a Game as BoardViewController does: a move is applied when its animation ends (Run),
-    /// a lost turn after a push at once; events are recorded in order.
+    /// Drives a Game as BoardViewController does: a move is applied when its animation ends (Run);
+    /// events are recorded in order.
     /// </summary>
     public abstract class CoreTest : EngineTest
     {
@@ -22,31 +21,25 @@ namespace Game.Tests.Core
         protected IMove LastMove;
         private readonly Queue<Action> _animations = new Queue<Action>();
 
-        protected Game Start(BoardStateInfo board, PlayerType black, PlayerType white, int maxScore = 3,
-            bool tutorial = false, AiStrength strength = AiStrength.Medium)
+        protected Game Start(BoardStateInfo board, PlayerType black, PlayerType white, AiStrength strength = AiStrength.Medium)
         {
             var info = new GameStateInfo(1)
             {
-                CurrentBoardState = board ?? new BoardStateInfoFactory().CreateInstance(),
+                CurrentBoardState = board,
                 GameConfig = new GameConfig
                 {
                     BlackPlayer = new PlayerInfo { Type = black, Strength = strength },
                     WhitePlayer = new PlayerInfo { Type = white, Strength = strength },
-                    MaxScore = maxScore
+                    MaxScore = 3
                 },
                 Type = GameType.AI
             };
-            return Start(new Game(info, tutorial));
-        }
-
-        protected Game Start(Game game)
-        {
+            var game = new Game(info, false);
             game.AnimateMove += (move, apply) =>
             {
                 LastMove = move;
                 Events.Add(move.Type.ToString());
-                if (move.Type == MoveType.SumoPush) apply();
-                else _animations.Enqueue(apply);
+                _animations.Enqueue(apply);
             };
             game.ActivePlayerChanged += black => Events.Add(black ? "black" : "white");
             game.GameOver += blackWon => Events.Add(blackWon ? "over black" : "over white");
@@ -73,21 +66,6 @@ namespace Game.Tests.Core
             ((Player)game.ActivePlayer).ChoseMove(move);
             Run();
             return Events.Count > count;
-        }
-
-        protected static Piece B(int x, int y, Color color, int sumoness = 0)
-        {
-            return new Piece(true, new Position(x, y), color, sumoness);
-        }
-
-        protected static Piece W(int x, int y, Color color, int sumoness = 0)
-        {
-            return new Piece(false, new Position(x, y), color, sumoness);
-        }
-
-        protected static BoardStateInfo Layout(Piece forced, params Piece[] pieces)
-        {
-            return new BoardStateInfo { PieceToMove = forced, Pieces = pieces.Concat(new[] { forced }).Where(p => p != null).ToArray() };
         }
     }
 }

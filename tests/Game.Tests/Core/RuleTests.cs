@@ -2,8 +2,13 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Evolution.Multiplayer;
 using Evolution.Webservice.Enums;
+using KamisadoCore.AI;
 using KamisadoCore.Model;
+using KamisadoCore.Model.Enums;
 using KamisadoCore.Model.Moves;
+using KamisadoCore.Services;
+using Newtonsoft.Json;
+using UnityEngine;
 using Xunit;
 using Color = KamisadoCore.Model.Color;
 
@@ -47,6 +52,39 @@ namespace Game.Tests.Core
 
             var moves = asked.GetPossibleMoves(game.Board, false);
             Assert.Equal(expected, string.Join(" ", moves.Select(x => x.EndPosition.X + "," + x.EndPosition.Y + (x.Type == MoveType.PushMove ? "P" : "")).OrderBy(x => x)));
+        }
+
+        [Theory]
+        [InlineData(AiStrength.Easy)]
+        [InlineData(AiStrength.Medium)]
+        public void CleverAi_OnMakeMove_ChoosesALegalMoveAndTakesTheWinningOne(AiStrength strength)
+        {
+            // White's brown tower stands on (0, 3); its diagonal to (3, 0) is free.
+            var board = new BoardStateInfoFactory().CreateInstance();
+            board.Pieces.Single(p => !p.BelongsToBlack && p.Position.X == 0).Position = new Position(0, 3);
+            board.Pieces.Single(p => p.BelongsToBlack && p.Position.X == 3).Position = new Position(3, 4);
+            var game = Start(board, PlayerType.Human, PlayerType.AI, strength: strength);
+            var ai = (CleverAi)game.White;
+
+            Assert.Equal(AIState.MakeMove, ai.State);
+            ai.ChooseNormalMove();
+            Assert.Equal(AIState.Idle, ai.State);
+            Assert.Contains(LastMove.Piece.GetPossibleMoves(game.Board, false), m => m.EndPosition == LastMove.EndPosition);
+            Assert.Equal(new Position(3, 0), LastMove.EndPosition);
+            Run();
+            Assert.Equal(1, game.White.Score);
+        }
+
+        [Fact]
+        public void OnlyTheForcedTowerMoves_AndADeadlockLosesTheRoundOfThePlayerWhoLedIntoIt()
+        {
+            // White's orange tower goes to (4, 4); both orange towers are then blocked.
+            var game = Start(JsonConvert.DeserializeObject<BoardStateInfo>(((TextAsset)Resources.Load("DeadlockBoardInfo")).text), PlayerType.Human, PlayerType.Human);
+            Assert.False(Play(game, 0, 7, 0, 6));
+            Assert.True(Play(game, 1, 7, 4, 4));
+            Assert.True(Play(game, 0, 0, 0, 0));
+            Assert.Equal(new[] { "NormalMove", "black", "NormalMove", "white", "ReorderMove", "white" }, Events);
+            Assert.Equal(1, game.Black.Score);
         }
 
         [Theory]

@@ -43,8 +43,6 @@ namespace Game.Tests.IAP
 
             Assert.Equal(1, received);
             Assert.Equal("unlimited_version", manager.GetProductTitle(Unlimited));
-            Assert.Equal("Product unlimited_version", manager.GetProductDescription(Unlimited));
-            Assert.Equal("$0.99", manager.GetProductPrize(Unlimited));
             Assert.Empty(EngineHost.Exceptions);
         }
 

@@ -1,6 +1,8 @@
 using System.Linq;
 using Evolution.Ranking;
 using Evolution.Ranking.RestModel;
+using Evolution.Social;
+using Evolution.Webservice.RestModels;
 using Game.Tests.Web;
 using Xunit;
 
@@ -8,7 +10,7 @@ namespace Game.Tests.Ranking
 {
     public class RankingServiceTests : WebTest
     {
-        /// <summary>The service calls no screen makes: regional stats, map stats and minigame scores; logged out, each reports null.</summary>
+        /// <summary>The service calls no screen makes: own state and city rank, regional stats, map stats and minigame scores; logged out, each call reports null.</summary>
         [Fact]
         public void RegionalMapsAndMinigameScores()
         {
@@ -51,6 +53,11 @@ namespace Game.Tests.Ranking
             var mine = Wait<GetMinigameScoresResponse>(back => ranking.GetMinigameScores(back)).Scores.Single();
             Assert.Equal(new object[] { "memory", 50 }, new object[] { mine.Game, mine.Score });
 
+            var state = Wait<GetStateRankResponse>(back => ranking.GetStateRank("80331", back));
+            Assert.Equal(new object[] { 2, 3, "Bavaria" }, new object[] { state.MyRank, state.MaxRank, state.FederalState });
+            var city = Wait<GetDistrictRankResponse>(back => ranking.GetDistrictRank("80331", back));
+            Assert.Equal(new object[] { 2, 2, "Munich" }, new object[] { city.MyRank, city.MaxRank, city.City });
+
             Server.Store.Sessions.Clear();
             Assert.Null(Wait<GetRegionalStatsResponse>(back => ranking.GetRegionalStats("Bavaria", 10, back)));
             Assert.Null(Wait<GetRegionalMapStatsResponse>(back => ranking.GetRegionalMapStats("Bavaria", 10, back)));
@@ -58,6 +65,13 @@ namespace Game.Tests.Ranking
             Assert.Null(Wait<GetRegionalMapStatsResponse>(back => ranking.GetWorldMapStats(back)));
             Assert.Null(Wait<MiniGameHighscore[]>(back => ranking.GetMinigameRankingList("memory", back)));
             Assert.Null(Wait<GetMinigameScoresResponse>(back => ranking.GetMinigameScores(back)));
+            Assert.Null(Wait<GetUserRankResponse>(back => ranking.GetWorldRank(back)));
+            Assert.Null(Wait<GetStateRankResponse>(back => ranking.GetStateRank("10115", back)));
+            Assert.Null(Wait<GetDistrictRankResponse>(back => ranking.GetDistrictRank("10115", back)));
+            Assert.Null(Wait<UserRankElement[]>(back => ranking.GetWorldRankingList(50, back)));
+            Assert.Null(Wait<GetRankingStateListResponse>(back => ranking.GetStateRankingList(50, "10115", back)));
+            Assert.Null(Wait<GetRankingListByCityResponse>(back => ranking.GetCityRankingList(50, "10115", back)));
+            Assert.Null(Wait<StatsVersusUser[]>(back => ranking.GetFriendStats(back)));
         }
     }
 }

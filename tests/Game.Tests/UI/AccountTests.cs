@@ -153,7 +153,9 @@ namespace Game.Tests.UI
             var autoLogin = AutoLogin(events);
             SceneObject<ConnectionObserver>(c => c.AutoLoginCommand = autoLogin);
             autoLogin.Invoke();
-            RunUntilAnswered(() => events.Count == 1);
+            // Until the device registration that the login sends is answered too: a second failing request, answered
+            // after the reconnect has begun, would drop the queued login.
+            RunUntilAnswered(() => events.Count == 1 && Service<global::Evolution.Notifications.INotificationManager>().CanRecieve());
 
             Server.Store.Sessions.Clear();
             WebService<IKeyValueService>().GetGroupValues("STATISTICS", values => { });

@@ -63,6 +63,7 @@ namespace Game.Tests.UI
             Assert.Equal("Username or password is wrong.", Popup.Description);
             Assert.Null(WebService<IUserAuthorization>().User);
             Assert.Equal(UIScreen.Login, Screens.Current.Value);
+            Assert.Equal("-1", Service<global::Evolution.Webservice.IWebserviceManager>().SessionId);
         }
     }
 }

@@ -6,7 +6,6 @@ using Evolution.Chat;
 using Evolution.Implementations;
 using Evolution.Interfaces;
 using Evolution.Ranking;
-using Evolution.Social;
 using Evolution.Webservice;
 using Evolution.Webservice.Consumers;
 using Evolution.Webservice.Enums;
@@ -25,14 +24,11 @@ namespace Game.Tests.Web
     {
         public readonly IWebserviceManager Manager;
         public readonly IKeyValueService KeyValues;
-        public readonly IPlayerPrefs Prefs;
         public readonly ISocialService Social;
         public readonly IUserAuthorization Auth;
         public readonly IRankingService Ranking;
         public readonly IUserService Users;
-        public readonly IFriendManager Friends;
         public readonly IChatService Chat;
-        public readonly INotificationConnectorService Notifications;
         readonly bool _registered;
 
         public Client(string url, bool registered)
@@ -40,14 +36,12 @@ namespace Game.Tests.Web
             _registered = registered;
             Manager = Container<IWebserviceManager>(new WebserviceManager(url, "1"));
             KeyValues = Web<IKeyValueService>(new KeyValueService(Manager));
-            Prefs = Container<IPlayerPrefs>(new SFPlayerPrefs(KeyValues));
+            Container<IPlayerPrefs>(new SFPlayerPrefs(KeyValues));
             Social = Web<ISocialService>(new SocialService(Manager));
             Auth = Web<IUserAuthorization>(new UserAuthorization(Manager));
             Ranking = Web<IRankingService>(new RankingService(Manager));
             Users = Web<IUserService>(new UserService(Manager));
-            Friends = Container<IFriendManager>(new FriendManager(Social));
             Chat = Container<IChatService>(new ChatService(Manager));
-            Notifications = Web<INotificationConnectorService>(new NotificationConnectorService(Manager));
         }
 
         S Web<S>(S service) { return _registered ? WebserviceLocator.Instance.AddService<S>(service) : service; }

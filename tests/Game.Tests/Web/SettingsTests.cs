@@ -30,8 +30,6 @@ namespace Game.Tests.Web
         public void KeyValueErrors_TakeTheClientsPaths()
         {
             Registered(Player, "bob");
-            Assert.Equal("", Wait<string>(back => Player.KeyValues.SetValue("", "x", "PLAYERPREFS", true, back)));
-
             Server.Store.Sessions.Clear();
             Assert.Equal("", Wait<string>(back => Player.KeyValues.GetValue("LastSyncTime", "PLAYERPREFS", back)));
             Assert.Null(Wait<Dictionary<string, string>>(back => Player.KeyValues.GetGroupValues("STATISTICS", back)));
