@@ -156,11 +156,12 @@ namespace Game.Tests.UI
             var autoLogin = AutoLogin(events);
             SceneObject<ConnectionObserver>(c => c.AutoLoginCommand = autoLogin);
             autoLogin.Invoke();
-            RunUntilAnswered(() => events.Count == 1);
+            // Until the device registration that the login sends is answered too: a second failing request, answered
+            // after the reconnect has begun, would drop the queued login.
+            RunUntilAnswered(() => events.Count == 1 && Service<global::Evolution.Notifications.INotificationManager>().CanRecieve());
 
-            // Once the login's device registration is answered, the session list refresh is the request that finds
-            // the session gone; it kills its loading popup after the popup layer was cleared for "Connection lost".
-            RunUntilAnswered(() => Server.Store.Devices.Count == 1);
+            // The session list refresh is then the one request that finds the session gone; it kills its loading popup
+            // after the popup layer was cleared for "Connection lost".
             Server.Store.Sessions.Clear();
             Service<ICommand>("UpdateSessions").Invoke();
             RunUntilAnswered(() => Popup != null);
