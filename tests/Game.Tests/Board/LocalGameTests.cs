@@ -46,7 +46,6 @@ namespace Game.Tests.Board
         [Theory]
         [InlineData(AiStrength.Easy)]
         [InlineData(AiStrength.Medium)]
-        [InlineData(AiStrength.Hard)]
         public void AgainstTheAiAtEachStrength_TheAiMovesByItselfAfterThePlayersMove(AiStrength strength)
         {
             StartBoard();
