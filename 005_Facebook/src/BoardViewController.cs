@@ -38,9 +38,9 @@ public class BoardViewController : MonoSingleton<BoardViewController>
     }
 
     /// <summary>
-    /// Raised by Restart once the new Game is in place, so the views of the board screen follow it.
+    /// Raised by Initialize and Restart once the new Game is in place, so the views of the board screen follow it.
     /// </summary>
-    public event Action Restarted;
+    public event Action GameStarted;
 
     public bool AllowInput
     {
@@ -157,6 +157,10 @@ public class BoardViewController : MonoSingleton<BoardViewController>
             transform.RotateAround(FindCenter(transform), Vector3.back, 180f);
         }
         GeneratePieces();
+        if (GameStarted != null)
+        {
+            GameStarted();
+        }
         Game.StartGame();
 
         
@@ -464,9 +468,9 @@ public class BoardViewController : MonoSingleton<BoardViewController>
         ResetPieces();
         Game.AnimateMove += ManagerOnAnimateMove;
         Game.GameOver += OnGameOver;
-        if (Restarted != null)
+        if (GameStarted != null)
         {
-            Restarted();
+            GameStarted();
         }
         Game.StartGame();
         SetPlayerInput();

@@ -12,10 +12,10 @@ public class PlayGameOverSoundListener : MonoBehaviour
 
     void Awake()
     {
-        // Subscribes to the game that exists at Awake, and again to each game Restart starts (taken
-        // off first so it is added once); a game a later Initialize creates raises no sound here.
-        MonoSingleton<BoardViewController>.Instance.Restarted -= Awake;
-        MonoSingleton<BoardViewController>.Instance.Restarted += Awake;
+        // Subscribes to the game that exists at Awake, and again to each later game the board starts
+        // (taken off first so it is added once).
+        MonoSingleton<BoardViewController>.Instance.GameStarted -= Awake;
+        MonoSingleton<BoardViewController>.Instance.GameStarted += Awake;
         if (MonoSingleton<BoardViewController>.Instance.Game != null)
             MonoSingleton<BoardViewController>.Instance.Game.GameOver += OnGameOver;
     }
@@ -71,7 +71,7 @@ public class PlayGameOverSoundListener : MonoBehaviour
         if (MonoSingleton<BoardViewController>.Instance.Game != null && !_isQuitting)
             MonoSingleton<BoardViewController>.Instance.Game.GameOver -= OnGameOver;
         if (!_isQuitting)
-            MonoSingleton<BoardViewController>.Instance.Restarted -= Awake;
+            MonoSingleton<BoardViewController>.Instance.GameStarted -= Awake;
     }
 
     void OnApplicationQuit()

@@ -108,9 +108,9 @@ public class PlayerViewController : ObservableBehaviour
         _sessionManager = ServiceLocator.Instance.GetService<IGameSessionManager<GameStateInfo>>();
         _localization = ServiceLocator.Instance.GetService<ILocalization>();
 
-        // Runs again for each game Restart starts; taken off first so it is added once.
-        MonoSingleton<BoardViewController>.Instance.Restarted -= OnEnable;
-        MonoSingleton<BoardViewController>.Instance.Restarted += OnEnable;
+        // Runs again for each later game the board starts; taken off first so it is added once.
+        MonoSingleton<BoardViewController>.Instance.GameStarted -= OnEnable;
+        MonoSingleton<BoardViewController>.Instance.GameStarted += OnEnable;
         // add event handler to hnadle ending of game
         MonoSingleton<BoardViewController>.Instance.Game.GameOver += HandleGameOver;
 
@@ -178,7 +178,7 @@ public class PlayerViewController : ObservableBehaviour
     public void OnDisable()
     {
         _aiPlayer = null;
-        MonoSingleton<BoardViewController>.Instance.Restarted -= OnEnable;
+        MonoSingleton<BoardViewController>.Instance.GameStarted -= OnEnable;
         // With no game there is nothing to unsubscribe from.
         if (MonoSingleton<BoardViewController>.Instance.Game == null)
         {

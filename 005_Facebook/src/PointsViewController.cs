@@ -52,9 +52,9 @@ public class PointsViewController : ObservableBehaviour
 
     protected override void Awake()
     {
-        // Runs again for each game Restart starts; taken off first so it is added once.
-        MonoSingleton<BoardViewController>.Instance.Restarted -= Awake;
-        MonoSingleton<BoardViewController>.Instance.Restarted += Awake;
+        // Runs again for each later game the board starts; taken off first so it is added once.
+        MonoSingleton<BoardViewController>.Instance.GameStarted -= Awake;
+        MonoSingleton<BoardViewController>.Instance.GameStarted += Awake;
         if (IsBlack)
         {
             // Reading the score before base.Awake lets the initial value be in place when the view

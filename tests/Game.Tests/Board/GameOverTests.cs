@@ -68,6 +68,13 @@ namespace Game.Tests.Board
             Assert.Null(Board.Game);
             Assert.Empty(Board.Pieces);
             Assert.Null(CurrentPopup);
+
+            // A new game from the set-up screen, on the same board screen: its views follow that game too.
+            builder.StartGame();
+            Changed(UIScreen.InGame, UIScreen.StartOfflineGame);
+            Assert.Equal(0, points.Score);
+            Assert.Contains("Woncue", EffectsPlayed(PlayUntilWhiteWins));
+            Assert.Equal(1, points.Score);
             Assert.Empty(EngineHost.Exceptions);
         }
 
