@@ -230,7 +230,6 @@ namespace GameServer
 
         Reply ReportError(Call c)
         {
-            Store.ReportedQuestions.Add(Int(c.Json, "QuestionId"));
             return Ok(new JObject());
         }
     }

@@ -202,7 +202,6 @@ namespace GameServer
         {
             game.Status = GameRecord.Ended;
             game.WinnerId = winnerId;
-            game.Perfect = perfect;
             game.TurnUserId = 0;
             game.LastResponseTime = Now();
             var challenger = Store.User(game.ChallengerId);

@@ -110,8 +110,7 @@ namespace GameServer
             return Ok(opponents.Select(u =>
             {
                 var record = Store.Record(me, u.Id);
-                return new { Name = u.Name, UserId = u.Id, InventoryJson = (string)null, Rank = Store.Rank(Store.Users, u), HasPremiumAccount = u.Premium, Elo = u.Elo,
-                    Won = record[0], Lost = record[1], Drawn = record[2] };
+                return RankedJson(u, Store.Rank(Store.Users, u), new { Won = record[0], Lost = record[1], Drawn = record[2] });
             }).ToArray());
         }
 
@@ -144,8 +143,7 @@ namespace GameServer
             }).OrderByDescending(r => r.Elo).ThenByDescending(r => r.Won).ThenBy(r => r.City).ToList();
             Func<int, object> city = i => new { regions[i].City, regions[i].Elo, regions[i].Won, regions[i].Lost, regions[i].Drawn, regions[i].Total, Rank = i + 1,
                 regions[i].Latitude, regions[i].Longitude };
-            Func<UserRecord, object> player = u => new { Name = u.Name, UserId = u.Id, InventoryJson = (string)null, Rank = Store.Rank(pool, u), HasPremiumAccount = u.Premium,
-                Elo = u.Elo, Latitude = u.Latitude, Longitude = u.Longitude, District = u.City };
+            Func<UserRecord, object> player = u => RankedJson(u, Store.Rank(pool, u), new { Latitude = u.Latitude, Longitude = u.Longitude, District = u.City });
             var mine = regions.FindIndex(r => Same(r.City, region(me)));
             return new
             {
@@ -193,8 +191,8 @@ namespace GameServer
             var players = Store.Users.Where(u => u != c.User && u.Zipcode != null && Store.Places.ContainsKey(u.Zipcode))
                 .Select(u => new { u, Distance = Km(here.Latitude, here.Longitude, u.Latitude, u.Longitude) })
                 .Where(p => p.Distance <= radius).OrderBy(p => p.Distance).Take(Take(Int(c.Json, "MaxPlayers")))
-                .Select(p => new { Name = p.u.Name, UserId = p.u.Id, InventoryJson = (string)null, Rank = Store.Rank(Store.Users, p.u), HasPremiumAccount = p.u.Premium,
-                    Elo = p.u.Elo, Distance = (float)p.Distance, LoginTime = p.u.LastLogin, Latitude = (float)p.u.Latitude, Longitude = (float)p.u.Longitude, Location = p.u.City });
+                .Select(p => RankedJson(p.u, Store.Rank(Store.Users, p.u),
+                    new { Distance = (float)p.Distance, LoginTime = p.u.LastLogin, Latitude = (float)p.u.Latitude, Longitude = (float)p.u.Longitude, Location = p.u.City }));
             return Ok(new { MyLatitude = (float)here.Latitude, MyLongitude = (float)here.Longitude, Players = players.ToArray() });
         }
     }

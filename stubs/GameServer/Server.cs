@@ -5,7 +5,6 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -163,10 +162,12 @@ namespace GameServer
             try
             {
                 var parameters = ReadParameters(context.Request);
-                Reply reply;
+                // Serialized under the lock too: some replies hand out the store's own collections.
                 lock (Store)
-                    reply = Dispatch(parameters);
-                body = JsonConvert.SerializeObject(new { code = reply.Code, status = reply.Status, servertime = Now(), data = reply.Data });
+                {
+                    var reply = Dispatch(parameters);
+                    body = JsonConvert.SerializeObject(new { code = reply.Code, status = reply.Status, servertime = Now(), data = reply.Data });
+                }
             }
             catch (Exception e)
             {
@@ -188,8 +189,7 @@ namespace GameServer
 
         /// <summary>
         /// GET: the client escapes only jsonstring (Uri.EscapeUriString) and puts it last, so it is taken raw up to
-        /// the end of the query and percent-decoded without turning '+' into a space. POST: a url-encoded or
-        /// multipart form.
+        /// the end of the query and percent-decoded without turning '+' into a space. POST: a url-encoded form.
         /// </summary>
         static Dictionary<string, string> ReadParameters(HttpListenerRequest request)
         {
@@ -218,22 +218,6 @@ namespace GameServer
             string body;
             using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
                 body = reader.ReadToEnd();
-            var contentType = request.ContentType ?? "";
-            var boundary = Regex.Match(contentType, "boundary=\"?([^\";]+)\"?");
-            if (contentType.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase) && boundary.Success)
-            {
-                foreach (var part in body.Split("--" + boundary.Groups[1].Value))
-                {
-                    var split = part.IndexOf("\r\n\r\n", StringComparison.Ordinal);
-                    var name = Regex.Match(split > 0 ? part.Substring(0, split) : "", "name=\"?([^\";\r\n]+)\"?");
-                    if (name.Success)
-                    {
-                        var value = part.Substring(split + 4);
-                        result[name.Groups[1].Value] = value.EndsWith("\r\n") ? value.Substring(0, value.Length - 2) : value;
-                    }
-                }
-                return result;
-            }
             foreach (var pair in body.Split('&', StringSplitOptions.RemoveEmptyEntries))
             {
                 var eq = pair.IndexOf('=');
@@ -317,9 +301,13 @@ namespace GameServer
             return bool.TryParse(Str(json, name), out value) && value;
         }
 
-        static object RankedJson(UserRecord user, int rank)
+        /// <summary>The user as the client reads it, with the fields of extra (if any) added.</summary>
+        static JObject RankedJson(UserRecord user, int rank, object extra = null)
         {
-            return new { Name = user.Name, UserId = user.Id, InventoryJson = (string)null, Rank = rank, HasPremiumAccount = user.Premium, Elo = user.Elo };
+            var json = JObject.FromObject(new { Name = user.Name, UserId = user.Id, InventoryJson = (string)null, Rank = rank, HasPremiumAccount = user.Premium, Elo = user.Elo });
+            if (extra != null)
+                json.Merge(JObject.FromObject(extra));
+            return json;
         }
 
         object UserJson(UserRecord user)

@@ -61,7 +61,6 @@ namespace GameServer
         public JToken Payload;
         public int GaveUpUserId;
         public int WinnerId;
-        public bool Perfect;
         public int ChallengerDeltaElo;
         public int LastResponseTime;
 
@@ -93,7 +92,6 @@ namespace GameServer
         public readonly List<Tuple<int, string, string>> Devices = new List<Tuple<int, string, string>>();
         public readonly Dictionary<int, int> LiveQueue = new Dictionary<int, int>();
         public readonly Dictionary<int, int> LivePairs = new Dictionary<int, int>();
-        public readonly List<int> ReportedQuestions = new List<int>();
         int _lastChatStamp;
 
         public void AddPlace(string zipcode, string city, string state, string country, double latitude, double longitude)
@@ -127,16 +125,14 @@ namespace GameServer
             return _lastChatStamp;
         }
 
-        /// <summary>Won, lost, drawn, total and perfect matches of a user from the ended games.</summary>
+        /// <summary>Won, lost, drawn and total matches of a user from the ended games.</summary>
         public int[] Record(int userId, int againstId = 0)
         {
-            var r = new int[5];
+            var r = new int[4];
             foreach (var g in Games.Where(g => g.Status == GameRecord.Ended && g.Has(userId) && (againstId == 0 || g.Has(againstId))))
             {
                 r[g.WinnerId == userId ? 0 : g.WinnerId == 0 ? 2 : 1]++;
                 r[3]++;
-                if (g.WinnerId == userId && g.Perfect)
-                    r[4]++;
             }
             return r;
         }
