@@ -115,7 +115,7 @@ namespace Evolution.Ranking {
                         // success.
                         WSResponse wsresp = JsonConvert.DeserializeObject<WSResponse>(response);
     
-                        if (wsresp.code == StatusCode.OK)
+                        if (wsresp.code == WSCode.FLAG_ERROR_NONE)
                         {
                             // data is written back to JSON and read again so it binds to the typed
                             // response class. The rank and list calls below use the same round
@@ -153,7 +153,7 @@ namespace Evolution.Ranking {
                 (string response) => {
                     WSResponse wsresp = JsonConvert.DeserializeObject<WSResponse>(response);
     
-                    if (wsresp.code == StatusCode.OK){
+                    if (wsresp.code == WSCode.FLAG_ERROR_NONE){
                         string strRespData = JsonConvert.SerializeObject(wsresp.data);
                         GetStateRankResponse respData; 
                         respData = JsonConvert.DeserializeObject<GetStateRankResponse>(strRespData);
@@ -186,7 +186,7 @@ namespace Evolution.Ranking {
             {
                 WSResponse wsresp = JsonConvert.DeserializeObject<WSResponse>(response);
     
-                if (wsresp.code == StatusCode.OK)
+                if (wsresp.code == WSCode.FLAG_ERROR_NONE)
                 {
                     string strRespData = JsonConvert.SerializeObject(wsresp.data);
                     var respData = JsonConvert.DeserializeObject<GetDistrictRankResponse>(strRespData);
@@ -219,7 +219,7 @@ namespace Evolution.Ranking {
                   (string response) => {
                       WSResponse wsresp = JsonConvert.DeserializeObject<WSResponse>(response);
     
-                      if (wsresp.code == StatusCode.OK)
+                      if (wsresp.code == WSCode.FLAG_ERROR_NONE)
                       {
                           string strRespData = JsonConvert.SerializeObject(wsresp.data);
                           UserRankElement[] respData = JsonConvert.DeserializeObject<UserRankElement[]>(strRespData);
@@ -248,7 +248,7 @@ namespace Evolution.Ranking {
             {
                 WSResponse wsresp = JsonConvert.DeserializeObject<WSResponse>(response);
     
-                if (wsresp.code == StatusCode.OK)
+                if (wsresp.code == WSCode.FLAG_ERROR_NONE)
                 {
                     string strRespData = JsonConvert.SerializeObject(wsresp.data);
                     GetRankingStateListResponse respData = JsonConvert.DeserializeObject<GetRankingStateListResponse>(strRespData);
@@ -281,7 +281,7 @@ namespace Evolution.Ranking {
                 {
                     WSResponse wsresp = JsonConvert.DeserializeObject<WSResponse>(response);
 
-                    if (wsresp.code == StatusCode.OK)
+                    if (wsresp.code == WSCode.FLAG_ERROR_NONE)
                     {
                         string strRespData = JsonConvert.SerializeObject(wsresp.data);
                         GetRankingListByCityResponse respData = JsonConvert.DeserializeObject<GetRankingListByCityResponse>(strRespData);
@@ -316,7 +316,7 @@ namespace Evolution.Ranking {
 
                       string strRespData = JsonConvert.SerializeObject(wsresp.data);
                       GetUserRankResponse respData = JsonConvert.DeserializeObject<GetUserRankResponse>(strRespData);
-                      if (callBack != null) callBack.Invoke(respData.MyRank);
+                      if (wsresp.code == WSCode.FLAG_ERROR_NONE && callBack != null) callBack.Invoke(respData.MyRank);
                   }, true);
         }
 
@@ -337,7 +337,7 @@ namespace Evolution.Ranking {
            {
                WSResponse wsresp = JsonConvert.DeserializeObject<WSResponse>(response);
 
-               if (wsresp.code == StatusCode.OK)
+               if (wsresp.code == WSCode.FLAG_ERROR_NONE)
                {
                    if (wsresp.status == "OK")
                    {
@@ -376,7 +376,7 @@ namespace Evolution.Ranking {
                             (string response) => {
                                 WSResponse wsresp = JsonConvert.DeserializeObject<WSResponse>(response);
 
-                                if (wsresp.code != StatusCode.OK)
+                                if (wsresp.code != WSCode.FLAG_ERROR_NONE)
                                 {
                                     if (callBack != null) callBack.Invoke(null);
                                     return;
@@ -403,7 +403,7 @@ namespace Evolution.Ranking {
             {
                 WSResponse wsresp = JsonConvert.DeserializeObject<WSResponse>(response);
 
-                if (wsresp.code == StatusCode.OK)
+                if (wsresp.code == WSCode.FLAG_ERROR_NONE)
                 {
                     string strRespData = JsonConvert.SerializeObject(wsresp.data);
                     GetRegionalStatsResponse respData = JsonConvert.DeserializeObject<GetRegionalStatsResponse>(strRespData);

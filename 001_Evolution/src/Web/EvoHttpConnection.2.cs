@@ -21,6 +21,14 @@ namespace Evolution.Web
     }
 
     /// <summary>
+    /// The ranking service's name for the success code.
+    /// </summary>
+    public static class WSCode
+    {
+        public const StatusCode FLAG_ERROR_NONE = StatusCode.OK;
+    }
+
+    /// <summary>
     /// Flags start at 1 &lt;&lt; 1, so bit 0 is unused. InvalidUsername | InvalidEmail gives 6.
     /// </summary>
     [Flags]
