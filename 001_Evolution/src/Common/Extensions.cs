@@ -13,12 +13,12 @@ namespace Evolution.Common
         /// </summary>
         public static T GetInterface<T>(this GameObject gameObject) where T : class
         {
-            return gameObject.GetComponents<Component>().OfType<T>().FirstOrDefault();
+            return gameObject.GetComponent<T>();
         }
 
         public static bool TryGetComponent<T>(this GameObject gameObject, ref T component) where T : class
         {
-            component = gameObject.GetInterface<T>();
+            component = gameObject.GetComponent<T>();
             return component != null;
         }
     }
@@ -52,11 +52,13 @@ namespace Evolution.Common
     {
         private const int ErrorHandleDiskFull = 0x27;
         private const int ErrorDiskFull = 0x70;
+        // Where the runtime reports the POSIX error number (ENOSPC) instead of the Windows code.
+        private const int NoSpaceLeftOnDevice = 28;
 
         public static bool IsDiskFull(this Exception exception)
         {
             var code = exception.HResult & 0xFFFF;
-            return code == ErrorHandleDiskFull || code == ErrorDiskFull;
+            return code == ErrorHandleDiskFull || code == ErrorDiskFull || code == NoSpaceLeftOnDevice;
         }
     }
 
