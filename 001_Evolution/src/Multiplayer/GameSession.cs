@@ -51,16 +51,8 @@ namespace Evolution.Multiplayer
             PayLoad = response.Data;
             if (PayLoad != null)
                 Status = PayLoad.GetStatus(response.Status, UserGaveUp, OpponentGaveUp, IsMyTurn);
-            else if (response.Status == GameSessionStatus.PendingAgreement)
-                Status = Webservice.Enums.SessionStatus.WaitingForAgreement;
-            else if (response.Status == GameSessionStatus.Rejected)
-                Status = Webservice.Enums.SessionStatus.Rejected;
-            else if (response.Status == GameSessionStatus.TimedOut)
-                Status = Webservice.Enums.SessionStatus.Timeout;
-            else if (response.Status == GameSessionStatus.Running)
-                Status = IsMyTurn ? Webservice.Enums.SessionStatus.UsersTurn : Webservice.Enums.SessionStatus.WaitingForOpponentsTurn;
-            else if (response.Status == GameSessionStatus.Ended && (UserGaveUp || OpponentGaveUp))
-                Status = UserGaveUp ? Webservice.Enums.SessionStatus.UserGaveUp : Webservice.Enums.SessionStatus.OpponentGaveUp;
+            else
+                Status = response.Status.ToSessionStatus(UserGaveUp, OpponentGaveUp, IsMyTurn) ?? Status;
         }
 
         private event Action<string, object, object> _onPropertyChanged;
@@ -126,6 +118,34 @@ namespace Evolution.Multiplayer
         {
             var handler = _onPropertyChanged;
             if (handler != null) handler(propertyName, oldValue, newValue);
+        }
+    }
+
+    public static class GameSessionStatusExtensions
+    {
+        /// <summary>
+        /// The session status that the server status, the give-ups and the turn decide alone; null for an
+        /// ended game that nobody gave up (its payload's score decides) and for any other value.
+        /// </summary>
+        public static Webservice.Enums.SessionStatus? ToSessionStatus(this GameSessionStatus status, bool userGaveUp, bool opponentGaveUp, bool isMyTurn)
+        {
+            switch (status)
+            {
+                case GameSessionStatus.PendingAgreement:
+                    return Webservice.Enums.SessionStatus.WaitingForAgreement;
+                case GameSessionStatus.Running:
+                    return isMyTurn ? Webservice.Enums.SessionStatus.UsersTurn : Webservice.Enums.SessionStatus.WaitingForOpponentsTurn;
+                case GameSessionStatus.Rejected:
+                    return Webservice.Enums.SessionStatus.Rejected;
+                case GameSessionStatus.TimedOut:
+                    return Webservice.Enums.SessionStatus.Timeout;
+                case GameSessionStatus.Ended when userGaveUp:
+                    return Webservice.Enums.SessionStatus.UserGaveUp;
+                case GameSessionStatus.Ended when opponentGaveUp:
+                    return Webservice.Enums.SessionStatus.OpponentGaveUp;
+                default:
+                    return null;
+            }
         }
     }
 }

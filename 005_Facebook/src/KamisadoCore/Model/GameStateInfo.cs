@@ -46,25 +46,12 @@ namespace KamisadoCore.Model
 
         public SessionStatus GetStatus(GameSessionStatus status, bool userHasGivenUp, bool opponentHasGivenUp, bool isMyTurn)
         {
-            switch (status)
-            {
-                case GameSessionStatus.PendingAgreement:
-                    return SessionStatus.WaitingForAgreement;
-                case GameSessionStatus.Running:
-                    return isMyTurn ? SessionStatus.UsersTurn : SessionStatus.WaitingForOpponentsTurn;
-                case GameSessionStatus.Rejected:
-                    return SessionStatus.Rejected;
-                case GameSessionStatus.TimedOut:
-                    return SessionStatus.Timeout;
-                case GameSessionStatus.Ended:
-                    if (userHasGivenUp) return SessionStatus.UserGaveUp;
-                    if (opponentHasGivenUp) return SessionStatus.OpponentGaveUp;
-                    var mine = GetFinalScore(false);
-                    var theirs = GetFinalScore(true);
-                    return mine > theirs ? SessionStatus.Won : mine < theirs ? SessionStatus.Lost : SessionStatus.Draw;
-                default:
-                    return SessionStatus.Unknown;
-            }
+            var decided = status.ToSessionStatus(userHasGivenUp, opponentHasGivenUp, isMyTurn);
+            if (decided.HasValue || status != GameSessionStatus.Ended)
+                return decided ?? SessionStatus.Unknown;
+            var mine = GetFinalScore(false);
+            var theirs = GetFinalScore(true);
+            return mine > theirs ? SessionStatus.Won : mine < theirs ? SessionStatus.Lost : SessionStatus.Draw;
         }
 
         public override string ToString()
