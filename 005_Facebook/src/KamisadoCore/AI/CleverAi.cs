@@ -22,7 +22,6 @@ namespace KamisadoCore.AI
         private int _state;
         private Board _board;
         private int _version;
-        private int _scriptStep;
 
         internal CleverAi(int depth)
         {
@@ -95,23 +94,6 @@ namespace KamisadoCore.AI
             var next = board.Clone();
             MoveRules.Apply(next, move);
             return next;
-        }
-
-        /// <summary>
-        /// The tutorial opponents play their script, given as pairs of start and end field; a step that
-        /// is not legal falls back to the first legal move.
-        /// </summary>
-        internal void PlayScript(Position[] script)
-        {
-            var moves = MoveRules.GetAllMoves(Game.Board);
-            var step = 2 * _scriptStep;
-            var move = step + 1 < script.Length
-                ? moves.FirstOrDefault(m => m.Piece.Position == script[step] && m.EndPosition == script[step + 1])
-                : null;
-            if (Game.Submit(this, move ?? moves.FirstOrDefault()))
-            {
-                _scriptStep++;
-            }
         }
 
         private int Value(Board board, int depth, int alpha, int beta)

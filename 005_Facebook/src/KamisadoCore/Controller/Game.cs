@@ -18,7 +18,6 @@ namespace KamisadoCore.Controller
     /// </summary>
     public class Game : IGame
     {
-        private GameState _state = GameState.Running;
         private IMove _pending;
         private bool _started;
         private bool _disposed;
@@ -59,7 +58,7 @@ namespace KamisadoCore.Controller
 
         public GameState GameState
         {
-            get { return _state; }
+            get { return Info.State; }
         }
 
         public Board Board { get; private set; }
@@ -104,7 +103,7 @@ namespace KamisadoCore.Controller
         /// </summary>
         internal bool Submit(PlayerBase player, IMove move)
         {
-            if (_disposed || !_started || _pending != null || _state == GameState.Over || player != ActivePlayer || move == null || move.Piece == null)
+            if (_disposed || !_started || _pending != null || Info.State == GameState.Over || player != ActivePlayer || move == null || move.Piece == null)
             {
                 return false;
             }
@@ -182,14 +181,13 @@ namespace KamisadoCore.Controller
                 winner.AddScore(points);
                 if (winner.Score >= Info.GameConfig.MaxScore)
                 {
-                    _state = GameState.Over;
+                    Info.State = GameState.Over;
                 }
             }
             Info.CurrentBoardState = BoardStateConverter.ToInfo(Board);
             Info.GameConfig.BlackPlayer.Score = Black.Score;
             Info.GameConfig.WhitePlayer.Score = White.Score;
-            Info.State = _state;
-            if (_state == GameState.Over)
+            if (Info.State == GameState.Over)
             {
                 Black.Stop();
                 White.Stop();
@@ -208,7 +206,7 @@ namespace KamisadoCore.Controller
         /// </summary>
         private void NextTurn()
         {
-            if (_disposed || _state == GameState.Over)
+            if (_disposed || Info.State == GameState.Over)
             {
                 return;
             }

@@ -90,7 +90,7 @@ namespace KamisadoCore.Model
 
         internal Board Clone()
         {
-            var copy = new Board(Pieces[0].Concat(Pieces[1]).Select(p => new Piece(p.BelongsToBlack, new Position(p.Position.X, p.Position.Y), p.Color, p.Sumoness)), PieceToMove);
+            var copy = new Board(Pieces[0].Concat(Pieces[1]).Select(p => p.Copy()), PieceToMove);
             copy.IsBlacksTurn = IsBlacksTurn;
             copy.BlackWon = BlackWon;
             copy.MustPass = MustPass;

@@ -31,6 +31,14 @@ namespace KamisadoCore.Model
         public event Action GotUpgrade;
 
         /// <summary>
+        /// The same tower on its own position object, without the listeners.
+        /// </summary>
+        internal Piece Copy()
+        {
+            return new Piece(BelongsToBlack, new Position(Position.X, Position.Y), Color, Sumoness);
+        }
+
+        /// <summary>
         /// The legal moves of this tower; empty unless it may move now. The flag is false at every
         /// call site and changes nothing.
         /// </summary>

@@ -30,7 +30,7 @@ namespace KamisadoCore.Serialization
 
         private static Piece Copy(Piece piece)
         {
-            return piece == null ? null : new Piece(piece.BelongsToBlack, new Position(piece.Position.X, piece.Position.Y), piece.Color, piece.Sumoness);
+            return piece == null ? null : piece.Copy();
         }
     }
 }
