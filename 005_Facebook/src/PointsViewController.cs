@@ -71,6 +71,12 @@ public class PointsViewController : ObservableBehaviour
         base.Awake();
     }
 
+    protected override void OnDestroy()
+    {
+        MonoSingleton<BoardViewController>.Instance.GameStarted -= Awake;
+        base.OnDestroy();
+    }
+
     private void HandleScoreChanged(int score)
     {
         Score = score;
