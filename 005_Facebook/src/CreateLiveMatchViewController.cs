@@ -64,7 +64,11 @@ public class CreateLiveMatchViewController : MonoBehaviour
         var sessions = ServiceLocator<ServiceContainer>.Instance.GetService<IGameSessionManager<GameStateInfo>>();
         sessions.DoRefresh(synchronized =>
         {
-            sessions.GameSession = sessions.GameSessions.Values.First(s => s.MyOpponentId == opponentId && !s.IsOver);
+            // A refresh that did not run (another one was under way, or it failed) may not hold the session yet.
+            var session = sessions.GameSessions.Values.FirstOrDefault(s => s.MyOpponentId == opponentId && !s.IsOver);
+            if (session == null)
+                return;
+            sessions.GameSession = session;
             ServiceLocator<ServiceContainer>.Instance.GetService<Evolution.UI.ViewControllers.ICommand>("SessionListButtonClickedCommand").Invoke();
         });
     }

@@ -45,7 +45,7 @@ public abstract class TutorialTrigger : MonoCommand
     {
         string o;
         if (!string.IsNullOrEmpty(PlayerPrefKey))
-            return PlayerPrefs.GetString(PlayerPrefKey, "0") == "1";
+            return _playerPrefService.Get(PlayerPrefKey, "0") == "1";
         // Only the stored value "1" counts as seen; a missing key or any other value means not
         // seen.
         return _keyValueStore.TryGetValue("TUTORIAL", TutorialKey, out o) ? o == "1" : false;
