@@ -1,7 +1,6 @@
 // Stand-in for the Prime31 Google IAB plugin (Google Play billing): a store where nothing has been paid.
 using System;
 using System.Collections.Generic;
-using Newtonsoft.Json;
 
 namespace Prime31
 {
@@ -75,7 +74,7 @@ namespace Prime31
 
         private static string Failure(BillingResponse response, string result)
         {
-            return JsonConvert.SerializeObject(new Dictionary<string, object> { { "response", (int)response }, { "result", result } });
+            return new Dictionary<string, object> { { "response", (int)response }, { "result", result } }.toJson();
         }
     }
 }

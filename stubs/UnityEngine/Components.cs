@@ -28,8 +28,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void ResetMain() { _main = null; }
-
         private Vector3 HalfExtents { get { return new Vector3(orthographicSize * Screen.width / Screen.height, orthographicSize, 1f); } }
 
         // Orthographic projection looking down +z.

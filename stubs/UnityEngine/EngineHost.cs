@@ -104,7 +104,6 @@ namespace UnityEngine
             PlayerPrefs.ResetCache();
             Resources.ResetCache();
             Application.Reset();
-            Camera.ResetMain();
             EventSystems.EventSystem.current = null;
             Exceptions.Clear();
             MainContext.Posted.Clear();

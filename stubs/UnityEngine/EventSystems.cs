@@ -53,21 +53,10 @@ namespace UnityEngine.EventSystems
 
         public BaseEventData(EventSystem eventSystem) { _eventSystem = eventSystem; }
 
-        // Without an event system one is created (as a scene's EventSystem object would provide).
-        private EventSystem System
-        {
-            get
-            {
-                if (_eventSystem != null) return _eventSystem;
-                if (EventSystem.current == null) new GameObject("EventSystem").AddComponent<EventSystem>();
-                return EventSystem.current;
-            }
-        }
-
         public GameObject selectedObject
         {
-            get { return System.currentSelectedGameObject; }
-            set { System.SetSelectedGameObject(value, this); }
+            get { return _eventSystem.currentSelectedGameObject; }
+            set { _eventSystem.SetSelectedGameObject(value, this); }
         }
     }
 

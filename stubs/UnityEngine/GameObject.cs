@@ -205,20 +205,7 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            if (string.IsNullOrEmpty(name)) return null;
-            bool path = name.Contains("/");
-            string[] parts = name.TrimStart('/').Split('/');
-            foreach (var go in Scene.objects)
-            {
-                if (go.destroyed || !go.activeInHierarchy) continue;
-                if (!path && go.name == name) return go;
-                if (path && go.transform.parent == null && go.name == parts[0])
-                {
-                    var t = parts.Length == 1 ? go.transform : go.transform.Find(string.Join("/", parts.Skip(1)));
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-            }
-            return null;
+            return Scene.objects.FirstOrDefault(go => !go.destroyed && go.activeInHierarchy && go.name == name);
         }
 
         public static GameObject FindGameObjectWithTag(string tag)
@@ -345,12 +332,12 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        private static readonly Dictionary<string, MethodInfo> _messages = new Dictionary<string, MethodInfo>();
+        private static readonly Dictionary<(Type, string), MethodInfo> _messages = new Dictionary<(Type, string), MethodInfo>();
         internal bool started;
 
         internal static MethodInfo FindMessage(Type type, string name)
         {
-            string key = type.FullName + "::" + name;
+            var key = (type, name);
             lock (_messages)
             {
                 if (_messages.TryGetValue(key, out var cached)) return cached;
@@ -392,17 +379,7 @@ namespace UnityEngine
 
         internal override void OnDisabled() { CallMessage("OnDisable"); }
 
-        internal override void OnDestroyed()
-        {
-            StopAllCoroutines();
-            CallMessage("OnDestroy");
-        }
-
-        internal override void BeginDestroy()
-        {
-            base.BeginDestroy();
-            StopAllCoroutines();
-        }
+        internal override void OnDestroyed() { CallMessage("OnDestroy"); }
 
         internal override void MarkDestroyed(bool detach)
         {
@@ -433,9 +410,7 @@ namespace UnityEngine
             MethodInfo m = null;
             for (var t = GetType(); t != null && m == null; t = t.BaseType)
                 m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == (value == null ? 0 : 1) && typeof(IEnumerator).IsAssignableFrom(x.ReturnType))
-                    ?? (value == null ? t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == 1 && typeof(IEnumerator).IsAssignableFrom(x.ReturnType)) : null);
+                    .FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == (value == null ? 0 : 1) && typeof(IEnumerator).IsAssignableFrom(x.ReturnType));
             if (m == null)
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): value math (Mathf, vectors, Quaternion, Color, Rect, Bounds, Random, AnimationCurve).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -197,27 +196,18 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        private readonly List<float[]> _keys = new List<float[]>(); // time, value, inTangent, outTangent
+        private float _timeStart, _valueStart, _timeEnd, _valueEnd;
 
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
-            var curve = new AnimationCurve();
-            curve._keys.Add(new[] { timeStart, valueStart, 0f, 0f });
-            if (timeEnd != timeStart) curve._keys.Add(new[] { timeEnd, valueEnd, 0f, 0f });
-            return curve;
+            return new AnimationCurve { _timeStart = timeStart, _valueStart = valueStart, _timeEnd = timeEnd, _valueEnd = valueEnd };
         }
 
-        // Cubic Hermite between keys; clamped to the first/last key outside the range; an empty curve gives 0.
+        // Flat at both keys (smoothstep), clamped to the start and end value outside them; an empty curve gives 0.
         public float Evaluate(float time)
         {
-            if (_keys.Count == 0) return 0f;
-            if (time <= _keys[0][0]) return _keys[0][1];
-            if (time >= _keys[_keys.Count - 1][0]) return _keys[_keys.Count - 1][1];
-            int i = 0;
-            while (time > _keys[i + 1][0]) i++;
-            float[] k0 = _keys[i], k1 = _keys[i + 1];
-            float dt = k1[0] - k0[0], t = (time - k0[0]) / dt, t2 = t * t, t3 = t2 * t;
-            return (2f * t3 - 3f * t2 + 1f) * k0[1] + (t3 - 2f * t2 + t) * dt * k0[3] + (-2f * t3 + 3f * t2) * k1[1] + (t3 - t2) * dt * k1[2];
+            float t = _timeEnd > _timeStart ? Mathf.Clamp01((time - _timeStart) / (_timeEnd - _timeStart)) : 0f;
+            return _valueStart + (_valueEnd - _valueStart) * t * t * (3f - 2f * t);
         }
     }
 }

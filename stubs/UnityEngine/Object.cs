@@ -37,22 +37,10 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public static implicit operator bool(Object o) { return (object)o != null && !o.destroyed; }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-
-        public static Object Instantiate(Object original)
+        public static GameObject Instantiate(GameObject original)
         {
             if ((object)original == null || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (original is GameObject go) return Cloner.Clone(go);
-            if (original is Component c)
-            {
-                var map = new Dictionary<Object, Object>();
-                Cloner.Clone(c.gameObject, map);
-                return map[c];
-            }
-            var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-            Cloner.CopyFields(original, copy, null, true);
-            copy.name = original.name + "(Clone)";
-            return copy;
+            return Cloner.Clone(original);
         }
 
         public static void Destroy(Object obj)
@@ -91,9 +79,9 @@ namespace UnityEngine
     // Copies a GameObject hierarchy; references into the original hierarchy are remapped to the copy.
     internal static class Cloner
     {
-        internal static GameObject Clone(GameObject original, Dictionary<Object, Object> map = null)
+        internal static GameObject Clone(GameObject original)
         {
-            map = map ?? new Dictionary<Object, Object>();
+            var map = new Dictionary<Object, Object>();
             var pairs = new List<KeyValuePair<Component, Component>>();
             var root = CreateShell(original, null, map, pairs);
             root.name = original.name + "(Clone)";
@@ -102,7 +90,6 @@ namespace UnityEngine
                 CopyFields(p.Key, p.Value, map, p.Key.GetType().Assembly == typeof(Object).Assembly);
                 if (p.Key is Behaviour b) ((Behaviour)p.Value)._enabled = b._enabled;
             }
-            root.transform.localPosition = original.transform.localPosition;
             if (root.activeInHierarchy) root.Activate();
             return root;
         }
@@ -126,7 +113,7 @@ namespace UnityEngine
             return go;
         }
 
-        internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map, bool engineType)
+        private static void CopyFields(object src, object dst, Dictionary<Object, Object> map, bool engineType)
         {
             for (var t = src.GetType(); t != null && t != typeof(Object) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
             {
@@ -157,7 +144,7 @@ namespace UnityEngine
         private static object Remap(object value, Dictionary<Object, Object> map)
         {
             if (value == null) return null;
-            if (value is Object o) return map != null && map.TryGetValue(o, out var m) ? m : value;
+            if (value is Object o) return map.TryGetValue(o, out var m) ? m : value;
             if (value is Events.UnityEventBase ev) return ev.Copy();
             if (value is Array arr)
             {

@@ -33,7 +33,6 @@ namespace UnityEngine
                 {
                     var texture = new Texture2D(2, 2);
                     texture.LoadImage(File.ReadAllBytes(file));
-                    texture.name = Path.GetFileNameWithoutExtension(file);
                     asset = systemTypeInstance.IsAssignableFrom(typeof(Sprite)) ? new Sprite(texture) : (Object)texture;
                 }
             }
@@ -124,29 +123,17 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object { }
 
+    // Nothing is rendered here, so a material takes its shader properties without keeping them.
     public class Material : Object
     {
-        private readonly Dictionary<string, object> _properties = new Dictionary<string, object>();
-        public void SetColor(string name, Color value) { _properties[name] = value; }
-        public void SetColor(int nameID, Color value) { _properties[Shader.NameOf(nameID)] = value; }
-        public void SetTextureOffset(string name, Vector2 value) { _properties[name + "_ST_Offset"] = value; }
-        public void SetTextureScale(string name, Vector2 value) { _properties[name + "_ST_Scale"] = value; }
+        public void SetColor(string name, Color value) { }
+        public void SetColor(int nameID, Color value) { }
+        public void SetTextureOffset(string name, Vector2 value) { }
+        public void SetTextureScale(string name, Vector2 value) { }
     }
 
     public sealed class Shader : Object
     {
-        private static readonly List<string> _ids = new List<string>();
-
-        public static int PropertyToID(string name)
-        {
-            lock (_ids)
-            {
-                int i = _ids.IndexOf(name);
-                if (i < 0) { _ids.Add(name); i = _ids.Count - 1; }
-                return i;
-            }
-        }
-
-        internal static string NameOf(int id) { lock (_ids) return id >= 0 && id < _ids.Count ? _ids[id] : id.ToString(); }
+        public static int PropertyToID(string name) { return name.GetHashCode(); }
     }
 }

@@ -136,16 +136,9 @@ namespace UnityEngine
         // Path of child names separated by '/', relative to this transform.
         public Transform Find(string n)
         {
-            var current = this;
-            foreach (var part in n.Split('/'))
-            {
-                Transform next = null;
-                foreach (var child in current.children)
-                    if (child.gameObject.name == part) { next = child; break; }
-                if (next == null) return null;
-                current = next;
-            }
-            return current;
+            foreach (var child in children)
+                if (child.gameObject.name == n) return child;
+            return null;
         }
 
         public Transform FindChild(string n) { return Find(n); }

@@ -26,7 +26,6 @@ namespace UnityEngine
     {
         private static readonly HttpClient _client = new HttpClient();
         private readonly CancellationTokenSource _cancel = new CancellationTokenSource();
-        private readonly Task _task;
         private volatile bool _done;
         private bool _disposed;
         private byte[] _bytes = new byte[0];
@@ -42,7 +41,7 @@ namespace UnityEngine
                 request.Content = new ByteArrayContent(form.data);
                 request.Content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/x-www-form-urlencoded");
             }
-            _task = Run(request);
+            _ = Run(request);
         }
 
         private async Task Run(HttpRequestMessage request)
