@@ -39,19 +39,18 @@ namespace Game.Tests.Board
             layer.transform.SetParent(tutorialCanvas.transform, false);
             SceneObject<ArrowManager>(a =>
             {
-                a.ArrowPrefab = Asset("Arrow");
+                a.ArrowPrefab = Asset<RectTransform>("Arrow");
                 a.Parent = layer;
             });
 
-            var field = Asset("Field");
-            field.AddComponent<SpriteRenderer>();
-            field.AddComponent<FieldViewController>().ColorBlindIconRenderer = Child(field, "ColorBlindIcon");
-            var piece = Asset("Piece");
-            var pieceView = piece.AddComponent<PieceViewController>();
+            var field = Asset<SpriteRenderer>("Field");
+            field.AddComponent<FieldViewController>().ColorBlindIconRenderer = Child<SpriteRenderer>(field);
+            var piece = Asset<PieceViewController>("Piece");
+            var pieceView = piece.GetComponent<PieceViewController>();
             pieceView.PieceRenderer = piece.AddComponent<SpriteRenderer>();
             pieceView.PieceAnimator = piece.AddComponent<Animator>();
-            pieceView.UpgradeRenderer = Child(piece, "Upgrade");
-            pieceView.ColorBlindIconRederer = Child(piece, "ColorBlindIcon");
+            pieceView.UpgradeRenderer = Child<SpriteRenderer>(piece);
+            pieceView.ColorBlindIconRederer = Child<SpriteRenderer>(piece);
             pieceView.WhiteSprites = Sprites("White");
             pieceView.BlackSprites = Sprites("Black");
             var background = new GameObject("Background").AddComponent<SpriteRenderer>();
@@ -99,7 +98,7 @@ namespace Game.Tests.Board
         {
             Service<ISaveGameService>().Savegame(new GameStateInfo(1)
             {
-                CurrentBoardState = new BoardStateInfo { PieceToMove = forced, Pieces = pieces.Concat(new[] { forced }).Where(p => p != null).ToArray() },
+                CurrentBoardState = new BoardStateInfo { PieceToMove = forced, Pieces = pieces.Concat(new[] { forced }).ToArray() },
                 GameConfig = new GameConfig { BlackPlayer = new PlayerInfo { Type = black }, WhitePlayer = new PlayerInfo { Type = white }, MaxScore = maxScore },
                 State = GameState.Running
             });
@@ -174,13 +173,6 @@ namespace Game.Tests.Board
             });
         }
 
-        private static SpriteRenderer Child(GameObject parent, string name)
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child.AddComponent<SpriteRenderer>();
-        }
-
         private static UiPlaySound Sound(GameObject parent, SoundType type)
         {
             var child = new GameObject(type.ToString());
@@ -189,16 +181,6 @@ namespace Game.Tests.Board
             sound.Sound = type;
             sound.StartTrigger = TriggerSoundOn.Custom;
             return sound;
-        }
-
-        /// <summary>A prefab asset: active itself, kept under an inactive holder so that only its copies run.</summary>
-        private static GameObject Asset(string name)
-        {
-            var holder = new GameObject(name + "Asset");
-            holder.SetActive(false);
-            var asset = new GameObject(name);
-            asset.transform.SetParent(holder.transform, false);
-            return asset;
         }
 
         private static Sprite Sprite(string name, int size = 64)

@@ -5,7 +5,6 @@ using Xunit;
 
 namespace Game.Tests.IAP
 {
-    [Collection("Engine")]
     public class IAPManagerTests : EngineTest
     {
         private static readonly IAPIdentifier Unlimited = new IAPIdentifier { Id = "UnlimitedVersion" };
@@ -16,7 +15,6 @@ namespace Game.Tests.IAP
             // The base resets the engine while the platform is still set, so OnDisable unsubscribes from its store.
             base.Dispose();
             Environment.SetEnvironmentVariable("UNITY_PLATFORM", _platform);
-            EngineHost.Reset();
         }
 
         private static IAPManager StartManager(string platform)

@@ -20,7 +20,7 @@ namespace Game.Tests.Online
             Use(alice);
             Screens.ChangeScreen(UIScreen.FindOpponent);
             Press(Commands.ChallengeRandomUserCommand);
-            Answered(() => Sessions.GameSessions.Count == 1 && Screens.Current.Value == UIScreen.Multiplayer);
+            RunUntilAnswered(() => Sessions.GameSessions.Count == 1 && Screens.Current.Value == UIScreen.Multiplayer);
             var waiting = Buttons(alice.Lists.WaitingForAgreement).Single();
             Assert.Equal("bob", waiting.OpponentName);
             Assert.Equal("Waiting for reply", waiting.Status);
@@ -29,7 +29,7 @@ namespace Game.Tests.Online
             Assert.Equal("New challenge", Popup.Title);
             Assert.Equal("alice has challenged you. Do you accept?", Popup.Description);
             Popup.OnNo();
-            Answered(() => Sessions.GameSessions.Values.Single().Status == SessionStatus.Rejected);
+            RunUntilAnswered(() => Sessions.GameSessions.Values.Single().Status == SessionStatus.Rejected);
             Use(alice);
             Refresh();
             Assert.Equal("Declined", Buttons(alice.Lists.WaitingForAgreement).Single().Status);
@@ -46,15 +46,15 @@ namespace Game.Tests.Online
             });
             EngineHost.RunFrame();
             find.Find();
-            Answered(() => find.VerticalLayoutGroupTransform.childCount == 1);
+            RunUntilAnswered(() => find.VerticalLayoutGroupTransform.childCount == 1);
             var found = find.VerticalLayoutGroupTransform.GetChild(0).GetComponent<FriendListButtonController>();
             found.OnClick();
-            Answered(() => Sessions.GameSessions.Count == 2 && Screens.Current.Value == UIScreen.Multiplayer);
+            RunUntilAnswered(() => Sessions.GameSessions.Count == 2 && Screens.Current.Value == UIScreen.Multiplayer);
             var id = Sessions.GameSessions.Keys.Max();
             Use(bob);
             Refresh();
             Popup.OnOk();
-            Answered(() => Sessions.GetGameSession(id).Status == SessionStatus.WaitingForOpponentsTurn);
+            RunUntilAnswered(() => Sessions.GetGameSession(id).Status == SessionStatus.WaitingForOpponentsTurn);
             Assert.Equal("Opponent's turn (0-0)", Buttons(bob.Lists.RunningSessions).Single().Status);
             Use(alice);
             Refresh();
@@ -64,19 +64,19 @@ namespace Game.Tests.Online
             // A friend from the friend list while a game with them runs: the "already running" popup.
             var added = false;
             Service<IFriendManager>().AddFriend(found.Model, () => added = true);
-            Answered(() => added);
+            RunUntilAnswered(() => added);
             Screens.ChangeScreen(UIScreen.FindOpponent);
             var friends = FriendList(alice);
-            Answered(() => friends.ListTransform.childCount == 1);
+            RunUntilAnswered(() => friends.ListTransform.childCount == 1);
             friends.ListTransform.GetChild(0).GetComponent<FriendListButtonController>().OnClick();
-            Answered(() => Popup != null && Popup.Title == "Game already running");
+            RunUntilAnswered(() => Popup != null && Popup.Title == "Game already running");
             Popup.OnOk();
             Assert.Equal(UIScreen.FindOpponent, Screens.Current.Value);
 
             // No random opponent without a running game left: the popup closes and nothing else happens.
             Press(Commands.ChallengeRandomUserCommand);
-            Answered(() => CurrentPopup == null);
-            EngineHost.RunFrames(5);
+            RunUntilAnswered(() => CurrentPopup == null);
+            Settle();
             Assert.Equal(2, Server.Store.Games.Count);
             Assert.Equal(UIScreen.FindOpponent, Screens.Current.Value);
             Assert.Empty(EngineHost.Exceptions);

@@ -38,7 +38,7 @@ namespace Game.Tests.Online
             chat.ChatViewController.InputField.text = text;
             chat.ChatViewController.SendMessage();
             Assert.Equal("", chat.ChatViewController.InputField.text);
-            Answered(() => Server.Store.Messages.Count == count + 1);
+            RunUntilAnswered(() => Server.Store.Messages.Count == count + 1);
         }
 
         private static string[] Texts(InGameChatController chat)
@@ -76,14 +76,14 @@ namespace Game.Tests.Online
             bobButton.OnClick();
             Assert.Equal("0", bobButton.NewMessageCount);
             Assert.False(bobButton.ShowIcon);
-            Answered(() => Server.Store.User(bob.Id).Value("CHAT", "Chat_" + alice.Id) > 0);
+            RunUntilAnswered(() => Server.Store.User(bob.Id).Value("CHAT", "Chat_" + alice.Id) > 0);
             Open(bobChat);
-            Answered(() => bobChat.ChatViewController.Messages.Count == 2);
+            RunUntilAnswered(() => bobChat.ChatViewController.Messages.Count == 2);
             Assert.Equal(new[] { "alice: hi & good luck", "alice: ready?" }, Texts(bobChat));
             Send(bobChat, "yes");
 
             Use(alice);
-            Answered(() => aliceChat.ChatViewController.Messages.Count == 3);
+            RunUntilAnswered(() => aliceChat.ChatViewController.Messages.Count == 3);
             Assert.Equal(new[] { "alice: hi & good luck", "alice: ready?", "bob: yes" }, Texts(aliceChat));
             Assert.Empty(EngineHost.Exceptions);
         }

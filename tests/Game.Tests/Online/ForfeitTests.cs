@@ -26,7 +26,7 @@ namespace Game.Tests.Online
             Assert.Equal(GameRecord.Running, ServerGame(id).Status);
             Press(Commands.ForfeitMatchCommand);
             Popup.OnOk();
-            Answered(() => ServerGame(id).Status == GameRecord.Ended && Screens.Current.Value == UIScreen.Multiplayer);
+            RunUntilAnswered(() => ServerGame(id).Status == GameRecord.Ended && Screens.Current.Value == UIScreen.Multiplayer);
             Assert.True(Sessions.GetGameSession(id).UserGaveUp);
             Refresh();
             Assert.Equal("You gave up", Buttons(bob.Lists.FinishedSessions).Single().Status);

@@ -28,7 +28,7 @@ namespace Game.Tests.Online
             });
             find.FindFriends();
             Assert.True(find.ActivityIndicator.activeSelf);
-            Answered(() => !find.ActivityIndicator.activeSelf);
+            RunUntilAnswered(() => !find.ActivityIndicator.activeSelf);
             var cell = Cells(find).Single();
             Assert.Equal("bob", cell.NameLabel.text);
             Assert.True(cell.AddButtonGameObject.activeSelf && !cell.RemoveButtonGameObject.activeSelf);
@@ -38,29 +38,29 @@ namespace Game.Tests.Online
             Popup.OnNo();
             cell.AddFriend();
             Popup.OnOk();
-            Answered(() => cell.RemoveButtonGameObject.activeSelf);
+            RunUntilAnswered(() => cell.RemoveButtonGameObject.activeSelf);
             Assert.False(cell.AddButtonGameObject.activeSelf);
             Assert.Equal(new[] { bob.Id }, Server.Store.User(alice.Id).Friends);
 
             // A friend is left out of the next search.
             find.FindFriends();
-            Answered(() => !find.ActivityIndicator.activeSelf);
+            RunUntilAnswered(() => !find.ActivityIndicator.activeSelf);
             EngineHost.RunFrame();
             Assert.Empty(Cells(find));
             Assert.False(find.NoFriendsFoundText.activeSelf);
 
             // Removed from the friend list; the element leaves the list.
             var friends = FriendList(alice);
-            Answered(() => friends.ListTransform.childCount == 1);
+            RunUntilAnswered(() => friends.ListTransform.childCount == 1);
             var element = friends.ListTransform.GetChild(0).GetComponent<FriendListButtonController>();
             Assert.True(element.RemoveButtonGameObject.activeSelf);
             element.RemoveFriend();
             Assert.Equal("Remove friend", Popup.Title);
             Popup.OnOk();
-            Answered(() => friends.ListTransform.childCount == 0);
+            RunUntilAnswered(() => friends.ListTransform.childCount == 0);
             Assert.Empty(Server.Store.User(alice.Id).Friends);
             find.FindFriends();
-            Answered(() => !find.ActivityIndicator.activeSelf && find.ListTransform.childCount == 1);
+            RunUntilAnswered(() => !find.ActivityIndicator.activeSelf && find.ListTransform.childCount == 1);
             Assert.Empty(EngineHost.Exceptions);
         }
     }

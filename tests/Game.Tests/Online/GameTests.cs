@@ -43,7 +43,7 @@ namespace Game.Tests.Online
                 Child<EmptyFinishiedSessionsListButton>(p.Root).OnClick();
                 Assert.Equal("Clear list", Popup.Title);
                 Popup.OnOk();
-                Answered(() => p.Lists.FinishedSessions.childCount == 0);
+                RunUntilAnswered(() => p.Lists.FinishedSessions.childCount == 0);
                 Refresh();
                 Assert.Empty(Sessions.GameSessions);
             }

@@ -24,17 +24,17 @@ namespace Game.Tests.Online
             var bob = Join("bob");
             Use(alice);
             var aliceSearch = FindLiveMatch();
-            Answered(() => Server.Store.LiveQueue.ContainsKey(alice.Id));
+            RunUntilAnswered(() => Server.Store.LiveQueue.ContainsKey(alice.Id));
             Use(bob);
             var bobSearch = FindLiveMatch();
-            Answered(() => bobSearch.ButtonLabel.text == "Go to game");
+            RunUntilAnswered(() => bobSearch.ButtonLabel.text == "Go to game");
             Assert.Equal("Opponent found!", bobSearch.ActivityIndicator.Text);
             Assert.Equal(0, bobSearch.ActivityIndicator.RotationSpeed);
             Use(alice);
-            Answered(() => aliceSearch.ButtonLabel.text == "Go to game");
+            RunUntilAnswered(() => aliceSearch.ButtonLabel.text == "Go to game");
 
             aliceSearch.Cancel();
-            Answered(() => Screens.Current.Value == UIScreen.InGame);
+            RunUntilAnswered(() => Screens.Current.Value == UIScreen.InGame);
             var id = Board.Game.Id;
             Assert.Null(CurrentPopup);
             Assert.Equal(SessionStatus.UsersTurn, Sessions.GameSession.Status);
@@ -42,7 +42,7 @@ namespace Game.Tests.Online
             Assert.True(Board.AllowInput);
             Use(bob);
             bobSearch.Cancel();
-            Answered(() => Screens.Current.Value == UIScreen.InGame);
+            RunUntilAnswered(() => Screens.Current.Value == UIScreen.InGame);
             Assert.Equal(id, Board.Game.Id);
             Assert.Equal(SessionStatus.WaitingForOpponentsTurn, Sessions.GameSession.Status);
             Assert.False(Board.AllowInput);

@@ -45,13 +45,11 @@ namespace Game.Tests.Online
 
         private readonly List<Player> _players = new List<Player>();
         private Player _current;
-        private readonly GameObject _assets, _sessionButton, _fieldPrefab, _piecePrefab, _liveMatchPrefab;
+        private readonly GameObject _sessionButton, _fieldPrefab, _piecePrefab, _liveMatchPrefab;
         protected readonly GameObject MessagePrefab, FriendPrefab;
 
         protected OnlineTest()
         {
-            _assets = new GameObject("Assets");
-            _assets.SetActive(false);
             _sessionButton = Asset<KamisadoSessionListButton>("SessionButton");
             _fieldPrefab = Asset<FieldViewController>("Field");
             _fieldPrefab.AddComponent<SpriteRenderer>();
@@ -80,15 +78,6 @@ namespace Game.Tests.Online
             friend.NameLabel = FriendPrefab.AddComponent<Text>();
             friend.AddButtonGameObject = Child<RectTransform>(FriendPrefab).gameObject;
             friend.RemoveButtonGameObject = Child<RectTransform>(FriendPrefab).gameObject;
-        }
-
-        /// <summary>A prefab that instantiates active (Awake runs at once), kept under an inactive holder.</summary>
-        private GameObject Asset<T>(string name) where T : Component
-        {
-            var asset = new GameObject(name);
-            asset.transform.SetParent(_assets.transform, false);
-            asset.AddComponent<T>();
-            return asset;
         }
 
         protected static IGameSessionManager<GameStateInfo> Sessions { get { return Service<IGameSessionManager<GameStateInfo>>(); } }
@@ -130,9 +119,7 @@ namespace Game.Tests.Online
             Use(p);
             p.Root.SetActive(true);
             RunUntil(() => Screens.Current.Value == UIScreen.MainMenu);
-            var login = LoginResponse.Failed;
-            WebService<IUserAuthorization>().Login(p.Name + "@example.com", "secret", r => login = r);
-            Answered(() => login == LoginResponse.Success);
+            Assert.Equal(LoginResponse.Success, LogIn(p.Name + "@example.com", "secret"));
             Screens.ChangeScreen(UIScreen.Multiplayer);
 
             Child<SessionPopupManager>(p.Root);
@@ -150,55 +137,17 @@ namespace Game.Tests.Online
                     d.onThresholdExceeded = new UnityEngine.Events.UnityEvent();
                 });
             });
-            Answered(() => CurrentPopup == null);
+            RunUntilAnswered(() => CurrentPopup == null);
             Assert.Empty(EngineHost.Exceptions);
             return p;
-        }
-
-        /// <summary>
-        /// Runs frames until the condition holds: in real time while a web request is open (the client times them out
-        /// in game time), else 50 ms a frame, so the request queue's pauses and the animations pass quickly.
-        /// </summary>
-        protected static void Answered(Func<bool> condition, double seconds = 20)
-        {
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            var last = 0.0;
-            while (!condition())
-            {
-                Assert.True(clock.Elapsed.TotalSeconds < seconds, "no answer within " + seconds + " s");
-                var open = Connections.Any(c => c.openConnections > 0);
-                if (open)
-                    System.Threading.Thread.Sleep(1);
-                var now = clock.Elapsed.TotalSeconds;
-                EngineHost.RunFrame(open ? (float) (now - last) : 0.05f);
-                last = now;
-            }
-        }
-
-        private static global::Evolution.Web.EvoHttpConnection[] Connections
-        {
-            get { return UnityEngine.Object.FindObjectsOfType<global::Evolution.Web.EvoHttpConnection>(); }
         }
 
         /// <summary>Runs until no web request is queued or open.</summary>
         protected static void Settle()
         {
-            Answered(() => Connections.All(c => c.openConnections == 0 && c.PendingRequestCount == 0));
+            RunUntilAnswered(() => Connections.All(c => c.openConnections == 0 && c.PendingRequestCount == 0));
         }
 
-        /// <summary>A component on a new child of the parent; setup fills its serialized fields before Awake runs.</summary>
-        protected static T Child<T>(GameObject parent, Action<T> setup = null) where T : Component
-        {
-            var go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            go.transform.SetParent(parent.transform, false);
-            var component = go.GetComponent<T>() ?? go.AddComponent<T>();
-            if (setup != null) setup(component);
-            go.SetActive(true);
-            return component;
-        }
-
-        /// <summary>An activity indicator spawner as the search screens have.</summary>
         /// <summary>The friend list screen (PlayVersusFriendViewController) of a player.</summary>
         protected PlayVersusFriendViewController FriendList(Player player)
         {
@@ -211,6 +160,7 @@ namespace Game.Tests.Online
             });
         }
 
+        /// <summary>An activity indicator spawner as the search screens have.</summary>
         protected static InstantiatePrefab Indicator(GameObject parent)
         {
             var indicator = Child<InstantiatePrefab>(parent);
@@ -268,7 +218,7 @@ namespace Game.Tests.Online
             Action<Dictionary<int, GameSession<GameStateInfo>>> refreshed = _ => done = true;
             Sessions.SessionsRefreshed += refreshed;
             Press(Commands.UpdateSessions);
-            Answered(() => done);
+            RunUntilAnswered(() => done);
             Sessions.SessionsRefreshed -= refreshed;
             EngineHost.RunFrames(2);
         }
@@ -278,12 +228,12 @@ namespace Game.Tests.Online
         {
             Use(challenger);
             Service<ICommand>("ChallengeUserCommand").Invoke(opponent.Id);
-            Answered(() => Sessions.GameSessions.Values.Any(s => s.MyOpponentId == opponent.Id && !s.IsOver));
+            RunUntilAnswered(() => Sessions.GameSessions.Values.Any(s => s.MyOpponentId == opponent.Id && !s.IsOver));
             var id = Sessions.GameSessions.Values.Last(s => s.MyOpponentId == opponent.Id).Id;
             Use(opponent);
             Refresh();
             Popup.OnOk();
-            Answered(() => Sessions.GetGameSession(id).Status == SessionStatus.WaitingForOpponentsTurn);
+            RunUntilAnswered(() => Sessions.GetGameSession(id).Status == SessionStatus.WaitingForOpponentsTurn);
             return id;
         }
 
@@ -322,7 +272,7 @@ namespace Game.Tests.Online
                     Board.Game.Board.Pieces.SelectMany(side => side).Select(piece => piece.Position.X * 8 + piece.Position.Y).OrderBy(i => i));
             while (true)
             {
-                Answered(() => Board.AllowInput || ServerGame(sessionId).TurnUserId != p.Id);
+                RunUntilAnswered(() => Board.AllowInput || ServerGame(sessionId).TurnUserId != p.Id);
                 if (ServerGame(sessionId).TurnUserId != p.Id)
                     break;
                 var board = Board.Game.Board;
@@ -337,7 +287,7 @@ namespace Game.Tests.Online
             }
             if (ServerGame(sessionId).Status == GameServer.GameRecord.Running)
                 return true;
-            Answered(() => Popup != null && Popup.Title == "Game over");
+            RunUntilAnswered(() => Popup != null && Popup.Title == "Game over");
             Popup.OnOk();
             return false;
         }

@@ -32,7 +32,7 @@ namespace Game.Tests.Online
             drag.OnDrag(new PointerEventData(EventSystem.current) { delta = new Vector2(0, -0.6f * Screen.height / drag.Speed) });
             drag.OnEndDrag(new PointerEventData(EventSystem.current));
             Assert.Equal("Synchronizing...", ((LoadingPopupView) CurrentPopup).Model);
-            Answered(() => alice.Lists.RunningSessions.childCount == 3 && CurrentPopup == null);
+            RunUntilAnswered(() => alice.Lists.RunningSessions.childCount == 3 && CurrentPopup == null);
             var buttons = Buttons(alice.Lists.RunningSessions);
             Assert.Equal(new[] { "0 h", "3 h", "2 d" }, buttons.Select(b => b.LastResponseTime));
             Assert.Equal(new[] { "Your turn (0-0)", "Your turn (0-0)", "Opponent's turn (0-0)" }, buttons.Select(b => b.Status));
@@ -42,7 +42,7 @@ namespace Game.Tests.Online
             lock (Server.Store)
                 accepted = Server.Store.NewGame(alice.Id, bob.Id, GameRecord.Running, now);
             alice.Root.BroadcastMessage("OnApplicationFocus", true);
-            Answered(() => alice.Lists.RunningSessions.childCount == 4 && CurrentPopup == null);
+            RunUntilAnswered(() => alice.Lists.RunningSessions.childCount == 4 && CurrentPopup == null);
             Assert.Equal(new[] { accepted.Id, buttons[0].Model.Id, older.Id, oldest.Id }, Buttons(alice.Lists.RunningSessions).Select(b => b.Model.Id));
 
             // The refresh button pressed twice: each press's loading popup closes with its own answer.
@@ -58,7 +58,7 @@ namespace Game.Tests.Online
             Assert.Equal(UIScreen.Multiplayer, Screens.Current.Value);
 
             Buttons(alice.Lists.RunningSessions)[0].OnClick();
-            Answered(() => Screens.Current.Value == UIScreen.InGame);
+            RunUntilAnswered(() => Screens.Current.Value == UIScreen.InGame);
             Assert.Equal(accepted.Id, Board.Game.Id);
             Assert.True(Board.AllowInput);
             Assert.Same(Sessions.GetGameSession(accepted.Id), Sessions.GameSession);

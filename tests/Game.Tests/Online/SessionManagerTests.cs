@@ -81,13 +81,13 @@ namespace Game.Tests.Online
             Sessions.RespondToRequest(99, true, () => raised.Add(99));
             Use(bob);
             Service<ICommand>("ChallengeUserCommand").Invoke(alice.Id);
-            Answered(() => Sessions.GameSessions.Count == 1);
+            RunUntilAnswered(() => Sessions.GameSessions.Count == 1);
             Use(alice);
             raised.Clear();
             Refresh();
             var id = raised.Single();
             Popup.OnOk();
-            Answered(() => Sessions.GetGameSession(id).Status == SessionStatus.WaitingForOpponentsTurn);
+            RunUntilAnswered(() => Sessions.GetGameSession(id).Status == SessionStatus.WaitingForOpponentsTurn);
             Refresh();
             Assert.Equal(new[] { id }, raised);
             Assert.Null(CurrentPopup);
@@ -144,7 +144,7 @@ namespace Game.Tests.Online
             Sessions.Synchronize(results.Add);
             Sessions.Synchronize(results.Add);
             Assert.Equal(new[] { false }, results);
-            Answered(() => results.Count == 2);
+            RunUntilAnswered(() => results.Count == 2);
             Assert.True(results[1]);
 
             // Logged out on the server: the answer fails, and the next sync after logging in again succeeds.
@@ -152,13 +152,11 @@ namespace Game.Tests.Online
             lock (Server.Store)
                 Server.Store.Sessions.Clear();
             Sessions.Synchronize(results.Add);
-            Answered(() => results.Count == 3);
+            RunUntilAnswered(() => results.Count == 3);
             Assert.False(results[2]);
-            var login = LoginResponse.Failed;
-            WebService<IUserAuthorization>().Login("alice@example.com", "secret", r => login = r);
-            Answered(() => login == LoginResponse.Success);
+            Assert.Equal(LoginResponse.Success, LogIn("alice@example.com", "secret"));
             Sessions.Synchronize(results.Add);
-            Answered(() => results.Count == 4);
+            RunUntilAnswered(() => results.Count == 4);
             Assert.True(results[3]);
         }
     }

@@ -1,7 +1,4 @@
-using System;
-using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using Evolution.Multiplayer;
 using Evolution.Webservice;
 using Evolution.Webservice.Enums;
@@ -10,6 +7,7 @@ using KamisadoCore.Model;
 using KamisadoCore.Services;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.EngineTest;
 
 namespace Game.Tests.Ranking
 {
@@ -21,25 +19,6 @@ namespace Game.Tests.Ranking
             store.AddPlace("80331", "Munich", "Bavaria", "DE", 48.14, 11.58);
             store.AddPlace("90402", "Nuremberg", "Bavaria", "DE", 49.45, 11.08);
             store.AddPlace("10115", "Berlin", "Berlin", "DE", 52.53, 13.38);
-        }
-
-        /// <summary>Starts a call and runs frames in real time until its callback has fired; returns the value passed to it.</summary>
-        public static T Answer<T>(Action<Action<T>> call)
-        {
-            var done = false;
-            var result = default(T);
-            call(value => { result = value; done = true; });
-            var clock = Stopwatch.StartNew();
-            var last = 0.0;
-            while (!done && clock.Elapsed.TotalSeconds < 10)
-            {
-                Thread.Sleep(2);
-                var now = clock.Elapsed.TotalSeconds;
-                EngineHost.RunFrame((float) (now - last));
-                last = now;
-            }
-            Assert.True(done, "no answer within 10 s");
-            return result;
         }
 
         public static void Register(IUserAuthorization auth, string name, string zipcode)

@@ -17,12 +17,9 @@ namespace Game.Tests.Ranking
     public class RankingScreenTests : GameTest
     {
         private static readonly Color Highlight = new Color(1f, 0.8f, 0f, 1f);
-        private readonly GameObject _assets;
 
         public RankingScreenTests()
         {
-            _assets = new GameObject("Assets");
-            _assets.SetActive(false);
             Matches.AddPlaces(Server.Store);
         }
 
@@ -42,15 +39,6 @@ namespace Game.Tests.Ranking
             return client.Manager;
         }
 
-        /// <summary>A prefab asset: active itself, outside the scene until instantiated.</summary>
-        private GameObject Asset<T>(string name) where T : Component
-        {
-            var asset = new GameObject(name);
-            asset.transform.SetParent(_assets.transform, false);
-            asset.AddComponent<T>();
-            return asset;
-        }
-
         private static GameObject Node(GameObject parent, string name)
         {
             var child = new GameObject(name);
@@ -58,15 +46,10 @@ namespace Game.Tests.Ranking
             return child;
         }
 
-        private static T Child<T>(GameObject parent, string name) where T : Component
-        {
-            return Node(parent, name).AddComponent<T>();
-        }
-
         private ResultsStatsViewController ResultsView(GameObject parent)
         {
-            var view = Child<ResultsStatsViewController>(parent, "Results");
-            view.PieChartController = Child<UIPieChartController>(view.gameObject, "PieChart");
+            var view = Child<ResultsStatsViewController>(parent);
+            view.PieChartController = Child<UIPieChartController>(view.gameObject);
             view.ResultLinePrefab = Asset<ResultLineView>("ResultLine");
             return view;
         }
@@ -120,7 +103,7 @@ namespace Game.Tests.Ranking
             {
                 s.Content = Node(s.gameObject, "Content");
                 s.ResultsStatsViewController = ResultsView(s.Content);
-                s.WorldRankViewController = Child<RankViewController>(s.Content, "WorldRank");
+                s.WorldRankViewController = Child<RankViewController>(s.Content);
             });
             Assert.False(stats.Content.activeSelf);
             Assert.IsType<LoadingPopupView>(CurrentPopup);
@@ -147,7 +130,7 @@ namespace Game.Tests.Ranking
             Matches.Finish(carol, me, 2, 2);
             var element = Asset<FriendStatsViewController>("FriendStats");
             var prefab = element.GetComponent<FriendStatsViewController>();
-            prefab.PieChartController = Child<UIPieChartController>(element, "PieChart");
+            prefab.PieChartController = Child<UIPieChartController>(element);
             prefab.PieChartLegend = Node(element, "Legend").transform;
             prefab.LegendPrefab = Asset<ResultLineView>("LegendLine");
 

@@ -135,7 +135,7 @@ namespace Game.Tests.UI
             Assert.Equal(new[] { "failed" }, events);
 
             StoredLogin("alice@example.com", "secret");
-            var onStart = SceneObject<ExecuteCommandOnEvent>(c =>
+            SceneObject<ExecuteCommandOnEvent>(c =>
             {
                 c.Commands = new MonoCommand[] { command };
                 c.ExecuteOnEvent = ExecuteOn.Start;

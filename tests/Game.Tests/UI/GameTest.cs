@@ -3,6 +3,8 @@ using System.Linq;
 using Evolution;
 using Evolution.UI.Popup;
 using Evolution.Webservice;
+using Evolution.Webservice.Enums;
+using Evolution.Webservice.Interfaces;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -16,6 +18,7 @@ namespace Game.Tests.UI
     {
         protected readonly GameServer.Server Server = GameServer.Server.Start(0);
         protected bool AnimatedScreens;
+        private GameObject _assets;
 
         protected static IScreenManager Screens { get { return ServiceContainer.Instance.GetService<IScreenManager>(); } }
         protected static IPopup CurrentPopup { get { return PopupManager.Instance.Current; } }
@@ -25,7 +28,7 @@ namespace Game.Tests.UI
         protected static T WebService<T>() { return WebserviceLocator.Instance.GetService<T>(); }
 
         /// <summary>Builds the scene and activates the Preloader; with untilMainMenu runs the frames until the main menu shows.</summary>
-        protected Preloader StartGame(float splashTime = 0f, bool untilMainMenu = true, params UIScreen[] screens)
+        protected void StartGame(float splashTime = 0f, bool untilMainMenu = true, params UIScreen[] screens)
         {
             foreach (var screen in screens.Union(new[] { UIScreen.SplashScreen, UIScreen.MainMenu }))
                 AddScreen(screen);
@@ -46,7 +49,6 @@ namespace Game.Tests.UI
 
             if (untilMainMenu)
                 RunUntil(() => Shown(UIScreen.MainMenu), (int) (splashTime * 30) + 60);
-            return preloader;
         }
 
         /// <summary>A screen container whose view shows for the screen; with AnimatedScreens the view has a UITransitionController.</summary>
@@ -80,7 +82,6 @@ namespace Game.Tests.UI
             return !Shown(screen);
         }
 
-        /// <summary>An inactive object with the component, as a prefab is.</summary>
         /// <summary>The loading popup prefab with its activity icon, as PopupFactory expects it.</summary>
         protected static GameObject LoadingPopupPrefab()
         {
@@ -92,6 +93,7 @@ namespace Game.Tests.UI
             return loading;
         }
 
+        /// <summary>An inactive object with the component, as a prefab is.</summary>
         protected static GameObject Prefab<T>(string name) where T : Component
         {
             var prefab = new GameObject(name);
@@ -100,11 +102,32 @@ namespace Game.Tests.UI
             return prefab;
         }
 
+        /// <summary>A prefab that instantiates active (Awake runs at once), kept under an inactive holder.</summary>
+        protected GameObject Asset<T>(string name) where T : Component
+        {
+            if (_assets == null)
+            {
+                _assets = new GameObject("Assets");
+                _assets.SetActive(false);
+            }
+            var asset = new GameObject(name);
+            asset.transform.SetParent(_assets.transform, false);
+            asset.AddComponent<T>();
+            return asset;
+        }
+
         /// <summary>A scene object with the component; setup fills its serialized fields before Awake runs.</summary>
         protected static T SceneObject<T>(Action<T> setup = null) where T : Component
         {
+            return Child(null, setup);
+        }
+
+        /// <summary>A component on a new child of the parent (none: a scene object); setup fills its serialized fields before Awake runs.</summary>
+        protected static T Child<T>(GameObject parent, Action<T> setup = null) where T : Component
+        {
             var go = new GameObject(typeof(T).Name);
             go.SetActive(false);
+            if (parent != null) go.transform.SetParent(parent.transform, false);
             var component = go.AddComponent<T>();
             if (setup != null) setup(component);
             go.SetActive(true);
@@ -133,19 +156,10 @@ namespace Game.Tests.UI
             return user;
         }
 
-        /// <summary>Runs frames in real time (the web requests time out in game time) until the condition holds.</summary>
-        protected static void RunUntilAnswered(Func<bool> condition, double seconds = 10)
+        /// <summary>Logs in with Preloader's services and runs until the server has answered.</summary>
+        protected static LoginResponse LogIn(string email, string password)
         {
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            var last = 0.0;
-            while (!condition() && clock.Elapsed.TotalSeconds < seconds)
-            {
-                System.Threading.Thread.Sleep(2);
-                var now = clock.Elapsed.TotalSeconds;
-                EngineHost.RunFrame((float) (now - last));
-                last = now;
-            }
-            Xunit.Assert.True(condition(), "no answer within " + seconds + " s");
+            return Answer<LoginResponse>(back => WebService<IUserAuthorization>().Login(email, password, back));
         }
 
         public override void Dispose()

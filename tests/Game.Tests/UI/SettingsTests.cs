@@ -11,13 +11,6 @@ namespace Game.Tests.UI
 {
     public class SettingsTests : GameTest
     {
-        private void LogIn(string email, string password)
-        {
-            var answered = false;
-            WebService<IUserAuthorization>().Login(email, password, response => answered = true);
-            RunUntilAnswered(() => answered);
-        }
-
         [Fact]
         public void DeviceIsRegisteredForPushOnLoginAndUnregisteredOnLogout()
         {

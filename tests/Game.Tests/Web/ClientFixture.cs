@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.Threading;
 using Evolution;
 using Evolution.Chat;
 using Evolution.Implementations;
@@ -68,17 +66,7 @@ namespace Game.Tests.Web
         /// <summary>Starts a call and runs frames until its callback has fired; returns the value passed to it.</summary>
         protected static T Wait<T>(Action<Action<T>> call)
         {
-            var done = false;
-            var result = default(T);
-            call(value => { result = value; done = true; });
-            var clock = Stopwatch.StartNew();
-            var start = Time.time;
-            // Game time runs at most 2 s ahead of real time, so a slow (cold) reply stays within the client's 4 s timeout.
-            RunUntil(() =>
-            {
-                while (!done && Time.time - start - clock.Elapsed.TotalSeconds > 2) Thread.Sleep(5);
-                return done;
-            });
+            var result = Answer(call);
             Assert.Empty(EngineHost.Exceptions);
             return result;
         }
