@@ -47,7 +47,7 @@ namespace Game.Tests
         /// Runs frames until the condition holds: in real time while a web request is open (the client times them out
         /// in game time), else 50 ms a frame, so the request queue's pauses and the animations pass quickly.
         /// </summary>
-        protected static void RunUntilAnswered(Func<bool> condition, double seconds = 20)
+        protected static void RunUntilAnswered(Func<bool> condition, double seconds = 10)
         {
             var clock = System.Diagnostics.Stopwatch.StartNew();
             var last = 0.0;
