@@ -12,11 +12,13 @@ namespace UnityEngine.Events
     {
         internal readonly List<Delegate> listeners = new List<Delegate>();
 
-        // Instantiate gives the copy its own event holding the same listeners (as wired in a prefab).
-        internal UnityEventBase Copy()
+        // Instantiate gives the copy its own event holding the listeners wired in the prefab; one on an object
+        // of the copied prefab goes to that object's copy, as in Unity.
+        internal UnityEventBase Copy(Dictionary<Object, Object> map)
         {
             var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
-            copy.listeners.AddRange(listeners);
+            foreach (var call in listeners)
+                copy.listeners.Add(call.Target is Object o && map.TryGetValue(o, out var m) ? Delegate.CreateDelegate(call.GetType(), m, call.Method) : call);
             return copy;
         }
     }

@@ -145,7 +145,7 @@ namespace UnityEngine
         {
             if (value == null) return null;
             if (value is Object o) return map.TryGetValue(o, out var m) ? m : value;
-            if (value is Events.UnityEventBase ev) return ev.Copy();
+            if (value is Events.UnityEventBase ev) return ev.Copy(map);
             if (value is Array arr)
             {
                 var copy = Array.CreateInstance(arr.GetType().GetElementType(), arr.Length);

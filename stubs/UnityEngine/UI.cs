@@ -93,7 +93,8 @@ namespace UnityEngine.UI
         private int _value;
 
         public List<OptionData> options { get; set; } = new List<OptionData>();
-        public DropdownEvent onValueChanged { get; } = new DropdownEvent();
+        // Settable, so that Instantiate copies the event with the listeners wired in the prefab.
+        public DropdownEvent onValueChanged { get; private set; } = new DropdownEvent();
 
         // Without an assigned one, a child "Label" is created (as the default Dropdown has).
         public Text captionText

@@ -1,3 +1,4 @@
+using System.Linq;
 using Evolution;
 using Evolution.Interfaces;
 using Evolution.Notifications;
@@ -76,7 +77,14 @@ namespace Game.Tests.UI
         [Fact]
         public void LanguageSelectionSwitchesTheTextsAndIsKeptForTheNextStart()
         {
-            StartGame();
+            StartGame(0f, true, UIScreen.Options);
+            var view = UnityEngine.Object.FindObjectsOfType<UIScreenContainer>().First(c => c.screen == UIScreen.Options).prefab;
+            Child<LanguageSelectionViewController>(view, c =>
+            {
+                c.Dropdown = Dropdown("German", "English", "French");
+                c.Dropdown.transform.SetParent(c.transform, false);
+                c.Dropdown.onValueChanged.AddListener(c.OnSelectionChanged);
+            });
             var label = SceneObject<LocalizeText>(c =>
             {
                 c.gameObject.AddComponent<Text>();
@@ -84,11 +92,9 @@ namespace Game.Tests.UI
             });
             var results = SceneObject<global::Evolution.UI.Components.LocalizeDropdownItems>(c =>
                 c.GetComponent<Dropdown>().options = Dropdown("Won", "Lost", "Draw").options);
-            var selection = SceneObject<LanguageSelectionViewController>(c =>
-            {
-                c.Dropdown = Dropdown("German", "English", "French");
-                c.Dropdown.onValueChanged.AddListener(c.OnSelectionChanged);
-            });
+            Screens.ChangeScreen(UIScreen.Options);
+            Changed(UIScreen.Options, UIScreen.MainMenu);
+            var selection = UnityEngine.Object.FindObjectOfType<LanguageSelectionViewController>();
             Assert.Equal(1, selection.Dropdown.value);
             Assert.Equal(new[] { "German", "English", "French" }, selection.Dropdown.options.ConvertAll(o => o.text));
             Assert.Equal("Yes", label.GetComponent<Text>().text);
