@@ -316,7 +316,8 @@ namespace Evolution.Ranking {
 
                       string strRespData = JsonConvert.SerializeObject(wsresp.data);
                       GetUserRankResponse respData = JsonConvert.DeserializeObject<GetUserRankResponse>(strRespData);
-                      if (wsresp.code == WSCode.FLAG_ERROR_NONE && callBack != null) callBack.Invoke(respData.MyRank);
+                      // A refused update answers rank 0, as ranks start at 1.
+                      if (callBack != null) callBack.Invoke(wsresp.code == WSCode.FLAG_ERROR_NONE ? respData.MyRank : 0);
                   }, true);
         }
 

@@ -72,6 +72,7 @@ namespace Game.Tests.Ranking
             Assert.Null(Wait<GetRankingStateListResponse>(back => ranking.GetStateRankingList(50, "10115", back)));
             Assert.Null(Wait<GetRankingListByCityResponse>(back => ranking.GetCityRankingList(50, "10115", back)));
             Assert.Null(Wait<StatsVersusUser[]>(back => ranking.GetFriendStats(back)));
+            Assert.Equal(0, Wait<int>(back => ranking.UpdateMinigameScore(90, "memory", back)));
         }
     }
 }
