@@ -140,7 +140,6 @@ public class OpponentStatsViewController : MonoBehaviour, IPopup
     {
         _loadingPopup.Kill();
         Show();
-        _loadingPopup.Kill();
         _rawData = data;
         ResultsStatsView.Model = GetResultStats();
     }

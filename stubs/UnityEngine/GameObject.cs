@@ -24,6 +24,7 @@ namespace UnityEngine
         private bool _activeSelf;
 
         public GameObject(string name) : this(name, true) { }
+        public GameObject(string name, params Type[] components) : this(name) { foreach (var type in components) AddComponent(type); }
 
         internal GameObject(string name, bool active)
         {

@@ -92,6 +92,8 @@ namespace Game.Tests.UI
             });
             var results = SceneObject<global::Evolution.UI.Components.LocalizeDropdownItems>(c =>
                 c.GetComponent<Dropdown>().options = Dropdown("Won", "Lost", "Draw").options);
+            var filledLater = SceneObject<global::Evolution.UI.Components.LocalizeDropdownItems>().GetComponent<Dropdown>();
+            filledLater.options.Add(new Dropdown.OptionData("Draw"));
             Screens.ChangeScreen(UIScreen.Options);
             Changed(UIScreen.Options, UIScreen.MainMenu);
             var selection = UnityEngine.Object.FindObjectOfType<LanguageSelectionViewController>();
@@ -108,6 +110,7 @@ namespace Game.Tests.UI
             Assert.Equal("Ja", label.GetComponent<Text>().text);
             Assert.Equal(new[] { "Gewonnen", "Verloren", "Unentschieden" }, results.GetComponent<Dropdown>().options.ConvertAll(o => o.text));
             Assert.Equal("Gewonnen", results.GetComponent<Dropdown>().captionText.text);
+            Assert.Equal("Unentschieden", filledLater.options[0].text);
 
             EngineHost.Reset();
             StartGame();

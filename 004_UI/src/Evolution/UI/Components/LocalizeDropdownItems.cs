@@ -21,17 +21,16 @@ namespace Evolution.UI.Components
             _localization.LanguageChanged += OnLanguageChanged;
 
             _dropdown = GetComponent<Dropdown>();
-            // The keys are read once, so options added after Awake have no key and make Localize
-            // index past the array.
+            // The keys are read here; options added after Awake get theirs in Localize.
             _keys = new string[_dropdown.options.Count];
-            GetKeys();
+            GetKeys(0);
             Localize();
         }
 
-        private void GetKeys()
+        private void GetKeys(int first)
         {
             var options = _dropdown.options;
-            for (var i = 0; i < options.Count; i++)
+            for (var i = first; i < options.Count; i++)
             {
                 _keys[i] = options[i].text;
             }
@@ -45,13 +44,20 @@ namespace Evolution.UI.Components
         private void Localize()
         {
             var options = _dropdown.options;
+            if (_keys.Length < options.Count)
+            {
+                var known = _keys.Length;
+                System.Array.Resize(ref _keys, options.Count);
+                GetKeys(known);
+            }
             for (var i = 0; i < options.Count; i++)
             {
                 options[i].text = _localization.GetText(_keys[i]);
             }
             // The caption is refreshed separately because changing option text does not update the
-            // visible caption.
-            _dropdown.captionText.text = _localization.GetText(_keys[_dropdown.value]);
+            // visible caption; with no option there is none to show.
+            if (options.Count > 0)
+                _dropdown.captionText.text = _localization.GetText(_keys[_dropdown.value]);
         }
 
         private void OnDestroy()

@@ -16,7 +16,7 @@ namespace Evolution.UI.ViewControllers
 
         public void AddSegment(PieChartSegment segment)
         {
-            var segmentObject = new GameObject("Segment_" + _segments.Count);
+            var segmentObject = new GameObject("Segment_" + _segments.Count, typeof(RectTransform));
             segmentObject.transform.SetParent(transform, false);
             var transformRect = segmentObject.transform as RectTransform;
             //set segment objects anchors to top left
