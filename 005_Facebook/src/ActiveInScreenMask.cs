@@ -50,6 +50,7 @@ public class ActiveInScreenMask : MonoBehaviour
         {
             return;
         }
+        ServiceLocator<ServiceContainer>.Instance.GetService<IScreenManager>().Current.PropertyChanged -= CurrentOnPropertyChanged;
     }
 
     private void OnApplicationQuit()

@@ -69,11 +69,10 @@ public class BoardBuilder : ObservableBehaviour
 
         var game = new Game(info, false);
 
-        // The board is interactive unless this condition holds. Since it tests the same field
-        // against two different values, it cannot be true as written.
+        // The board is turned (black at the bottom) unless white is a human player.
         var interactive = true;
         if (   WhiteConfig.Info.Type == PlayerType.HumanWithHint 
-            && WhiteConfig.Info.Type == PlayerType.HumanWithoutHint )
+            || WhiteConfig.Info.Type == PlayerType.HumanWithoutHint )
         {
             interactive = false;
         }

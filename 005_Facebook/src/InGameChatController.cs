@@ -61,6 +61,7 @@ public class InGameChatController : MonoBehaviour {
         _gameSession = _sessionManager.GameSession;
 
         _chatService = ServiceLocator.Instance.GetService<IChatService>();
+        _keyValueService = WebserviceLocator.Instance.GetService<IKeyValueService>();
         if (_gameSession == null) {
             return;
         }
@@ -68,7 +69,6 @@ public class InGameChatController : MonoBehaviour {
         ChatViewController.Init(_gameSession.MyOpponentId, _chatService, false);
         ChatViewController.Chat.OnMessageAdded += OnMessageAdded;
         ChatTitle = _gameSession.MyOpponentsName;
-        _keyValueService = WebserviceLocator.Instance.GetService<IKeyValueService>();
     }
 
     /// <summary>
@@ -97,12 +97,14 @@ public class InGameChatController : MonoBehaviour {
     /// <param name="oldSession">old session.</param>
     /// <param name="newSession">new session.</param>
     private void OnActiveSessionChanged(GameSession<GameStateInfo> oldSession, GameSession<GameStateInfo> newSession) {
-        if (oldSession.Id == newSession.Id)
+        if (oldSession != null && oldSession.Id == newSession.Id)
         {
             return;
         }
 
-        ChatViewController.Chat.OnMessageAdded -= OnMessageAdded;
+        if (ChatViewController.Chat != null) {
+            ChatViewController.Chat.OnMessageAdded -= OnMessageAdded;
+        }
 
         //before destroy it we need to know if the chat was already opened or not
         bool chatWasOpened = ChatViewController.enabled;

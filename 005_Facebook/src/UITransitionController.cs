@@ -245,7 +245,7 @@ public class UITransitionController : MonoBehaviour, ITransition
 
         while ((Time.time - starTime) < duration)
         {
-            CanvasGroup.alpha = curve.Evaluate(duration - (Time.time - starTime));
+            CanvasGroup.alpha = curve.Evaluate(Time.time - starTime);
             yield return null;
         }
 

@@ -22,6 +22,8 @@ namespace Game.Tests.Board
             Assert.Equal(PlayerType.Human, Board.GameConfig.BlackPlayer.Type);
             Assert.Equal(3, Board.GameConfig.MaxScore);
             Assert.True(Board.AllowInput);
+            // White, a human, has its home row at the bottom of the board.
+            Assert.True(PieceAt(5, 7).transform.position.y < PieceAt(5, 0).transform.position.y);
 
             Click(PieceAt(5, 7));
             Assert.True(Selected(PieceAt(5, 7)));

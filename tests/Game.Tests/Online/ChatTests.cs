@@ -54,8 +54,9 @@ namespace Game.Tests.Online
             var id = Running(alice, bob);
             Use(alice);
             Refresh();
-            Open(alice, id);
+            // The chat is enabled before a session is active; opening the session sets it up.
             var aliceChat = OpenChatUi(alice, out var aliceButton);
+            Open(alice, id);
             Assert.Equal("bob", aliceChat.ChatTitle);
             Assert.False(aliceButton.ShowIcon);
             Open(aliceChat);
@@ -85,6 +86,8 @@ namespace Game.Tests.Online
             Use(alice);
             RunUntilAnswered(() => aliceChat.ChatViewController.Messages.Count == 3);
             Assert.Equal(new[] { "alice: hi & good luck", "alice: ready?", "bob: yes" }, Texts(aliceChat));
+            // Alice's open chat tells the server when she last read it.
+            RunUntilAnswered(() => Server.Store.User(alice.Id).Value("CHAT", "Chat_" + bob.Id) > 0);
             Assert.Empty(EngineHost.Exceptions);
         }
     }

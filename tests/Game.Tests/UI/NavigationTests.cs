@@ -1,3 +1,4 @@
+using System.Linq;
 using Evolution.UI;
 using Evolution.UI.ViewControllers;
 using UnityEngine;
@@ -25,8 +26,19 @@ namespace Game.Tests.UI
                 c.OutTransition = Transition.Fade;
                 c.PlaySynchroniously = TransitionOrder.LeaveEnter;
             });
+            // A mask shown only on Options, destroyed before the change, leaves its child hidden.
+            var mask = SceneObject<ActiveInScreenMask>(m => { m.screen = UIScreen.Options; m.prefab = Prefab<CanvasGroup>("OptionsOnly"); });
+            EngineHost.RunFrame();
+            var masked = mask._instance;
+            Object.Destroy(mask);
+            EngineHost.RunFrame();
+            var menu = Object.FindObjectsOfType<UIScreenContainer>().First(c => c.screen == UIScreen.MainMenu).transform.GetChild(0).GetComponent<CanvasGroup>();
             toOptions.ChangeScreen();
+            // The main menu fades out: half a second into the 3 s fade it is still mostly opaque.
+            EngineHost.RunFrames(30);
+            Assert.True(menu.alpha > 0.5f);
             Changed(UIScreen.Options, UIScreen.MainMenu);
+            Assert.False(masked.activeSelf);
             var back = SceneObject<GoBackCommand>();
             EngineHost.PressKey(KeyCode.Escape);
             Changed(UIScreen.MainMenu, UIScreen.Options);
