@@ -455,13 +455,14 @@ public class BoardViewController : MonoSingleton<BoardViewController>
     }
     /// <summary>
     /// A new Game is built from the old Info with a freshly created board state. The old handlers
-    /// are removed first so the replaced game no longer drives this view.
+    /// are removed and the old game disposed first, so the replaced game no longer drives this view.
     /// </summary>
     public void Restart()
     {
         IsActive = true;
         Game.AnimateMove -= ManagerOnAnimateMove;
         Game.GameOver -= OnGameOver;
+        Game.Dispose();
         Game.Info.CurrentBoardState = ServiceLocator<ServiceContainer>.Instance.GetService<IBoardStateInfoFactory>().CreateInstance();
         Game = new Game(Game.Info, false);
         ClearBoard();

@@ -9,7 +9,7 @@ public class CreateLiveMatchPopupCommand : Evolution.UI.ViewControllers.ICommand
 
     public void Invoke(object args = null)
     {
-        PopupRequest.Send(PopupPriority.High, PopupFactory.Instance.CreateLiveMatchPopup(OnUserCancelled));
+        PopupRequest.Send(PopupPriority.High, _popup = PopupFactory.Instance.CreateLiveMatchPopup(OnUserCancelled));
     }
 
     private void OnUserCancelled(PopupElements elements)
@@ -17,7 +17,7 @@ public class CreateLiveMatchPopupCommand : Evolution.UI.ViewControllers.ICommand
     }
 
     /// <summary>
-    /// _popup is never assigned in this class, so this call relies on it having been set elsewhere.
+    /// Closes the popup the last Invoke showed.
     /// </summary>
     public void OnUserCancelled()
     {

@@ -42,4 +42,11 @@ public class HideOnGameForfeited : MonoBehaviour {
 	public void UpdateView() {
 		gameObject.SetActive(!(_gameSession.UserGaveUp || _gameSession.OpponentGaveUp));
 	}
+
+    /// <summary>
+    /// Unsubscribe.
+    /// </summary>
+    private void OnDestroy() {
+        _sessionManager.ActiveSessionChanged -= OnActiveSessionChanged;
+    }
 }

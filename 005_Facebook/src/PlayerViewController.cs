@@ -169,7 +169,7 @@ public class PlayerViewController : ObservableBehaviour
             }
         }
 
-        // This handler is not removed in OnDisable, so each enable adds another subscription.
+        // Removed again in OnDisable, so each enable adds it once.
         MonoSingleton<BoardViewController>.Instance.Game.ActivePlayerChanged += HandleActivePlayerChanged;
         // kep for init of viewmodel
         Awake();
@@ -187,6 +187,7 @@ public class PlayerViewController : ObservableBehaviour
         MonoSingleton<BoardViewController>.Instance.Game.GameOver -= HandleGameOver;
         MonoSingleton<BoardViewController>.Instance.Game.Black.ScoreChanged -= HandleScoreChanged;
         MonoSingleton<BoardViewController>.Instance.Game.White.ScoreChanged -= HandleScoreChanged;
+        MonoSingleton<BoardViewController>.Instance.Game.ActivePlayerChanged -= HandleActivePlayerChanged;
     }
     #endregion
 

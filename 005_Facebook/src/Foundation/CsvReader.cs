@@ -126,10 +126,6 @@ namespace Foundation
 			//prepare for next token
 			iWordStart = iEnd + 1;
 
-			// Doubled quotes collapse before the outer quotes are stripped. For example, "a""b"
-			// becomes "a"b" and then a"b.
-			token = token.Replace(@"""""", @"""");
-
 			// Quotes are stripped only when the token both starts and ends with a quote. A
 			// one-character token is kept as is.
 			if (token.Length > 1
@@ -140,6 +136,11 @@ namespace Foundation
 				//token without the bounding double-quotes
 				token = token.Substring(1, token.Length - 2);
 			}
+
+			// Doubled quotes collapse after the outer quotes are stripped. For example, "a""b"
+			// becomes a""b and then a"b, and "" becomes empty.
+			token = token.Replace(@"""""", @"""");
+
 			// add current data token
 			list.Add(token);
 		}
