@@ -188,7 +188,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// GET: the client escapes only jsonstring (Uri.EscapeUriString) and puts it last, so it is taken raw up to
+        /// GET: the client escapes only jsonstring (Uri.EscapeDataString) and puts it last, so it is taken raw up to
         /// the end of the query and percent-decoded without turning '+' into a space. POST: a url-encoded form.
         /// </summary>
         static Dictionary<string, string> ReadParameters(HttpListenerRequest request)

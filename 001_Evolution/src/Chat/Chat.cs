@@ -14,6 +14,8 @@ namespace Evolution.Chat
         private readonly IChatService _chatService;
         private readonly int _friendId;
         private bool _poll;
+        // Each StartPolling begins a new poll loop; a loop left from before ends at its next step.
+        private int _loop;
         private Action<ChatMessage> _onMessageAdded;
 
         public event Action<ChatMessage> OnMessageAdded
@@ -28,7 +30,7 @@ namespace Evolution.Chat
             _poll = true;
             _friendId = friendId;
             _chatService = chatService;
-            _chatService.GetMessages(_friendId, CallBack, 0);
+            _chatService.GetMessages(_friendId, messages => CallBack(messages, 0), 0);
         }
 
         public void StartPolling()
@@ -36,7 +38,7 @@ namespace Evolution.Chat
             if (_poll)
                 return;
             _poll = true;
-            Task.Create(CheckForMessage(), true);
+            Task.Create(CheckForMessage(++_loop), true);
         }
 
         public void StopPolling()
@@ -47,9 +49,9 @@ namespace Evolution.Chat
             _poll = false;
         }
 
-        private void CallBack(List<ChatMessage> chatMessages)
+        private void CallBack(List<ChatMessage> chatMessages, int loop)
         {
-            if(!_poll)
+            if(!_poll || loop != _loop)
                 return;
             if (chatMessages != null)
             {
@@ -63,15 +65,15 @@ namespace Evolution.Chat
                     }
                 }
             }
-            Task.Create(CheckForMessage(), true);
+            Task.Create(CheckForMessage(loop), true);
         }
 
-        private IEnumerator CheckForMessage()
+        private IEnumerator CheckForMessage(int loop)
         {
             yield return new WaitForSeconds(PollInterval);
-            if (_poll)
+            if (_poll && loop == _loop)
             {
-                _chatService.GetMessages(_friendId, CallBack,_messages.Count > 0 ? _messages.Last().Timestamp : 0);
+                _chatService.GetMessages(_friendId, messages => CallBack(messages, loop),_messages.Count > 0 ? _messages.Last().Timestamp : 0);
             }
         }
 

@@ -31,7 +31,7 @@ namespace Evolution.Chat
             {
                 Message = message,
                 Timestamp = GetUnixTimeStamp(),
-                Username = "Bob",
+                Username = "Alice",
                 IsMine = true
             });
         }

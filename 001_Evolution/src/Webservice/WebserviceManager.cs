@@ -52,7 +52,7 @@ namespace Evolution.Webservice
 
         public void Consume(string methodName, string data,Action<string> callback = null,bool haltOnError = true)
         {
-            data = Uri.EscapeUriString(data);
+            data = Uri.EscapeDataString(data);
             var fullUrl = string.Format("{0}?SessionId={1}&PlayerId={2}&method={3}&jsonstring={4}", _serviceUrl,
                 _sessionId, _email, methodName, data);
             UnityEngine.Debug.Log(fullUrl);

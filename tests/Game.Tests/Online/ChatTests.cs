@@ -59,7 +59,7 @@ namespace Game.Tests.Online
             Assert.Equal("bob", aliceChat.ChatTitle);
             Assert.False(aliceButton.ShowIcon);
             Open(aliceChat);
-            Send(aliceChat, "hi & good luck");
+            Send(aliceChat, "hi & good luck #1");
 
             Use(bob);
             Refresh();
@@ -79,12 +79,25 @@ namespace Game.Tests.Online
             RunUntilAnswered(() => Server.Store.User(bob.Id).Value("CHAT", "Chat_" + alice.Id) > 0);
             Open(bobChat);
             RunUntilAnswered(() => bobChat.ChatViewController.Messages.Count == 2);
-            Assert.Equal(new[] { "alice: hi & good luck", "alice: ready?" }, Texts(bobChat));
+            Assert.Equal(new[] { "alice: hi & good luck #1", "alice: ready?" }, Texts(bobChat));
             Send(bobChat, "yes");
 
             Use(alice);
             RunUntilAnswered(() => aliceChat.ChatViewController.Messages.Count == 3);
-            Assert.Equal(new[] { "alice: hi & good luck", "alice: ready?", "bob: yes" }, Texts(aliceChat));
+            Assert.Equal(new[] { "alice: hi & good luck #1", "alice: ready?", "bob: yes" }, Texts(aliceChat));
+
+            // The chat closed and opened again while its poll waits: one poll goes on, so a new message comes once.
+            Use(bob);
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            lock (Server.Store)
+            {
+                bobChat.ChatViewController.enabled = false;
+                bobChat.ChatViewController.enabled = true;
+                Server.Store.Messages.Add(new GameServer.ChatRecord { From = alice.Id, To = bob.Id, Text = "again", Timestamp = Server.Store.ChatStamp((int) System.DateTimeOffset.UtcNow.ToUnixTimeSeconds()) });
+                RunUntilAnswered(() => clock.Elapsed.TotalSeconds > 1.5);
+            }
+            RunUntilAnswered(() => clock.Elapsed.TotalSeconds > 3);
+            Assert.Equal(new[] { "alice: hi & good luck #1", "alice: ready?", "bob: yes", "alice: again" }, Texts(bobChat));
             Assert.Empty(EngineHost.Exceptions);
         }
     }
