@@ -152,6 +152,6 @@ public class ChatButtonViewController : MonoBehaviour {
         }
         var key = string.Format("Chat_{0}", _gameSession.MyOpponentId);
         var timeStamp = ServiceLocator.Instance.GetService<IWebserviceManager>().GetNormalizedTime();
-        _keyValueService.SetValue(key, timeStamp.ToString(), "CHAT", false, null);
+        _keyValueService.SetValue(key, timeStamp.ToString(), "CHAT", true, null);
     }
 }

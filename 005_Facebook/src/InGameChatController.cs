@@ -121,7 +121,7 @@ public class InGameChatController : MonoBehaviour {
     private void UpdateTimestamp() {
         var key = string.Format("Chat_{0}", _gameSession.MyOpponentId);
         var timeStamp = ServiceLocator.Instance.GetService<IWebserviceManager>().GetNormalizedTime();
-        _keyValueService.SetValue(key, timeStamp.ToString(), "CHAT", false, null);
+        _keyValueService.SetValue(key, timeStamp.ToString(), "CHAT", true, null);
     }
 
     /// <summary>

@@ -35,22 +35,21 @@ namespace Evolution.Implementations
         }
 
         /// <summary>
-        /// The callback runs before the received values are written, so it still sees the old local
-        /// values.
+        /// The callback runs after the received values are written, so it sees them.
         /// </summary>
         private void OnPlayerPrefsReceived(Dictionary<string, string> dictionary, Action callback)
         {
+            if (dictionary != null)
+            {
+                foreach (KeyValuePair<string, string> keyValuePair in dictionary)
+                {
+                    PlayerPrefs.SetString(keyValuePair.Key, keyValuePair.Value);
+                }
+                PlayerPrefs.Save();
+            }
+
             if (callback != null)
                 callback();
-
-            if (dictionary == null)
-                return;
-
-            foreach (KeyValuePair<string, string> keyValuePair in dictionary)
-            {
-                PlayerPrefs.SetString(keyValuePair.Key, keyValuePair.Value);
-            }
-            PlayerPrefs.Save();
         }
 
         public string Get(string key, string defaultValue = "")

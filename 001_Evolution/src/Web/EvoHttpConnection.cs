@@ -103,8 +103,8 @@ namespace Evolution.Web
                 yield return new WaitForSeconds(TimeOutUpdateTime);
             }
 
-            // The request is marked TimedOut before requeueing, so Consume ignores a response that
-            // arrives late.
+            // The attempt is counted before requeueing, so Consume ignores a response that arrives
+            // late.
             if (request.State == EvoHttpRequest.RequestState.Processing)
             {
                 request.State = EvoHttpRequest.RequestState.TimedOut;
@@ -143,10 +143,14 @@ namespace Evolution.Web
             }
             openConnections++;
             request.State = EvoHttpRequest.RequestState.Processing;
+            var attempts = request.Attempts;
             // The timeout watcher starts before yielding on the download, so it runs alongside it.
             StartCoroutine(TimeoutRequest(request, www));
 
             yield return www;
+            // A timed-out attempt was counted, disposed and requeued by TimeoutRequest.
+            if (request.Attempts != attempts)
+                yield break;
             UnityEngine.Debug.Log(www.text);
             openConnections--;
 
@@ -229,12 +233,20 @@ namespace Evolution.Web
         }
 
         /// <summary>
-        /// Json.NET throws on invalid JSON. A null result, such as from "null", counts as an
-        /// expired session.
+        /// Text that is not JSON, such as an error page, and a null result, such as from "null",
+        /// count as an expired session.
         /// </summary>
         private StatusCode GetErrorCode(string json)
         {
-            WSResponse wsResponse = JsonConvert.DeserializeObject<WSResponse>(json);
+            WSResponse wsResponse;
+            try
+            {
+                wsResponse = JsonConvert.DeserializeObject<WSResponse>(json);
+            }
+            catch (JsonException)
+            {
+                wsResponse = null;
+            }
             if (wsResponse != null)
             {
                 return wsResponse.code;

@@ -70,7 +70,7 @@ namespace Evolution.Webservice.Consumers
                 Key = key,
                 Group = group,
                 Value = value,
-                Override = true
+                Override = Override
             };
             string data = JsonConvert.SerializeObject(request);
             _manager.Consume("SetKeyValue", data,
