@@ -250,8 +250,9 @@ namespace Evolution.Multiplayer
                             // passes null) builds a session from null.
                             GameSession<T> session = new GameSession<T>(response);
                             // The cached entry is replaced only when the new session is not Equals
-                            // to it, so an equal one keeps the cached instance.
-                            if (!GetGameSession(sessionId).Equals(session))
+                            // to it, so an equal one keeps the cached instance; a session the sync
+                            // dropped stays dropped.
+                            if (_gameSessions.ContainsKey(sessionId) && !GetGameSession(sessionId).Equals(session))
                             {
                                 _gameSessions[sessionId] = session;
                             }
@@ -268,7 +269,7 @@ namespace Evolution.Multiplayer
                 _service.GetGameSessionUpdate(sessionId, language, (response) =>
                 {
                     GameSession<T> session = new GameSession<T>(response);
-                    if (!GetGameSession(sessionId).Equals(session))
+                    if (_gameSessions.ContainsKey(sessionId) && !GetGameSession(sessionId).Equals(session))
                     {
                         _gameSessions[sessionId] = session;
                     }

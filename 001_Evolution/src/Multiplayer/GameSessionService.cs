@@ -182,22 +182,29 @@ namespace Evolution.Multiplayer
 
             var jsonRequest = JsonConvert.SerializeObject(request);
 
-            // This handler has no try/catch and passes false as the last Consume argument, unlike
-            // the other calls. A malformed body throws inside the callback.
+            // This handler passes false as the last Consume argument, unlike the other calls.
             _manager.Consume("getallsessions", jsonRequest, (json) =>
                 {
-
-                    var response = JsonConvert.DeserializeObject<WSResponse>(json);
-
-                    if (response.code == StatusCode.OK)
+                    try
                     {
-                        var responseObject = JsonConvert.DeserializeObject<GetAllGameSessionsResponse<T>>(JsonConvert.SerializeObject(response.data));
+                        var response = JsonConvert.DeserializeObject<WSResponse>(json);
 
-                        if (callback != null)
-                            callback(responseObject.Sessions);
+                        if (response.code == StatusCode.OK)
+                        {
+                            var responseObject = JsonConvert.DeserializeObject<GetAllGameSessionsResponse<T>>(JsonConvert.SerializeObject(response.data));
+
+                            if (callback != null)
+                                callback(responseObject.Sessions);
+                        }
+                        else
+                        {
+                            if (callback != null)
+                                callback(null);
+                        }
                     }
-                    else
+                    catch (Exception e)
                     {
+                        Debug.LogError(e);
                         if (callback != null)
                             callback(null);
                     }
@@ -217,22 +224,31 @@ namespace Evolution.Multiplayer
 
             _manager.Consume("getUsersInRadius", jsonRequest, (json) =>
             {
-                var response = JsonConvert.DeserializeObject<WSResponse>(json);
-
-                if (response.code == StatusCode.OK)
+                try
                 {
-                    var vicinityResponse =
-                    JsonConvert.DeserializeObject<GetPlayersInVicinityResponse>(
-                        JsonConvert.SerializeObject(response.data));
+                    var response = JsonConvert.DeserializeObject<WSResponse>(json);
 
-                    if (callback != null)
+                    if (response.code == StatusCode.OK)
                     {
-                        callback(vicinityResponse);
-                    }
+                        var vicinityResponse =
+                        JsonConvert.DeserializeObject<GetPlayersInVicinityResponse>(
+                            JsonConvert.SerializeObject(response.data));
 
+                        if (callback != null)
+                        {
+                            callback(vicinityResponse);
+                        }
+
+                    }
+                    else
+                    {
+                        if (callback != null)
+                            callback(null);
+                    }
                 }
-                else
+                catch (Exception e)
                 {
+                    Debug.LogError(e);
                     if (callback != null)
                         callback(null);
                 }
@@ -248,21 +264,29 @@ namespace Evolution.Multiplayer
             var jsonRequest = JsonConvert.SerializeObject(request);
             _manager.Consume("replychallengerequest", jsonRequest, (json) =>
             {
-                var response = JsonConvert.DeserializeObject<WSResponse>(json);
-                if (response.code != StatusCode.OK)
+                try
                 {
+                    var response = JsonConvert.DeserializeObject<WSResponse>(json);
+                    if (response.code != StatusCode.OK)
+                    {
+                        if (callback != null)
+                            callback(null);
+
+                        return;
+                    }
+
+                    var gameSessionResponse = JsonConvert.DeserializeObject<GameSessionResponse<T>>(JsonConvert.SerializeObject(response.data));
+                    GameSession<T> session = new GameSession<T>(gameSessionResponse);
+
+                    if (callback != null)
+                        callback(session);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError(e);
                     if (callback != null)
                         callback(null);
-
-                    return;
                 }
-
-                var gameSessionResponse = JsonConvert.DeserializeObject<GameSessionResponse<T>>(JsonConvert.SerializeObject(response.data));
-                GameSession<T> session = new GameSession<T>(gameSessionResponse);
-
-                if (callback != null)
-                    callback(session);
-
             }, true);
         }
 

@@ -62,6 +62,15 @@ namespace Game.Tests.Online
             Assert.Equal(3, changed);
             Assert.Equal(4, refreshed);
             Assert.Throws<KeyNotFoundException>(() => Sessions.GetGameSession(1));
+
+            // A session that needs a sync which drops it (the server no longer has it): the update is still answered.
+            var gone = Response(4, GameSessionStatus.Running);
+            gone.NeedsSynchronization = true;
+            Receive(gone);
+            GameSession<GameStateInfo> update = null;
+            Sessions.GetSessionUpdate(4, "de", s => update = s);
+            RunUntilAnswered(() => update != null);
+            Assert.Empty(Sessions.GameSessions);
         }
 
         [Fact]
@@ -139,7 +148,7 @@ namespace Game.Tests.Online
         [Fact]
         public void OneSyncRunsAtATimeAndAFailedAnswerAllowsTheNext()
         {
-            Join("alice");
+            var alice = Join("alice");
             var results = new List<bool>();
             Sessions.Synchronize(results.Add);
             Sessions.Synchronize(results.Add);
@@ -158,6 +167,22 @@ namespace Game.Tests.Online
             Sessions.Synchronize(results.Add);
             RunUntilAnswered(() => results.Count == 4);
             Assert.True(results[3]);
+
+            // A challenge whose data does not parse: the sync fails and the answer to the challenge still comes back.
+            int id;
+            lock (Server.Store)
+            {
+                var game = Server.Store.NewGame(AddUser("bob", "bob@example.com", "secret").Id, alice.Id, GameRecord.PendingAgreement, 0);
+                game.Payload = "not a game";
+                id = game.Id;
+            }
+            Sessions.Synchronize(results.Add);
+            RunUntilAnswered(() => results.Count == 5);
+            Assert.False(results[4]);
+            Receive(Response(id, GameSessionStatus.PendingAgreement));
+            var answered = false;
+            Sessions.RespondToRequest(id, true, () => answered = true);
+            RunUntilAnswered(() => answered);
         }
     }
 }
