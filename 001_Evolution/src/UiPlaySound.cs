@@ -69,6 +69,9 @@ namespace Evolution
 
         public void Play()
         {
+            // Without an audio service Awake removes the component, but only at the end of the frame.
+            if (_audioService == null)
+                return;
             // Only the most recent source is kept, so Stop, Pause and Resume affect just the last
             // play.
             _audio = _audioService.PlayEffect(AudioClip, Volume, Pitch);

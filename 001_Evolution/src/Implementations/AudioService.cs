@@ -115,13 +115,11 @@ namespace Evolution.Implementations
         public AudioSource PlayEffect(AudioClip clip, float volume, float pitch = 1f)
         {
             Debug.Log("Playing Effect:" + clip.name);
-            volume *= EffectsVolume;
             return Play(clip, volume, pitch);
         }
 
         private AudioSource Play(AudioClip clip, float volume, float pitch = 1f)
         {
-            volume *= MasterVolume;
             AudioSource.pitch = pitch;
             AudioSource.PlayOneShot(clip, volume);
             return AudioSource;

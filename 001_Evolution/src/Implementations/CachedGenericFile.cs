@@ -57,8 +57,8 @@ namespace Evolution.Implementations
 
         /// <summary>
         /// Coroutine that reports progress each frame and raises exactly one of Loaded,
-        /// DownloadFailed or InsufficentDiskSpace, apart from write errors other than a full disk,
-        /// which raise nothing.
+        /// DownloadFailed or InsufficentDiskSpace; a write error other than a full disk raises
+        /// DownloadFailed.
         /// </summary>
         public IEnumerator DownloadAndCache(string url)
         {
@@ -79,6 +79,7 @@ namespace Evolution.Implementations
                 if (www.error != null)
                 {
                     Debug.LogError($"Failed to get file from {url}\nError: {www.error}");
+                    IsLoading = false;
                     if (_downloadFailed != null)
                         _downloadFailed.Invoke();
                 }
@@ -104,8 +105,9 @@ namespace Evolution.Implementations
                             if (_insufficientDiskSpace != null)
                                 _insufficientDiskSpace.Invoke();
                         }
+                        else if (_downloadFailed != null)
+                            _downloadFailed.Invoke();
                     }
-                    // On the failed-download branch IsLoading is never reset and stays true.
                     IsLoading = false;
                     if (!success)
                         yield break;

@@ -46,8 +46,8 @@ namespace Evolution.Implementations
 
             if (texture.LoadImage(bytes))
                 return texture;
-            else
-                throw new FileNotFoundException("Failed to load file!");
+            UnityEngine.Object.Destroy(texture);
+            throw new FileNotFoundException("Failed to load file!");
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace Evolution.Web
         // These constants may be changed without breaking existing hashes.
         private const int SaltByteSize = 24;
         private const int HashByteSize = 24;
-        private const int Iterations = 1000;
+        private const int Iterations = 1300000;
 
         // These constants define the encoding and may not be changed.
         private const char Delimiter = ':';
@@ -108,7 +108,7 @@ namespace Evolution.Web
         }
 
         /// <summary>
-        /// The output looks like "1000:&lt;salt&gt;:&lt;hash&gt;". The 24 bytes of salt and of hash
+        /// The output looks like "1300000:&lt;salt&gt;:&lt;hash&gt;". The 24 bytes of salt and of hash
         /// each encode to 32 Base64 characters.
         /// </summary>
         public static string CreateHash(string password)
