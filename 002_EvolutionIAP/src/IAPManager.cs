@@ -364,8 +364,7 @@ namespace Evolution.IAP
 				string productIdentifier = IAPIdentifierDataMapper.stringIdentifierFromIAPIdentifier(iapIdentifier);
 				IHDebug.Logger.Info("IAPManager: GetProduct: " + productIdentifier);
 				if(_Products != null){
-                var product = _Products.Find(theProduct => theProduct.productIdentifier == productIdentifier);
-                return product;
+                return _Products.Find(theProduct => theProduct.productIdentifier == productIdentifier);
 				}
 				return null;	
 		}
@@ -375,8 +374,7 @@ namespace Evolution.IAP
 			string productIdentifier = IAPIdentifierDataMapper.stringIdentifierFromIAPIdentifier(iapIdentifier);
 			IHDebug.Logger.Info("IAPManager: GetProduct: " + productIdentifier);
 			if(_IABProducts != null){
-				var product = _IABProducts.Find(theProduct => theProduct.productId == productIdentifier);
-				return product;
+				return _IABProducts.Find(theProduct => theProduct.productId == productIdentifier);
 			}
 			return null;
 		}
@@ -491,7 +489,7 @@ namespace Evolution.IAP
 		{
 				IHDebug.Logger.Info("IAPMAnager:requestAllProductData - Startt" );
 				string[] productIdentifiers = IAPIdentifierDataMapper.allProductAvailableIdentifier();
-				IHDebug.Logger.Info("IAPMAnager: Requesting ProductData: FoundIdentifiers: " + productIdentifiers.toJson().ToString());
+				IHDebug.Logger.Info("IAPMAnager: Requesting ProductData: FoundIdentifiers: " + productIdentifiers.toJson());
 				if(Application.platform == RuntimePlatform.IPhonePlayer)
         		{
 					IHDebug.Logger.Info("IAPMAnager:requestAllProductData - Requesting ProductData" );
