@@ -384,13 +384,13 @@ namespace Evolution.IAP
 			Debug.Log("Billing  Supported on this Dev/APK");
 			
 		}
-		void GoogleIabManagerOnBillingNotSupportedEvent (string s)
+		void GoogleIabManagerOnBillingNotSupportedEvent (string error)
 		{
 			Debug.Log("Billing Not Supported on this Dev/APK");
 		}
-		void GoogleIabManagerOnQueryInventoryFailedEvent (string s)
+		void GoogleIabManagerOnQueryInventoryFailedEvent (string error)
 		{
-			Debug.Log("GoogleIabManagerOnQueryInventoryFailedEvent: " + s);
+			Debug.Log("GoogleIabManagerOnQueryInventoryFailedEvent: " + error);
 		}
 		void GoogleIabManagerOnQueryInventorySucceededEvent (List<GooglePurchase> googlePurchases, List<GoogleSkuInfo> googleSkuInfos)
 		{
