@@ -540,7 +540,7 @@ namespace Evolution.IAP
 				return null;
 		}
 		
-		public string GetProductPrize(IAPIdentifier identifier){
+		public string GetProductPrice(IAPIdentifier identifier){
 			if(isUnlimitedVersion)
 				return "";
 			if(Application.platform == RuntimePlatform.IPhonePlayer)
