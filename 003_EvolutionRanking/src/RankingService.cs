@@ -155,8 +155,7 @@ namespace Evolution.Ranking {
     
                     if (wsresp.code == WSCode.FLAG_ERROR_NONE){
                         string strRespData = JsonConvert.SerializeObject(wsresp.data);
-                        GetStateRankResponse respData; 
-                        respData = JsonConvert.DeserializeObject<GetStateRankResponse>(strRespData);
+                        GetStateRankResponse respData = JsonConvert.DeserializeObject<GetStateRankResponse>(strRespData);
                         if(callback != null) callback.Invoke(respData);
     
                     }else
