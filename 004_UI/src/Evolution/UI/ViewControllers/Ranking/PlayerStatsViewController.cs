@@ -111,8 +111,8 @@ namespace Evolution.UI.ViewControllers.Ranking
         private ResultStats GetResultStats()
         {
             var won = "0";
-            var draws = "0";
             var lost = "0";
+            var drawn = "0";
             var total = "0";
             var perfects = "0";
 
@@ -126,8 +126,8 @@ namespace Evolution.UI.ViewControllers.Ranking
 
                 // A default KeyValuePair with a null key means the lookup found nothing.
                 won = wonPair.Equals(new KeyValuePair<string, string>()) ? "0" : wonPair.Value;
-                draws = lostPair.Equals(new KeyValuePair<string, string>()) ? "0" : lostPair.Value;
-                lost = drawnPair.Equals(new KeyValuePair<string, string>()) ? "0" : drawnPair.Value;
+                lost = lostPair.Equals(new KeyValuePair<string, string>()) ? "0" : lostPair.Value;
+                drawn = drawnPair.Equals(new KeyValuePair<string, string>()) ? "0" : drawnPair.Value;
                 total = totalPair.Equals(new KeyValuePair<string, string>()) ? "0" : totalPair.Value;
                 perfects = perfectsPair.Equals(new KeyValuePair<string, string>()) ? "0" : perfectsPair.Value;
             }
@@ -135,8 +135,8 @@ namespace Evolution.UI.ViewControllers.Ranking
             var result = new ResultStats(
                 total,
                 won,
-                draws,
                 lost,
+                drawn,
                 perfects);
 
             return result;
