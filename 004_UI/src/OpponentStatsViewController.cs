@@ -174,8 +174,7 @@ public class OpponentStatsViewController : MonoBehaviour, IPopup
             perfectData = perfectPair.Equals(def) ? "0" : perfectPair.Value;
         }
 
-        var resultStats = new ResultStats(closedData, wonData, lostData, drawnData, perfectData);
-        return resultStats;
+        return new ResultStats(closedData, wonData, lostData, drawnData, perfectData);
     }
 }
 

@@ -78,8 +78,6 @@ namespace Evolution.UI.ViewControllers.Ranking
                 WorldRankViewController.Model = rankResponse;
                 CloseLoadingPopup();
             });
-
-            var userAuth = WebserviceLocator.Instance.GetService<IUserAuthorization>();
         }
 
         private void OnUserStatsReceived(Dictionary<string, string> pairs)
@@ -132,14 +130,12 @@ namespace Evolution.UI.ViewControllers.Ranking
                 perfects = perfectsPair.Equals(new KeyValuePair<string, string>()) ? "0" : perfectsPair.Value;
             }
 
-            var result = new ResultStats(
+            return new ResultStats(
                 total,
                 won,
                 lost,
                 drawn,
                 perfects);
-
-            return result;
         }
     }
 }
