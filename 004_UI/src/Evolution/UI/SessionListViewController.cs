@@ -94,7 +94,7 @@ namespace Evolution.UI
 
         private SessionListButton<T> CreateSessionListItem(GameSession<T> session)
         {
-            var button = (GameObject) Object.Instantiate(SessionButtonPrefab);
+            var button = Object.Instantiate(SessionButtonPrefab);
             var buttonListController = button.GetComponent<SessionListButton<T>>();
             if (buttonListController == null)
             {
