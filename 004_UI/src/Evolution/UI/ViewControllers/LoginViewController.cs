@@ -80,7 +80,7 @@ namespace Evolution.UI.ViewControllers
                 PopupRequest.Send(PopupPriority.Normal, loadingPopup);
                 userService.Login(Email, Password, loginResponse =>
                 {
-                    PlayerPrefs.SetInt("AuthorizationMethod", 0);
+                    PlayerPrefs.SetInt("AuthorizationMethod", (int) AuthentificationMethod.Standard);
                     loadingPopup.Kill(null);
                     OnLoginResponseReceived(loginResponse);
                 });
@@ -143,7 +143,7 @@ namespace Evolution.UI.ViewControllers
         private void OnLoginResponseRecieved(string hash, LoginResponse loginResponse)
         {
             Email = hash;
-            PlayerPrefs.SetInt("AuthorizationMethod", 1);
+            PlayerPrefs.SetInt("AuthorizationMethod", (int) AuthentificationMethod.Facebook);
             OnLoginResponseReceived(loginResponse);
         }
 
