@@ -9,7 +9,7 @@ namespace Evolution.UI.Popup
     {
         private Action<PopupElements> _callback;
 
-        private bool _recievedClick;
+        private bool _receivedClick;
 
 
         public void Init(Action<PopupElements> callback)
@@ -21,15 +21,15 @@ namespace Evolution.UI.Popup
         {
             // Only the first click counts, so a second tap during the closing transition cannot
             // fire the callback twice.
-            if (_recievedClick) return;
-            _recievedClick = true;
+            if (_receivedClick) return;
+            _receivedClick = true;
             Kill(() => { if (_callback != null) _callback(PopupElements.Yes); });
         }
 
         public void OnNo()
         {
-            if (_recievedClick) return;
-            _recievedClick = true;
+            if (_receivedClick) return;
+            _receivedClick = true;
             Kill(() => { if (_callback != null) _callback(PopupElements.No); });
         }
 

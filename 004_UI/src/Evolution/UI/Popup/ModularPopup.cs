@@ -9,7 +9,7 @@ namespace Evolution.UI.Popup
     public class ModularPopup : MonoBehaviour, IPopup
     {
         private Action<PopupElements> _callback;
-        private bool _recievedClick;
+        private bool _receivedClick;
         private PopupElements _yesElement = PopupElements.Yes;
         private PopupElements _noElement = PopupElements.No;
 
@@ -80,15 +80,15 @@ namespace Evolution.UI.Popup
         public void OnOk()
         {
             // Blocks a second answer while the close transition is still running.
-            if (_recievedClick) return;
-            _recievedClick = true;
+            if (_receivedClick) return;
+            _receivedClick = true;
             Kill(() => { if (_callback != null) _callback(_yesElement); });
         }
 
         public void OnNo()
         {
-            if (_recievedClick) return;
-            _recievedClick = true;
+            if (_receivedClick) return;
+            _receivedClick = true;
             Kill(() => { if (_callback != null) _callback(_noElement); });
         }
 

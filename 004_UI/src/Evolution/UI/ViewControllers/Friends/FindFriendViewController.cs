@@ -38,7 +38,7 @@ namespace Evolution.UI.ViewControllers.Friends
         /// <summary>
         /// Returns null and logs when the prefab has no FriendListButtonController.
         /// </summary>
-        private FriendListButtonController CreateFrindListItem(User user)
+        private FriendListButtonController CreateFriendListItem(User user)
         {
             var item = Instantiate(FriendCellPrefab);
             var listItem = item.GetComponent<FriendListButtonController>();
@@ -63,7 +63,7 @@ namespace Evolution.UI.ViewControllers.Friends
             // sit after the old ones.
             for (var i = childCount - 1; i >= 0; i--) Destroy(ListTransform.GetChild(i).gameObject);
 
-            foreach (var friend in value) CreateFrindListItem(friend);
+            foreach (var friend in value) CreateFriendListItem(friend);
         }
 
         private void Awake()

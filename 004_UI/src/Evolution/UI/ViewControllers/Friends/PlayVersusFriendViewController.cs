@@ -139,7 +139,7 @@ namespace Evolution.UI.ViewControllers.Friends
             NoResultsFound = false;
             Query = text;
 
-            var resultsFount = false;
+            var resultsFound = false;
 
             // Elements are hidden rather than destroyed, so clearing the query brings them all
             // back without another fetch.
@@ -151,12 +151,12 @@ namespace Evolution.UI.ViewControllers.Friends
                 var isResult = kve.Key.Name.ToUpper().StartsWith(Query.ToUpper()) || IsLike(kve.Key.Name, Query);
 
                 ShowUser(kve.Key, isResult);
-                if (!resultsFount & isResult) resultsFount = true;
+                if (!resultsFound & isResult) resultsFound = true;
             }
 
             // Set only after every element has been shown or hidden, so it reflects the full pass;
             // an empty list reports no results.
-            NoResultsFound = !resultsFount;
+            NoResultsFound = !resultsFound;
         }
 
         public void Find()
