@@ -96,9 +96,9 @@ namespace Evolution.UI
                     return _localization.GetText("WaitingForAgreement");
                 case SessionStatus.WaitingForOpponentTurn:
                     return string.Format("{0} ({1}-{2})", _localization.GetText("WaitingForOpponentTurn"),
-                        GetFinalScoreSave(), GetOpponentPoints());
+                        GetFinalScoreSafe(), GetOpponentPoints());
                 case SessionStatus.WaitingForUserTurn:
-                    return string.Format("{0} ({1}-{2})", _localization.GetText("YourTurn"), GetFinalScoreSave(),
+                    return string.Format("{0} ({1}-{2})", _localization.GetText("YourTurn"), GetFinalScoreSafe(),
                         GetOpponentPoints());
                 case SessionStatus.UserGaveUp:
                     return _localization.GetText("UserGaveUp");
@@ -106,11 +106,11 @@ namespace Evolution.UI
                     // The localized text is a format string that takes the opponent's name.
                     return string.Format(_localization.GetText("OpponentGaveUp"), _model.MyOpponentsName);
                 case SessionStatus.Won:
-                    return string.Format("{0} ({1}-{2})", _localization.GetText("Won"), GetFinalScoreSave(), GetFinalScoreSave(true));
+                    return string.Format("{0} ({1}-{2})", _localization.GetText("Won"), GetFinalScoreSafe(), GetFinalScoreSafe(true));
                 case SessionStatus.Lost:
-                    return string.Format("{0} ({1}-{2})", _localization.GetText("Lost"), GetFinalScoreSave(), GetFinalScoreSave(true));
+                    return string.Format("{0} ({1}-{2})", _localization.GetText("Lost"), GetFinalScoreSafe(), GetFinalScoreSafe(true));
                 case SessionStatus.Drawn:
-                    return string.Format("{0} ({1}-{2})", _localization.GetText("Draw"), GetFinalScoreSave(), GetFinalScoreSave(true));
+                    return string.Format("{0} ({1}-{2})", _localization.GetText("Draw"), GetFinalScoreSafe(), GetFinalScoreSafe(true));
                 default:
                     return "Unbekannt";
             }
@@ -119,7 +119,7 @@ namespace Evolution.UI
         /// <summary>
         /// Returns 0 when the session has no payload yet.
         /// </summary>
-        private int GetFinalScoreSave(bool opponent = false)
+        private int GetFinalScoreSafe(bool opponent = false)
         {
             return Model.PayLoad != null ? Model.PayLoad.GetFinalScore(opponent) : 0;
         }
