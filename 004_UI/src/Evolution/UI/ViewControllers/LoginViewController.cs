@@ -136,11 +136,11 @@ namespace Evolution.UI.ViewControllers
             _tryingFacebookLogin = true;
             ServiceLocator.Instance.GetService<ICommand>("OnLoginWithFacebookClickedCommand").Invoke(new LoginWithFacebookCommandArgs()
             {
-                OnLoginResponseRecieved = OnLoginResponseRecieved
+                OnLoginResponseRecieved = OnFacebookLoginResponseReceived
             });
         }
 
-        private void OnLoginResponseRecieved(string hash, LoginResponse loginResponse)
+        private void OnFacebookLoginResponseReceived(string hash, LoginResponse loginResponse)
         {
             Email = hash;
             PlayerPrefs.SetInt("AuthorizationMethod", (int) AuthentificationMethod.Facebook);
