@@ -25,12 +25,12 @@ public class OpenGenericPopup : MonoBehaviour,
         var properties = new Dictionary<PopupElements, String>();
         var elements = PopupElements.None;
         // Duplicate Element values make Add throw.
-        foreach (var kvp in PopupProperties)
+        foreach (var prop in PopupProperties)
         {
-            properties.Add(kvp.Element, _localization.GetText(kvp.Key));
+            properties.Add(prop.Element, _localization.GetText(prop.Key));
             // elements ORs every listed flag together, e.g. a title and one button give both
             // flags.
-            elements |= kvp.Element;
+            elements |= prop.Element;
         }
 
         var popup = MonoSingleton<PopupFactory>.Instance.Create(properties, elements, OnCallback);

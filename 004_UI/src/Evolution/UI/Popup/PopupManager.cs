@@ -88,8 +88,8 @@ namespace Evolution.UI.Popup
         {
             // Queued popups are killed before the current one, and the queue is emptied only
             // afterwards.
-            foreach (var kve in _popupRequests)
-                kve.Popup.Kill();
+            foreach (var request in _popupRequests)
+                request.Popup.Kill();
 
             if (_current != null && _current.Popup != null)
             {
