@@ -38,7 +38,7 @@ namespace Evolution.UI.ViewControllers.Ranking
         {
             _localization = ServiceContainer.Instance.GetService<ILocalization>();
             _rankingService = WebserviceLocator.Instance.GetService<IRankingService>();
-            var author = WebserviceLocator.Instance.GetService<IUserAuthorization>();
+            var userAuthorization = WebserviceLocator.Instance.GetService<IUserAuthorization>();
 
             // This runs in Awake, so RankType and Count must be set on the prefab or in the
             // inspector. Changing them after activation has no effect.
@@ -50,36 +50,36 @@ namespace Evolution.UI.ViewControllers.Ranking
                     _rankingService.GetWorldRankingList(Count, OnRankingListReceived);
                     break;
                 case RankingType.State:
-                    Debug.Log("Zipcode : " + author.Zipcode);
+                    Debug.Log("Zipcode : " + userAuthorization.Zipcode);
                     // State and city lists need the player's zipcode. Without one, the player gets
                     // the no-postcode popup and no request is sent.
-                    if (string.IsNullOrEmpty(author.Zipcode))
+                    if (string.IsNullOrEmpty(userAuthorization.Zipcode))
                         ShowNoPostCodePopup();
                     else
                     {
                         _loadingPopup = PopupFactory.Instance.CreateLoadingPopup(_localization.GetText("PleaseWait"));
                         PopupRequest.Send(PopupPriority.Normal, _loadingPopup);
-                        _rankingService.GetStateRankingList(Count, author.Zipcode, tmpResponse =>
+                        _rankingService.GetStateRankingList(Count, userAuthorization.Zipcode, response =>
                         {
                             // Stored before the list is built, so the region name is set by the
                             // time the elements appear.
-                            State = tmpResponse.FederalState;
-                            OnRankingListReceived(tmpResponse.Users);
+                            State = response.FederalState;
+                            OnRankingListReceived(response.Users);
                         });
                     }
 
                     break;
                 case RankingType.City:
-                    if (string.IsNullOrEmpty(author.Zipcode))
+                    if (string.IsNullOrEmpty(userAuthorization.Zipcode))
                         ShowNoPostCodePopup();
                     else
                     {
                         _loadingPopup = PopupFactory.Instance.CreateLoadingPopup(_localization.GetText("PleaseWait"));
                         PopupRequest.Send(PopupPriority.Normal, _loadingPopup);
-                        _rankingService.GetCityRankingList(Count, author.Zipcode, tmpResponse =>
+                        _rankingService.GetCityRankingList(Count, userAuthorization.Zipcode, response =>
                         {
-                            City = tmpResponse.City;
-                            OnRankingListReceived(tmpResponse.Users);
+                            City = response.City;
+                            OnRankingListReceived(response.Users);
                         });
                     }
 
@@ -90,17 +90,17 @@ namespace Evolution.UI.ViewControllers.Ranking
             }
         }
 
-        private void OnRankingListReceived(UserRankElement[] obj)
+        private void OnRankingListReceived(UserRankElement[] users)
         {
             // Kill runs first so the popup closes even when the list is null. This is only reached
             // after a request was sent, so _loadingPopup is set.
             _loadingPopup.Kill();
             // Removes previously shown entries, even when the response turns out to be null.
             transform.DestroyChildren();
-            if (obj == null) return;
+            if (users == null) return;
 
             var rankedList = new List<UserRankElement>();
-            rankedList.AddRange(obj);
+            rankedList.AddRange(users);
             // Server order is not relied on. The copy is sorted ascending so rank 1 comes first,
             // and the response array stays untouched.
             rankedList.Sort((x, y) => x.Rank.CompareTo(y.Rank));
@@ -126,9 +126,9 @@ namespace Evolution.UI.ViewControllers.Ranking
                 {PopupElements.No, _localization.GetText("No")}
             };
 
-            var popup = PopupFactory.Instance.Create(popupContainer, PopupElements.YesAndNoWithTitleAndDesc, responsObj =>
+            var popup = PopupFactory.Instance.Create(popupContainer, PopupElements.YesAndNoWithTitleAndDesc, response =>
             {
-                if (responsObj == PopupElements.Yes)
+                if (response == PopupElements.Yes)
                 {
                     // The Yes action is looked up by name. If no command is registered, the click
                     // does nothing.
