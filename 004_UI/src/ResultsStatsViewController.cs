@@ -73,13 +73,13 @@ public class ResultsStatsViewController : MonoBehaviour, IViewModel<ResultStats>
 
     private void InstantiateLine(string text, Color color, Color textColor, int index)
     {
-        var gObject = Instantiate(ResultLinePrefab);
-        gObject.transform.SetParent(transform, false);
-        gObject.transform.SetSiblingIndex(index);
+        var line = Instantiate(ResultLinePrefab);
+        line.transform.SetParent(transform, false);
+        line.transform.SetSiblingIndex(index);
         ResultLineView resultLineView;
         // Ensures the line has a ResultLineView even if the prefab lacks one.
-        if (gObject.GetComponent<ResultLineView>() == null) gObject.AddComponent<ResultLineView>();
-        if (gObject.TryGetComponent(out resultLineView))
+        if (line.GetComponent<ResultLineView>() == null) line.AddComponent<ResultLineView>();
+        if (line.TryGetComponent(out resultLineView))
         {
             resultLineView.Color = color;
             resultLineView.Text = text;

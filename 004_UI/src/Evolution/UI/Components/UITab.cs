@@ -60,13 +60,13 @@ namespace Evolution.UI.Components
         {
             for (var i = 0; i < t.childCount; i++)
             {
-                var transform = t.GetChild(i);
+                var child = t.GetChild(i);
 
                 // Same child
-                if (transform == toFind) return i;
+                if (child == toFind) return i;
 
                 // Is child of child
-                if (toFind.IsChildOf(transform))
+                if (toFind.IsChildOf(child))
                     return i;
             }
             return -1;
