@@ -13,7 +13,7 @@ namespace Evolution.UI
     {
         private IGameSessionManager<T> _sessionManager;
 
-        #region MyRegion
+        #region Session lists
 
         private readonly SessionListViewController<T> _finishedSessions;
 
