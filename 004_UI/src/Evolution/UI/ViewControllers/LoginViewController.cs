@@ -80,7 +80,7 @@ namespace Evolution.UI.ViewControllers
                 PopupRequest.Send(PopupPriority.Normal, loadingPopup);
                 userService.Login(Email, Password, loginResponse =>
                 {
-                    PlayerPrefs.SetInt("AuthorizationMethod", 0);
+                    PlayerPrefs.SetInt("AuthorizationMethod", (int) AuthentificationMethod.Standard);
                     loadingPopup.Kill(null);
                     OnLoginResponseReceived(loginResponse);
                 });
@@ -136,14 +136,14 @@ namespace Evolution.UI.ViewControllers
             _tryingFacebookLogin = true;
             ServiceLocator.Instance.GetService<ICommand>("OnLoginWithFacebookClickedCommand").Invoke(new LoginWithFacebookCommandArgs()
             {
-                OnLoginResponseRecieved = OnLoginResponseRecieved
+                OnLoginResponseRecieved = OnFacebookLoginResponseReceived
             });
         }
 
-        private void OnLoginResponseRecieved(string hash, LoginResponse loginResponse)
+        private void OnFacebookLoginResponseReceived(string hash, LoginResponse loginResponse)
         {
             Email = hash;
-            PlayerPrefs.SetInt("AuthorizationMethod", 1);
+            PlayerPrefs.SetInt("AuthorizationMethod", (int) AuthentificationMethod.Facebook);
             OnLoginResponseReceived(loginResponse);
         }
 
