@@ -6,9 +6,9 @@ namespace Evolution.EVODebug
     {
         #region ILog implementation
 
-        public void Debug(string p0)
+        public void Debug(string message)
         {
-            UnityEngine.Debug.Log("[Debug] " + p0);
+            UnityEngine.Debug.Log("[Debug] " + message);
         }
 
         public void Info(string s)
@@ -16,9 +16,9 @@ namespace Evolution.EVODebug
             UnityEngine.Debug.Log("[INFO] " + s);
         }
 
-        public void Debug(System.Exception p0)
+        public void Debug(System.Exception exception)
         {
-            UnityEngine.Debug.Log("[DEBUG] " + p0);
+            UnityEngine.Debug.Log("[DEBUG] " + exception);
         }
 
         public void Error(string s)

@@ -7,9 +7,9 @@ namespace Evolution.EVODebug
     /// </summary>
     public interface ILog
     {
-        void Debug(string p0);
+        void Debug(string message);
         void Info(string s);
-        void Debug(Exception p0);
+        void Debug(Exception exception);
         void Error(string s);
         void Warn(string s);
     }
