@@ -62,27 +62,26 @@ namespace Evolution.Implementations
                 while (br.ReadByte() == 0xff)
                 {
                     byte marker = br.ReadByte();
-                    short chunckLenght = br.ReadLittleEndianInt16();
+                    short chunkLength = br.ReadLittleEndianInt16();
                     if (marker == 0xc0)
                     {
                         br.ReadByte();
-                        var width = br.ReadLittleEndianInt16();
                         var height = br.ReadLittleEndianInt16();
-                        // The two values are read in swapped order and returned swapped, as height
-                        // then width.
-                        return new Vector2(height, width);
+                        var width = br.ReadLittleEndianInt16();
+                        // The frame header stores the height before the width.
+                        return new Vector2(width, height);
                     }
                     // A length above 32767 reads as negative, so it is reinterpreted as unsigned
                     // before skipping, for example -2 becomes 65534.
-                    if (chunckLenght < 0)
+                    if (chunkLength < 0)
                     {
-                        ushort uchunckLenght = (ushort)chunckLenght;
-                        br.ReadBytes(uchunckLenght - 2);
+                        ushort unsignedChunkLength = (ushort)chunkLength;
+                        br.ReadBytes(unsignedChunkLength - 2);
                     }
                     else
                     {
 
-                        br.ReadBytes(chunckLenght - 2);
+                        br.ReadBytes(chunkLength - 2);
                     }
                 }
             }
