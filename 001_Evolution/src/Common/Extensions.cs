@@ -65,9 +65,9 @@ namespace Evolution.Common
     public static class BinaryReaderExtensions
     {
         /// <summary>
-        /// Reads a big-endian 16 bit value (as JPEG stores them) on a little-endian machine.
+        /// Reads a big-endian 16 bit value, as JPEG stores them.
         /// </summary>
-        public static short ReadLittleEndianInt16(this BinaryReader reader)
+        public static short ReadBigEndianInt16(this BinaryReader reader)
         {
             var bytes = reader.ReadBytes(2);
             return (short) ((bytes[0] << 8) | bytes[1]);

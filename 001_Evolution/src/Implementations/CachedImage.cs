@@ -62,12 +62,12 @@ namespace Evolution.Implementations
                 while (br.ReadByte() == 0xff)
                 {
                     byte marker = br.ReadByte();
-                    short chunkLength = br.ReadLittleEndianInt16();
+                    short chunkLength = br.ReadBigEndianInt16();
                     if (marker == 0xc0)
                     {
                         br.ReadByte();
-                        var height = br.ReadLittleEndianInt16();
-                        var width = br.ReadLittleEndianInt16();
+                        var height = br.ReadBigEndianInt16();
+                        var width = br.ReadBigEndianInt16();
                         // The frame header stores the height before the width.
                         return new Vector2(width, height);
                     }
