@@ -46,10 +46,10 @@ namespace Evolution.Chat
 
         private void OnMessageAdded(ChatMessage message)
         {
-            var counpoint = Instantiate(MessagePrefab);
-            counpoint.GetComponent<RectTransform>().SetParent(Container.transform, false);
-                counpoint.transform.SetAsLastSibling();
-            var msg = counpoint.GetComponent<MessageViewController>();
+            var messageObject = Instantiate(MessagePrefab);
+            messageObject.GetComponent<RectTransform>().SetParent(Container.transform, false);
+                messageObject.transform.SetAsLastSibling();
+            var msg = messageObject.GetComponent<MessageViewController>();
             msg.Init(message);
             Messages.Add(msg);
             // The layout is rebuilt before scrolling so that position 0 lands below the new
