@@ -61,7 +61,7 @@ namespace Evolution.Chat
 
         public void SendMessage()
         {
-            _chat.SendMessage(InputField.text.ToString(), () => { });
+            _chat.SendMessage(InputField.text, () => { });
             InputField.textComponent.text = "";
             InputField.text = "";
         }
