@@ -53,10 +53,10 @@ namespace Evolution.Social
             _service.FindFriend(searchString, friendArray =>
             {
                 //Remove those we are already friends with
-                var findAll = friendArray.FindAll(IsNotFriend);
+                var nonFriends = friendArray.FindAll(IsNotFriend);
                 // If the service returns null, friendArray.FindAll throws before this line is
                 // reached.
-                callback(findAll?.ToArray());
+                callback(nonFriends?.ToArray());
             });
         }
 
