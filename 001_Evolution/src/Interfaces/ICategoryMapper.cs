@@ -8,6 +8,6 @@ namespace Evolution.Interfaces
         /// Returns several category numbers, whereas GetCategoryFromIdentifier returns one string.
         /// </summary>
         int[] GetCategoriesFromIdentifer(IAPIdentifier identifier);
-        string GetCategoryFromIdentifier(IAPIdentifier region);
+        string GetCategoryFromIdentifier(IAPIdentifier identifier);
     }
 }
