@@ -36,14 +36,14 @@ namespace Evolution.Webservice.RestModels
             ClientVersion = clientVersion;
         }
 
-        public RegisterRequest(string playerName, string email, string password, string country, string zipcode, string deviceLanugage,string clientVersion,AuthentificationMethod authentificationMethod = AuthentificationMethod.Standard)
+        public RegisterRequest(string playerName, string email, string password, string country, string zipcode, string deviceLanguage,string clientVersion,AuthentificationMethod authentificationMethod = AuthentificationMethod.Standard)
         {
             PlayerName = playerName;
             Email = email;
             Password = password;
             Country = country;
             Zipcode = zipcode;
-            DeviceLanguage = deviceLanugage;
+            DeviceLanguage = deviceLanguage;
             AuthMethod = (int)authentificationMethod;
             ClientVersion = clientVersion;
         }
