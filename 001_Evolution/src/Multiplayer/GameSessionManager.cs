@@ -231,9 +231,9 @@ namespace Evolution.Multiplayer
             if (GetGameSession(sessionId).NeedsSynchronization)
             {
                 Debug.Log("Session " + sessionId + " needs synchronizing");
-                Synchronize((b) =>
+                Synchronize((synchronized) =>
                 {
-                    if (!b)
+                    if (!synchronized)
                     {
                         Debug.Log("Already synchronizing...");
                         if (callback != null)
