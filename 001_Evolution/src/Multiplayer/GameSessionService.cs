@@ -319,7 +319,7 @@ namespace Evolution.Multiplayer
             };
 
             var jsonRequest = JsonConvert.SerializeObject(request);
-            _manager.Post("updatesessions", jsonRequest, (j) =>
+            _manager.Post("updatesessions", jsonRequest, (json) =>
             {
                 if (callback != null)
                     callback(true);
@@ -336,7 +336,7 @@ namespace Evolution.Multiplayer
 
             var jsonRequest = JsonConvert.SerializeObject(request);
 
-            _manager.Consume("forfeitmatch", jsonRequest, (s) =>
+            _manager.Consume("forfeitmatch", jsonRequest, (json) =>
             {
                 if (callback != null)
                     callback();
