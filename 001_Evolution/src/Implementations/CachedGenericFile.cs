@@ -64,7 +64,7 @@ namespace Evolution.Implementations
         {
             // Constructing the Uri throws on a malformed url before any download starts.
             Uri uri = new Uri(url);
-            Directory.CreateDirectory(System.IO.Path.Combine(Path));
+            Directory.CreateDirectory(Path);
 
             IsLoading = true;
             Debug.Log($"Trying to download file from {url}");
