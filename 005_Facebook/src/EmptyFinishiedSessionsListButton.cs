@@ -56,11 +56,11 @@ public class EmptyFinishiedSessionsListButton : MonoBehaviour, IClickable {
         var sessionManager = ServiceLocator.Instance.GetService<IGameSessionManager<GameStateInfo>>();
         var loadingPopup = MonoSingleton<PopupFactory>.Instance.CreateLoadingPopup(_localization.GetText("PleaseWait"));
         keyValueService.SetValue("EmptiedSessionList", webService.GetNormalizedTime().ToString(), "PLAYERPREFS", true, s => {
-            var finshedSessions = sessionManager.GameSessions.FindAll(session => session.Value.IsOver);
-            if (finshedSessions == null) {
+            var finishedSessions = sessionManager.GameSessions.FindAll(session => session.Value.IsOver);
+            if (finishedSessions == null) {
                 return;
             }
-            var sessions = finshedSessions.Select(session => session.Value).ToList();
+            var sessions = finishedSessions.Select(session => session.Value).ToList();
             sessionManager.RemoveSessions(sessions);
             loadingPopup.Kill();
         });
