@@ -485,7 +485,7 @@ public class BoardViewController : MonoSingleton<BoardViewController>
     /// </summary>
     void ResetPieces()
     {
-        var pieces = Helpers.UsingForLoop(Game.Board.Pieces);
+        var pieces = Helpers.Flatten(Game.Board.Pieces);
         foreach (var piece in pieces)
         {
             var view = Pieces.Find(x => x.Piece.BelongsToBlack == piece.BelongsToBlack && x.Piece.Color == piece.Color);
@@ -673,7 +673,7 @@ public class BoardViewController : MonoSingleton<BoardViewController>
 
     protected void GeneratePieces()
     {
-        var pieces = Helpers.UsingForLoop(Game.Board.Pieces);
+        var pieces = Helpers.Flatten(Game.Board.Pieces);
         foreach (var piece in pieces)
         {
             GameObject go = Instantiate(PiecePrefab);
