@@ -678,7 +678,7 @@ public class BoardViewController : MonoSingleton<BoardViewController>
         {
             GameObject go = Instantiate(PiecePrefab);
             var pv = go.GetComponent<PieceViewController>();
-            pv.Intitialise(piece, OnSelectionChanged, this);
+            pv.Initialise(piece, OnSelectionChanged, this);
             Pieces.Add(pv);
             go.transform.parent = transform;
             go.transform.localPosition = GetPieceLocalPosition(piece.Position);

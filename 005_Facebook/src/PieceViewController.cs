@@ -218,7 +218,7 @@ public class PieceViewController : MonoBehaviour, IPointerClickHandler, ISelectH
     /// Piece is assigned last because its setter calls UpdateVisual, which needs the sprites and
     /// renderers already set.
     /// </summary>
-    public void Intitialise(KamisadoCore.Model.Piece piece, Action<KamisadoCore.Model.Piece, bool> onSelectionChanged, BoardViewController boardViewController)
+    public void Initialise(KamisadoCore.Model.Piece piece, Action<KamisadoCore.Model.Piece, bool> onSelectionChanged, BoardViewController boardViewController)
     {
         _boardViewController = boardViewController;
         
