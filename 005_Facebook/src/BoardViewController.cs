@@ -91,9 +91,9 @@ public class BoardViewController : MonoSingleton<BoardViewController>
         IsActive = true;
         
 
-        for (int x = 0; x < 8; ++x)
+        for (int x = 0; x < BoardSize; ++x)
         {
-            for (int y = 0; y < 8; ++y)
+            for (int y = 0; y < BoardSize; ++y)
             {
                 GameObject field_go = Instantiate(FieldPrefab);
                 FieldViewController field = field_go.GetComponent<FieldViewController>();
@@ -825,7 +825,7 @@ public class BoardViewController : MonoSingleton<BoardViewController>
     public Transform BoardAnchor;
     public SpriteRenderer BackgroundSprite;
     public GameObject FieldPrefab;
-    public FieldViewController[,] Fields = new FieldViewController[8, 8];
+    public FieldViewController[,] Fields = new FieldViewController[BoardSize, BoardSize];
     private Piece _selectedPiece;
     public bool IsActive;
     public float Margin;
