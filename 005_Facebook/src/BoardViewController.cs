@@ -135,7 +135,7 @@ public class BoardViewController : MonoSingleton<BoardViewController>
     /// Handlers are attached before StartGame so no early event is missed. The rotation happens
     /// after the fields exist but before the pieces are added.
     /// </summary>
-    public void Initialize(IGame manager, GameConfig config, bool turnBoard = true)
+    public void Initialize(IGame game, GameConfig config, bool turnBoard = true)
     {
         TurnBoard = turnBoard;
         transform.rotation = BoardAnchor.rotation;
@@ -143,11 +143,11 @@ public class BoardViewController : MonoSingleton<BoardViewController>
         // Clear unhooks and disposes the old Game, so it has to run before Game is replaced.
         Clear();
         GameConfig = config;
-        Game = manager;
+        Game = game;
         
 
         Game.GameOver += OnGameOver;
-        Game.AnimateMove += ManagerOnAnimateMove;
+        Game.AnimateMove += OnAnimateMove;
         GenerateBoard();
         // Rotates 180 degrees about the fields' centre so the other side appears at the bottom.
         // Pieces added afterwards take their place from localPosition and so inherit the rotation.
@@ -168,15 +168,15 @@ public class BoardViewController : MonoSingleton<BoardViewController>
         SelectActivePiece();
     }
 
-    Vector3 FindCenter(Transform transform1)
+    Vector3 FindCenter(Transform parent)
     {
         Vector3 position;
         position = new Vector3();
-        for (int i = 0; i < transform1.childCount; i++)
+        for (int i = 0; i < parent.childCount; i++)
         {
-            position += transform1.GetChild(i).transform.position;
+            position += parent.GetChild(i).transform.position;
         }
-        return position / transform1.childCount;
+        return position / parent.childCount;
     }
 
     /// <summary>
@@ -226,13 +226,13 @@ public class BoardViewController : MonoSingleton<BoardViewController>
     }
 
     /// <summary>
-    /// Reorders the winning side (value) first, then the other side. The board move is applied only
+    /// Reorders the winning side (blackWon) first, then the other side. The board move is applied only
     /// after both animations have finished.
     /// </summary>
-    IEnumerator AnimateNewBoardState(bool value, bool left, Action onFinished)
+    IEnumerator AnimateNewBoardState(bool blackWon, bool left, Action onFinished)
     {
-        yield return StartCoroutine(AnimateReorder(value, left));
-        yield return StartCoroutine(AnimateReorder(!value, left));
+        yield return StartCoroutine(AnimateReorder(blackWon, left));
+        yield return StartCoroutine(AnimateReorder(!blackWon, left));
         onFinished();
         if (Tutorial != TutorialType.None)
         {
@@ -439,7 +439,7 @@ public class BoardViewController : MonoSingleton<BoardViewController>
         // that.
         try
         {
-            Game.AnimateMove -= ManagerOnAnimateMove;
+            Game.AnimateMove -= OnAnimateMove;
             Game.GameOver -= OnGameOver;
         }
         catch (Exception e)
@@ -460,14 +460,14 @@ public class BoardViewController : MonoSingleton<BoardViewController>
     public void Restart()
     {
         IsActive = true;
-        Game.AnimateMove -= ManagerOnAnimateMove;
+        Game.AnimateMove -= OnAnimateMove;
         Game.GameOver -= OnGameOver;
         Game.Dispose();
         Game.Info.CurrentBoardState = ServiceLocator<ServiceContainer>.Instance.GetService<IBoardStateInfoFactory>().CreateInstance();
         Game = new Game(Game.Info, false);
         ClearBoard();
         ResetPieces();
-        Game.AnimateMove += ManagerOnAnimateMove;
+        Game.AnimateMove += OnAnimateMove;
         Game.GameOver += OnGameOver;
         if (GameStarted != null)
         {
@@ -505,7 +505,7 @@ public class BoardViewController : MonoSingleton<BoardViewController>
         DeactivateAllFields();
     }
 
-    protected void ManagerOnAnimateMove(IMove move, Action action)
+    protected void OnAnimateMove(IMove move, Action action)
     {
         AllowInput = false;
         StartCoroutine(AnimateMove(move, action));
@@ -648,7 +648,7 @@ public class BoardViewController : MonoSingleton<BoardViewController>
         }
     }
 
-    private void LogError(string tryingToPerformAReorderMoveWhileNoPlayerHasWonTheRoundAborting)
+    private void LogError(string message)
     {
     }
 
@@ -704,13 +704,13 @@ public class BoardViewController : MonoSingleton<BoardViewController>
         }
     }
 
-    private void OnSelectionChanged(Piece piece, bool selectedPiece)
+    private void OnSelectionChanged(Piece piece, bool selected)
     {
         if (!AllowInput || piece == null)
         {
             return;
         }
-        if (selectedPiece)
+        if (selected)
         {
             DeactivateAllFields();
             _selectedPiece = piece;
