@@ -29,17 +29,17 @@ public class CreateLiveMatchViewController : MonoBehaviour
     /// <summary>
     /// An OpponentId of -1 means no opponent yet; any other value is treated as a match.
     /// </summary>
-    private void OnRespond(GameSessionService<GameStateInfo>.FindLiveMatchResponse obj)
+    private void OnRespond(GameSessionService<GameStateInfo>.FindLiveMatchResponse response)
     {
         // if we are good, we can proceed
-        if (obj.OpponentId != -1)
+        if (response.OpponentId != -1)
         {
             ActivityIndicator.Text = ServiceLocator<ServiceContainer>.Instance.GetService<ILocalization>().GetText("Foundplayer");
             // Zero rotation stops the spinner so the indicator reads as finished rather than still
             // searching.
             ActivityIndicator.RotationSpeed = 0;
             ButtonLabel.text = ServiceLocator<ServiceContainer>.Instance.GetService<ILocalization>().GetText("GoToSession");
-            _opponentId = obj.OpponentId;
+            _opponentId = response.OpponentId;
         }
         else
         {

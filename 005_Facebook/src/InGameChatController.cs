@@ -81,8 +81,8 @@ public class InGameChatController : MonoBehaviour {
     /// <summary>
     /// Update timestamp if already visible.
     /// </summary>
-    /// <param name="obj">Message.</param>
-    private void OnMessageAdded(ChatMessage obj) {
+    /// <param name="message">Message.</param>
+    private void OnMessageAdded(ChatMessage message) {
         var newTimeStamp = ServiceLocator.Instance.GetService<IWebserviceManager>().GetNormalizedTime();
         if (!IsVisible || newTimeStamp == _lastTimeStamp) {
             return;

@@ -181,11 +181,11 @@ public class PlayerConfigViewController : ObservableBehaviour
         return options;
     }
 
-    private Sprite GetOptionImage(string v)
+    private Sprite GetOptionImage(string strength)
     {
         // Icons load by enum name, e.g. a name "Easy" loads "Icons/AI_Easy" from Resources; null
         // if missing.
-        return Resources.Load<Sprite>(string.Format("Icons/AI_{0}", v));
+        return Resources.Load<Sprite>(string.Format("Icons/AI_{0}", strength));
     }
 
     public class AIStrengthOption : IOptionData

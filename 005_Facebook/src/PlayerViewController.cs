@@ -192,7 +192,7 @@ public class PlayerViewController : ObservableBehaviour
     #endregion
 
     #region event handlers
-    private void HandleGameOver(bool obj)
+    private void HandleGameOver(bool blackWon)
     {
         ResetPoints();
     }

@@ -45,7 +45,7 @@ public class SumoTutorial : TutorialBase
         }
     }
 
-    private void OnNewBoardStateReceived(ActionData nullData)
+    private void OnNewBoardStateReceived(ActionData data)
     {
         // Only the first board state message starts part 1; later ones are ignored.
         if (!_onNewBoardStateReceivedFirstCall) return;
