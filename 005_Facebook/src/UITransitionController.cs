@@ -35,11 +35,11 @@ public class UITransitionController : MonoBehaviour, ITransition
     /// </summary>
     public TweenRectPosition GetTweenRectPosition(Transition t)
     {
-        float delay = 0.5f;
+        float duration = 0.5f;
         var tween = gameObject.AddComponent<TweenRectPosition>();
         tween.Direction = TweenDirection.Forward;
-        tween.Duration = delay;
-        tween.TweenAnimation = AnimationCurve.EaseInOut(0, 0, delay, 1);
+        tween.Duration = duration;
+        tween.TweenAnimation = AnimationCurve.EaseInOut(0, 0, duration, 1);
         
         //Set Animation direction
         float width = GetComponent<RectTransform>().rect.width;
@@ -240,12 +240,12 @@ public class UITransitionController : MonoBehaviour, ITransition
     private IEnumerator FadeOut(float duration, Action callback)
     {
         Anim.enabled = false;
-        var starTime = Time.time;
+        var startTime = Time.time;
         var curve = AnimationCurve.EaseInOut(0, 1, duration, 0);
 
-        while ((Time.time - starTime) < duration)
+        while ((Time.time - startTime) < duration)
         {
-            CanvasGroup.alpha = curve.Evaluate(Time.time - starTime);
+            CanvasGroup.alpha = curve.Evaluate(Time.time - startTime);
             yield return null;
         }
 
@@ -264,11 +264,11 @@ public class UITransitionController : MonoBehaviour, ITransition
     private IEnumerator FadeIn(float duration, Action callback)
     {
         Anim.enabled = false;
-        var starTime = Time.time;
+        var startTime = Time.time;
 
-        while ((Time.time - starTime) < duration)
+        while ((Time.time - startTime) < duration)
         {
-            CanvasGroup.alpha = Mathf.InverseLerp(0, duration, (Time.time - starTime));
+            CanvasGroup.alpha = Mathf.InverseLerp(0, duration, (Time.time - startTime));
             yield return null;
         }
 
