@@ -208,13 +208,13 @@ public class FieldViewController : MonoBehaviour, IPointerClickHandler {
         Color = color;
         Active = false;
         ShowColorBlindHelp = false;
-        string temp;
-        if (_keyValueStore.TryGetValue("SETTINGS", UseColorBlindMode, out temp)) {
-            ShowColorBlindHelp = bool.Parse(temp);
+        string value;
+        if (_keyValueStore.TryGetValue("SETTINGS", UseColorBlindMode, out value)) {
+            ShowColorBlindHelp = bool.Parse(value);
         }
         ColorBlindIconRenderer.gameObject.SetActive(ShowColorBlindHelp);
-        if (_keyValueStore.TryGetValue("SETTINGS", UsePreview, out temp)) {
-            ShowMovePreview = bool.Parse(temp);
+        if (_keyValueStore.TryGetValue("SETTINGS", UsePreview, out value)) {
+            ShowMovePreview = bool.Parse(value);
         }
     }
 }

@@ -66,9 +66,9 @@ public class LoginWithFacebookCommand : ICommand
 		{
 			var dict = result.ResultDictionary;
 
-			var obj = dict["id"];
+			var facebookId = dict["id"];
 
-			var hash = obj + "YOUR_HASH_SALT";
+			var hash = facebookId + "YOUR_HASH_SALT";
 
 			var md5Hasher = new MD5CryptoServiceProvider();
 			var bytes = System.Text.Encoding.ASCII.GetBytes(hash);
@@ -104,8 +104,8 @@ public class LoginWithFacebookCommand : ICommand
 
 		InitDelegate initDelegate = () =>
 		{
-			var facebooks = new[] { "email" };
-			FB.LogInWithReadPermissions(facebooks, OnFacebookLoginResult);
+			var permissions = new[] { "email" };
+			FB.LogInWithReadPermissions(permissions, OnFacebookLoginResult);
 		};
 
 		FB.Init("YOUR_FACEBOOK_APP_ID", true, true, true, false, true, null, null, initDelegate);

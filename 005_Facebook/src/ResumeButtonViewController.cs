@@ -31,8 +31,8 @@ public class ResumeButtonViewController : MonoBehaviour {
 
     private void disableButton()
     {
-        var button1 = button.GetComponent<Button>();
-        button1.interactable = false;
+        var buttonComponent = button.GetComponent<Button>();
+        buttonComponent.interactable = false;
        // The click sound is turned off together with the button.
        Sound.enabled = false;
     }

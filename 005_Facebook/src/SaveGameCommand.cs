@@ -11,7 +11,7 @@ public class SaveGameCommand
 
 	public void Invoke(int id)
 	{
-		var savegameservice = ServiceLocator<Evolution.ServiceContainer>.Instance.GetService<KamisadoCore.ISaveGameService>();
+		var saveGameService = ServiceLocator<Evolution.ServiceContainer>.Instance.GetService<KamisadoCore.ISaveGameService>();
 
 		var gameState = new GameStateInfo(id) { 
 			CurrentBoardState = new BoardStateInfo {
@@ -25,6 +25,6 @@ public class SaveGameCommand
 			State = MonoSingleton<BoardViewController>.Instance.GameState,
 			TimeStamp = (int)(DateTime.Now - new DateTime(1970, 1, 1).ToLocalTime()).TotalSeconds};
 
-		savegameservice.Savegame(gameState);
+		saveGameService.Savegame(gameState);
 	}
 }

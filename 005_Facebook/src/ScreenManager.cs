@@ -106,7 +106,7 @@ public class ScreenManager : IScreenManager
         currentScreen = screen;
 		// Captured now so the visible list is replaced with exactly the containers matched at the
 		// time of the call, even if more register meanwhile.
-		var tmpNewScreens = _containers.FindAll(x => x.IsMyScreen(screen));
+		var newScreens = _containers.FindAll(x => x.IsMyScreen(screen));
 
 		switch (playSynchronously)
         {
@@ -119,7 +119,7 @@ public class ScreenManager : IScreenManager
                          .ContinueWith(x =>
                          {
                              _visibleScreens.Clear();
-                             _visibleScreens = tmpNewScreens;
+                             _visibleScreens = newScreens;
                          });
                 break;
             case TransitionOrder.Out_In:
@@ -128,7 +128,7 @@ public class ScreenManager : IScreenManager
                          .ContinueWith(x =>
                          {
                              _visibleScreens.Clear();
-                             _visibleScreens = tmpNewScreens;
+                             _visibleScreens = newScreens;
                          });
                 break;
             // Both coroutines start together; only the hide coroutine's completion swaps the
@@ -139,7 +139,7 @@ public class ScreenManager : IScreenManager
                          .ContinueWith(x =>
                          {
                              _visibleScreens.Clear();
-                             _visibleScreens = tmpNewScreens;
+                             _visibleScreens = newScreens;
                          });
                 break;
             default:
@@ -205,12 +205,12 @@ public class ScreenManager : IScreenManager
             return;
 
         // Throws nothing here because the empty case returned above.
-        var tmp = _history.Pop();
+        var previous = _history.Pop();
         
-        Debug.Log(tmp);
+        Debug.Log(previous);
         // Passes true so going back does not push a new entry; the out and in transitions are
         // swapped and inverted to play the original change in reverse.
-        ChangeScreen(tmp.From, true, tmp.OutTransition.Inverse(), tmp.InTransition.Inverse(), tmp.PlaySynchroniously);
+        ChangeScreen(previous.From, true, previous.OutTransition.Inverse(), previous.InTransition.Inverse(), previous.PlaySynchroniously);
 
         currentScreen = Current.Value;
     }

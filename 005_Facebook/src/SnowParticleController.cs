@@ -26,12 +26,12 @@ public class SnowParticleController : MonoBehaviour
         {
             return;
         }
-        var obj = GameObject.FindGameObjectWithTag(ParticleSystenTag);
-        if (obj == null)
+        var particleGameObject = GameObject.FindGameObjectWithTag(ParticleSystenTag);
+        if (particleGameObject == null)
         {
             return;
         }
-        obj.transform.GetChild(0).gameObject.SetActive(false);
+        particleGameObject.transform.GetChild(0).gameObject.SetActive(false);
     }
 
     void OnApplicationQuit()

@@ -43,12 +43,12 @@ public abstract class TutorialTrigger : MonoCommand
 
     protected bool HasSeenTutorial()
     {
-        string o;
+        string value;
         if (!string.IsNullOrEmpty(PlayerPrefKey))
             return _playerPrefService.Get(PlayerPrefKey, "0") == "1";
         // Only the stored value "1" counts as seen; a missing key or any other value means not
         // seen.
-        return _keyValueStore.TryGetValue("TUTORIAL", TutorialKey, out o) ? o == "1" : false;
+        return _keyValueStore.TryGetValue("TUTORIAL", TutorialKey, out value) ? value == "1" : false;
     }
 
     public virtual void Invoke()
