@@ -25,8 +25,7 @@ public static class ColorExtensions
 
 	public static string colorToHex(UnityColor32 color)
 	{
-		string result = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
-		return result;
+		return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
 	}
 
 	public static UnityColor hexToRgb(string hex)

@@ -60,8 +60,8 @@ public abstract class TutorialTrigger : MonoCommand
     {
         if (StartTriggers == null)
             return;
-        foreach (MonoCommand t in StartTriggers)
-            t.Invoke((object)null);
+        foreach (MonoCommand startTrigger in StartTriggers)
+            startTrigger.Invoke(null);
     }
 
     public virtual void Exit()

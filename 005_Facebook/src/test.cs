@@ -19,13 +19,11 @@ public class test : MonoBehaviour {
 
         var v = q.ToList<GameObject>();
 
-        GameObject GO = ( from x in v
-                          where x.tag == tag &&
-                          x != gameObject
-                          select x )
+        return ( from x in v
+                 where x.tag == tag &&
+                 x != gameObject
+                 select x )
            .FirstOrDefault();
-
-        return GO;
     }
 
     /// <summary>
@@ -36,9 +34,9 @@ public class test : MonoBehaviour {
     {
         foreach (Transform tr in transform)
         {
-            if ((tr).tag == tag)
+            if (tr.tag == tag)
             {
-                return (tr).gameObject;
+                return tr.gameObject;
             }            
         }
         return null;
