@@ -170,8 +170,7 @@ public class BoardViewController : MonoSingleton<BoardViewController>
 
     Vector3 FindCenter(Transform parent)
     {
-        Vector3 position;
-        position = new Vector3();
+        Vector3 position = new Vector3();
         for (int i = 0; i < parent.childCount; i++)
         {
             position += parent.GetChild(i).transform.position;
