@@ -32,7 +32,7 @@ namespace KamisadoCore.Model
 
         public override int GetHashCode()
         {
-            return X * 8 + Y;
+            return X * Board.Size + Y;
         }
 
         public static bool operator ==(Position a, Position b)
