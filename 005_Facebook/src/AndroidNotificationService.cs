@@ -28,8 +28,8 @@ namespace Evolution.Notifications
         }
 
         /// <summary>
-        /// The push service of the platform (which would hand out the token for the sender id) is not
-        /// here: the token is a stand-in value made once per installation and kept in PlayerPrefs.
+        /// No platform push service hands out a token for the sender id here: the token is made once
+        /// per installation from the package name, the sender id and a new GUID, and kept in PlayerPrefs.
         /// </summary>
         private string DeviceToken
         {
