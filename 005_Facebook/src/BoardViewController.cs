@@ -91,9 +91,9 @@ public class BoardViewController : MonoSingleton<BoardViewController>
         IsActive = true;
         
 
-        for (int x = 0; x < 8; ++x)
+        for (int x = 0; x < BoardSize; ++x)
         {
-            for (int y = 0; y < 8; ++y)
+            for (int y = 0; y < BoardSize; ++y)
             {
                 GameObject field_go = Instantiate(FieldPrefab);
                 FieldViewController field = field_go.GetComponent<FieldViewController>();
@@ -135,7 +135,7 @@ public class BoardViewController : MonoSingleton<BoardViewController>
     /// Handlers are attached before StartGame so no early event is missed. The rotation happens
     /// after the fields exist but before the pieces are added.
     /// </summary>
-    public void Initialize(IGame manager, GameConfig config, bool turnBoard = true)
+    public void Initialize(IGame game, GameConfig config, bool turnBoard = true)
     {
         TurnBoard = turnBoard;
         transform.rotation = BoardAnchor.rotation;
@@ -143,11 +143,11 @@ public class BoardViewController : MonoSingleton<BoardViewController>
         // Clear unhooks and disposes the old Game, so it has to run before Game is replaced.
         Clear();
         GameConfig = config;
-        Game = manager;
+        Game = game;
         
 
         Game.GameOver += OnGameOver;
-        Game.AnimateMove += ManagerOnAnimateMove;
+        Game.AnimateMove += OnAnimateMove;
         GenerateBoard();
         // Rotates 180 degrees about the fields' centre so the other side appears at the bottom.
         // Pieces added afterwards take their place from localPosition and so inherit the rotation.
@@ -168,15 +168,14 @@ public class BoardViewController : MonoSingleton<BoardViewController>
         SelectActivePiece();
     }
 
-    Vector3 FindCenter(Transform transform1)
+    Vector3 FindCenter(Transform parent)
     {
-        Vector3 position;
-        position = new Vector3();
-        for (int i = 0; i < transform1.childCount; i++)
+        Vector3 position = new Vector3();
+        for (int i = 0; i < parent.childCount; i++)
         {
-            position += transform1.GetChild(i).transform.position;
+            position += parent.GetChild(i).transform.position;
         }
-        return position / transform1.childCount;
+        return position / parent.childCount;
     }
 
     /// <summary>
@@ -226,13 +225,13 @@ public class BoardViewController : MonoSingleton<BoardViewController>
     }
 
     /// <summary>
-    /// Reorders the winning side (value) first, then the other side. The board move is applied only
+    /// Reorders the winning side (blackWon) first, then the other side. The board move is applied only
     /// after both animations have finished.
     /// </summary>
-    IEnumerator AnimateNewBoardState(bool value, bool left, Action onFinished)
+    IEnumerator AnimateNewBoardState(bool blackWon, bool left, Action onFinished)
     {
-        yield return StartCoroutine(AnimateReorder(value, left));
-        yield return StartCoroutine(AnimateReorder(!value, left));
+        yield return StartCoroutine(AnimateReorder(blackWon, left));
+        yield return StartCoroutine(AnimateReorder(!blackWon, left));
         onFinished();
         if (Tutorial != TutorialType.None)
         {
@@ -439,7 +438,7 @@ public class BoardViewController : MonoSingleton<BoardViewController>
         // that.
         try
         {
-            Game.AnimateMove -= ManagerOnAnimateMove;
+            Game.AnimateMove -= OnAnimateMove;
             Game.GameOver -= OnGameOver;
         }
         catch (Exception e)
@@ -460,14 +459,14 @@ public class BoardViewController : MonoSingleton<BoardViewController>
     public void Restart()
     {
         IsActive = true;
-        Game.AnimateMove -= ManagerOnAnimateMove;
+        Game.AnimateMove -= OnAnimateMove;
         Game.GameOver -= OnGameOver;
         Game.Dispose();
         Game.Info.CurrentBoardState = ServiceLocator<ServiceContainer>.Instance.GetService<IBoardStateInfoFactory>().CreateInstance();
         Game = new Game(Game.Info, false);
         ClearBoard();
         ResetPieces();
-        Game.AnimateMove += ManagerOnAnimateMove;
+        Game.AnimateMove += OnAnimateMove;
         Game.GameOver += OnGameOver;
         if (GameStarted != null)
         {
@@ -485,7 +484,7 @@ public class BoardViewController : MonoSingleton<BoardViewController>
     /// </summary>
     void ResetPieces()
     {
-        var pieces = Helpers.UsingForLoop(Game.Board.Pieces);
+        var pieces = Helpers.Flatten(Game.Board.Pieces);
         foreach (var piece in pieces)
         {
             var view = Pieces.Find(x => x.Piece.BelongsToBlack == piece.BelongsToBlack && x.Piece.Color == piece.Color);
@@ -505,7 +504,7 @@ public class BoardViewController : MonoSingleton<BoardViewController>
         DeactivateAllFields();
     }
 
-    protected void ManagerOnAnimateMove(IMove move, Action action)
+    protected void OnAnimateMove(IMove move, Action action)
     {
         AllowInput = false;
         StartCoroutine(AnimateMove(move, action));
@@ -648,7 +647,7 @@ public class BoardViewController : MonoSingleton<BoardViewController>
         }
     }
 
-    private void LogError(string tryingToPerformAReorderMoveWhileNoPlayerHasWonTheRoundAborting)
+    private void LogError(string message)
     {
     }
 
@@ -673,12 +672,12 @@ public class BoardViewController : MonoSingleton<BoardViewController>
 
     protected void GeneratePieces()
     {
-        var pieces = Helpers.UsingForLoop(Game.Board.Pieces);
+        var pieces = Helpers.Flatten(Game.Board.Pieces);
         foreach (var piece in pieces)
         {
             GameObject go = Instantiate(PiecePrefab);
             var pv = go.GetComponent<PieceViewController>();
-            pv.Intitialise(piece, OnSelectionChanged, this);
+            pv.Initialise(piece, OnSelectionChanged, this);
             Pieces.Add(pv);
             go.transform.parent = transform;
             go.transform.localPosition = GetPieceLocalPosition(piece.Position);
@@ -704,13 +703,13 @@ public class BoardViewController : MonoSingleton<BoardViewController>
         }
     }
 
-    private void OnSelectionChanged(Piece piece, bool selectedPiece)
+    private void OnSelectionChanged(Piece piece, bool selected)
     {
         if (!AllowInput || piece == null)
         {
             return;
         }
-        if (selectedPiece)
+        if (selected)
         {
             DeactivateAllFields();
             _selectedPiece = piece;
@@ -825,7 +824,7 @@ public class BoardViewController : MonoSingleton<BoardViewController>
     public Transform BoardAnchor;
     public SpriteRenderer BackgroundSprite;
     public GameObject FieldPrefab;
-    public FieldViewController[,] Fields = new FieldViewController[8, 8];
+    public FieldViewController[,] Fields = new FieldViewController[BoardSize, BoardSize];
     private Piece _selectedPiece;
     public bool IsActive;
     public float Margin;
