@@ -7,7 +7,7 @@ public class ColorLib : MonoSingleton<ColorLib>
 {
 	public List<ColorInfo> Colors;
 
-	public Sprite GetSprite(global::KamisadoCore.Model.Color color)
+	public Sprite GetSprite(KamisadoCore.Model.Color color)
 	{
 		return Colors.FirstOrDefault(x => x.Color == color).Sprite;
 	}

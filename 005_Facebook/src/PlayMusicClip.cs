@@ -61,7 +61,7 @@ public class PlayMusicClip : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 
     void Awake()
     {
-        _audioService = ServiceLocator<global::Evolution.ServiceContainer>.Instance.GetService<Evolution.Interfaces.IAudioService>();
+        _audioService = ServiceLocator<Evolution.ServiceContainer>.Instance.GetService<Evolution.Interfaces.IAudioService>();
 
         // Without the audio service this component removes itself, so no trigger or screen hook
         // stays active.
@@ -74,7 +74,7 @@ public class PlayMusicClip : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 
         // Subscribed before the trigger check so that screen-based stopping works for every
         // trigger type.
-        ServiceLocator<global::Evolution.ServiceContainer>.Instance.GetService<IScreenManager>().Current.PropertyChanged += OnScreenChanged;
+        ServiceLocator<Evolution.ServiceContainer>.Instance.GetService<IScreenManager>().Current.PropertyChanged += OnScreenChanged;
         if (Trigger != TriggerSoundOn.Awake)
         {
             return;
@@ -129,7 +129,7 @@ public class PlayMusicClip : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
     public void Play()
     {
         // Preloader calls Play before this component's Awake has run.
-        if (_audioService == null) _audioService = ServiceLocator<global::Evolution.ServiceContainer>.Instance.GetService<Evolution.Interfaces.IAudioService>();
+        if (_audioService == null) _audioService = ServiceLocator<Evolution.ServiceContainer>.Instance.GetService<Evolution.Interfaces.IAudioService>();
         _audioSource = _audioService.PlayMusic(Clip, Volume, Loop, Pitch);
     }
 
@@ -160,11 +160,11 @@ public class PlayMusicClip : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
     private void OnDestroy()
     {
         // The screen manager may already be gone during teardown, so unsubscribing is skipped.
-        if (ServiceLocator<global::Evolution.ServiceContainer>.Instance.GetService<IScreenManager>() == null)
+        if (ServiceLocator<Evolution.ServiceContainer>.Instance.GetService<IScreenManager>() == null)
         {
             return;
         }
 
-        ServiceLocator<global::Evolution.ServiceContainer>.Instance.GetService<IScreenManager>().Current.PropertyChanged -= OnScreenChanged;
+        ServiceLocator<Evolution.ServiceContainer>.Instance.GetService<IScreenManager>().Current.PropertyChanged -= OnScreenChanged;
     }
 }

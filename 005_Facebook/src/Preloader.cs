@@ -36,27 +36,27 @@ public class Preloader : MonoSingleton<Preloader>
 
 	private void Awake()
 	{
-		ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<IScreenManager>(new ScreenManager());
+		ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<IScreenManager>(new ScreenManager());
 
-		ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<ILocalization>(new Localization(EnumX.Parse<SystemLanguage>(PlayerPrefs.GetString("Language", Application.systemLanguage.ToString()), true)));
+		ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<ILocalization>(new Localization(EnumX.Parse<SystemLanguage>(PlayerPrefs.GetString("Language", Application.systemLanguage.ToString()), true)));
 
-		ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<ISaveGameService>(new SaveGameService(new PlayerPrefRepositoryS<GameStateInfo>("SaveGames", new Fullserializer())));
-		ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<IAudioService>(new AudioService(new MusicPlayer()));
+		ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<ISaveGameService>(new SaveGameService(new PlayerPrefRepositoryS<GameStateInfo>("SaveGames", new Fullserializer())));
+		ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<IAudioService>(new AudioService(new MusicPlayer()));
 
 	    // The same manager instance feeds every webservice consumer, so they all talk to one
 	    // endpoint.
-	    var webserviceManager = ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<IWebserviceManager>(new WebserviceManager(WebserviceUrl, "1"));
+	    var webserviceManager = ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<IWebserviceManager>(new WebserviceManager(WebserviceUrl, "1"));
 
 	    var keyValueService = ServiceLocator<WebserviceLocator>.Instance.AddService<IKeyValueService>(new KeyValueService(webserviceManager));
 		// Player prefs are built on the key-value webservice, so keyValueService must be
 		// registered before this line.
-		var playerPrefs = ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<IPlayerPrefs>(new SFPlayerPrefs(keyValueService));
+		var playerPrefs = ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<IPlayerPrefs>(new SFPlayerPrefs(keyValueService));
 
-	    ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<IPayloadFactory<GameStateInfo>>(new GameStateInfoFactory());
+	    ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<IPayloadFactory<GameStateInfo>>(new GameStateInfoFactory());
 
-		ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<IBoardStateInfoFactory>(new BoardStateInfoFactory());
+		ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<IBoardStateInfoFactory>(new BoardStateInfoFactory());
 
-	    ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<IMoveInfoFactory>(new MoveInfoFactory());
+	    ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<IMoveInfoFactory>(new MoveInfoFactory());
 
 	    var socialService = ServiceLocator<WebserviceLocator>.Instance.AddService<ISocialService>(new SocialService(webserviceManager));
 
@@ -70,16 +70,16 @@ public class Preloader : MonoSingleton<Preloader>
 		// Read back from the locator rather than kept from AddService, so this depends on the
 		// registration just above.
 		var sessionService = ServiceLocator<WebserviceLocator>.Instance.GetService<ISessionService<GameStateInfo>>();
-        ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<IGameSessionManager<GameStateInfo>>(new GameSessionManager<GameStateInfo>(sessionService, new PlayerPrefRepositoryS<GameSession<GameStateInfo>>("SessionService", new Fullserializer()), webserviceManager, playerPrefs));
+        ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<IGameSessionManager<GameStateInfo>>(new GameSessionManager<GameStateInfo>(sessionService, new PlayerPrefRepositoryS<GameSession<GameStateInfo>>("SessionService", new Fullserializer()), webserviceManager, playerPrefs));
 
 		ServiceLocator<WebserviceLocator>.Instance.AddService<IRankingService>(new RankingService(webserviceManager));
 
 		ServiceLocator<WebserviceLocator>.Instance.AddService<IUserService>(new UserService(webserviceManager));
-		ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<IFriendManager>(new FriendManager(socialService));
+		ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<IFriendManager>(new FriendManager(socialService));
 
-	    ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<IChatService>(new ChatService(webserviceManager));
+	    ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<IChatService>(new ChatService(webserviceManager));
 
-	    var localKeyValueStore = ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<ILocalKeyValueStore>(new LocalKeyValueStore("KeyValueStore.txt", new JsonDotNetSerializer()));
+	    var localKeyValueStore = ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<ILocalKeyValueStore>(new LocalKeyValueStore("KeyValueStore.txt", new JsonDotNetSerializer()));
         // A failure while reading or seeding settings is only logged, so startup still continues
         // to music, notifications and commands.
         try
@@ -114,8 +114,8 @@ public class Preloader : MonoSingleton<Preloader>
 
             // Reads the stored values again, so a first launch gets the defaults just seeded. Any
             // other stored text than "True" means 0.
-            ServiceLocator<global::Evolution.ServiceContainer>.Instance.GetService<IAudioService>().MusicVolume = localKeyValueStore.GetValue("SETTINGS", "Music") == bool.TrueString ? 1 : 0;
-            ServiceLocator<global::Evolution.ServiceContainer>.Instance.GetService<IAudioService>().EffectsVolume = localKeyValueStore.GetValue("SETTINGS", "SoundEffects") == bool.TrueString ? 1 : 0;
+            ServiceLocator<Evolution.ServiceContainer>.Instance.GetService<IAudioService>().MusicVolume = localKeyValueStore.GetValue("SETTINGS", "Music") == bool.TrueString ? 1 : 0;
+            ServiceLocator<Evolution.ServiceContainer>.Instance.GetService<IAudioService>().EffectsVolume = localKeyValueStore.GetValue("SETTINGS", "SoundEffects") == bool.TrueString ? 1 : 0;
         }
         catch (Exception exception)
         {
@@ -142,12 +142,12 @@ public class Preloader : MonoSingleton<Preloader>
 
 		// The component is registered as the notification manager, so the LoggedIn and LoggedOut
 		// handlers below resolve to this instance.
-		ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<INotificationManager>(androidNotificationService);
+		ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<INotificationManager>(androidNotificationService);
 
         // Registering and unregistering for remote notifications follows login state, so this must
         // come after the manager is registered.
-        ServiceLocator<WebserviceLocator>.Instance.GetService<IUserAuthorization>().LoggedIn += ServiceLocator<global::Evolution.ServiceContainer>.Instance.GetService<INotificationManager>().RegisterForRemoteNotification;
-		ServiceLocator<WebserviceLocator>.Instance.GetService<IUserAuthorization>().LoggedOut += ServiceLocator<global::Evolution.ServiceContainer>.Instance.GetService<INotificationManager>().UnRegisterForRemoteNotification;
+        ServiceLocator<WebserviceLocator>.Instance.GetService<IUserAuthorization>().LoggedIn += ServiceLocator<Evolution.ServiceContainer>.Instance.GetService<INotificationManager>().RegisterForRemoteNotification;
+		ServiceLocator<WebserviceLocator>.Instance.GetService<IUserAuthorization>().LoggedOut += ServiceLocator<Evolution.ServiceContainer>.Instance.GetService<INotificationManager>().UnRegisterForRemoteNotification;
 
         // Runs alongside Start, which shows the splash screen, while this coroutine moves to the
         // main menu after SplashScreenViewTime seconds.
@@ -163,7 +163,7 @@ public class Preloader : MonoSingleton<Preloader>
     {
         PlayerPrefs.DeleteKey("Email");
         PlayerPrefs.DeleteKey("Password");
-		ServiceLocator<global::Evolution.ServiceContainer>.Instance.GetService<IGameSessionManager<GameStateInfo>>().Clear();
+		ServiceLocator<Evolution.ServiceContainer>.Instance.GetService<IGameSessionManager<GameStateInfo>>().Clear();
     }
 
     /// <summary>
@@ -173,43 +173,43 @@ public class Preloader : MonoSingleton<Preloader>
     void AddCommands()
     {
 	    // true and false here are passed through to ChangeUiScreenCommand unchanged.
-	    ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChangeUiScreenCommand(UIScreen.Multiplayer, true, Transition.CrossFade, Transition.CrossFade, TransitionOrder.Simultaneous),
+	    ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChangeUiScreenCommand(UIScreen.Multiplayer, true, Transition.CrossFade, Transition.CrossFade, TransitionOrder.Simultaneous),
 	        "SuccessfullyLoggedInCommand");
 
-	    ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChangeUiScreenCommand(UIScreen.Registration, false, Transition.Fade,
+	    ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChangeUiScreenCommand(UIScreen.Registration, false, Transition.Fade,
 	        Transition.Fade, TransitionOrder.Simultaneous),
 	        "PlayerNotFoundCommand");
-		ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChangeUiScreenCommand(UIScreen.Registration, false, Transition.Fade, Transition.Fade,
+		ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChangeUiScreenCommand(UIScreen.Registration, false, Transition.Fade, Transition.Fade,
 		    TransitionOrder.Simultaneous),
 		    Commands.RegisterClickedCommand.ToString());
 
-	    ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new SessionListButtonClickedCommand(), "SessionListButtonClickedCommand");
-		ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new SaveGameToCurrentSessionCommand(), "SaveGameToCurrentSessionCommand");
-        ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new UpdateSessionsCommand(), Commands.UpdateSessions.ToString());
-		ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChallengeUserCommand(), Commands.ChallengeRandomUserCommand.ToString());
-		ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChallengeUserCommand(), "OnUserElementClickedCommand");
-		ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChallengeUserCommand(), "ChallengeUserCommand");
-		ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new LoginWithFacebookCommand(), "OnLoginWithFacebookClickedCommand");
+	    ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new SessionListButtonClickedCommand(), "SessionListButtonClickedCommand");
+		ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new SaveGameToCurrentSessionCommand(), "SaveGameToCurrentSessionCommand");
+        ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new UpdateSessionsCommand(), Commands.UpdateSessions.ToString());
+		ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChallengeUserCommand(), Commands.ChallengeRandomUserCommand.ToString());
+		ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChallengeUserCommand(), "OnUserElementClickedCommand");
+		ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChallengeUserCommand(), "ChallengeUserCommand");
+		ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new LoginWithFacebookCommand(), "OnLoginWithFacebookClickedCommand");
 
-		ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChangeUiScreenCommand(UIScreen.Multiplayer, true, Transition.CrossFade, Transition.CrossFade,
+		ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChangeUiScreenCommand(UIScreen.Multiplayer, true, Transition.CrossFade, Transition.CrossFade,
 			TransitionOrder.Simultaneous),
 			"OnSuccessfullyRegistered");
 
-		ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChangeUiScreenCommand(UIScreen.FacebookRegistration, false,
+		ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChangeUiScreenCommand(UIScreen.FacebookRegistration, false,
 			Transition.Fade, Transition.Fade, TransitionOrder.Simultaneous),
 			"FacebookLoginSuccessButNoPlayerFoundCommand");
 
-		ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new RegisterWithFacebookCommand(), "RegisterWithFacebookCommand");
+		ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new RegisterWithFacebookCommand(), "RegisterWithFacebookCommand");
 
-	    ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new CreateLiveMatchPopupCommand(), Commands.FindLiveMatch.ToString());
+	    ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new CreateLiveMatchPopupCommand(), Commands.FindLiveMatch.ToString());
 
-	    ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new LogoutCommand(), Commands.LogoutCommand.ToString());
-	    ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ResumeGameCommand(), Commands.ResumeGameCommand.ToString());
-	    ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChangeUiScreenCommand(UIScreen.StartOfflineGame, false, Transition.Forvards, Transition.Forvards), Commands.StartNewGameButtonClicked.ToString());
-	    ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ForfeitGameCommand(), Commands.ForfeitMatchCommand.ToString());
-        ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new DeletePlayerPrefsCommand(), Commands.DeletePlayerPrefsCommand.ToString());
+	    ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new LogoutCommand(), Commands.LogoutCommand.ToString());
+	    ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ResumeGameCommand(), Commands.ResumeGameCommand.ToString());
+	    ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChangeUiScreenCommand(UIScreen.StartOfflineGame, false, Transition.Forvards, Transition.Forvards), Commands.StartNewGameButtonClicked.ToString());
+	    ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ForfeitGameCommand(), Commands.ForfeitMatchCommand.ToString());
+        ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new DeletePlayerPrefsCommand(), Commands.DeletePlayerPrefsCommand.ToString());
         // Yes in the ranking list's no-postcode popup (RankingListPopulator) opens the change-profile screen.
-        ServiceLocator<global::Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChangeUiScreenCommand(UIScreen.ChangeProfile), "OnShowNoPostCodePopupYesClicked");
+        ServiceLocator<Evolution.ServiceContainer>.Instance.AddService<Evolution.UI.ViewControllers.ICommand>(new ChangeUiScreenCommand(UIScreen.ChangeProfile), "OnShowNoPostCodePopupYesClicked");
     }
 
     /// <summary>
@@ -217,7 +217,7 @@ public class Preloader : MonoSingleton<Preloader>
     /// </summary>
     private void Start()
 	{
-		ServiceLocator<global::Evolution.ServiceContainer>.Instance.GetService<IScreenManager>().ChangeScreen(UIScreen.SplashScreen);
+		ServiceLocator<Evolution.ServiceContainer>.Instance.GetService<IScreenManager>().ChangeScreen(UIScreen.SplashScreen);
 	}
 
     private System.Collections.IEnumerator ShowSplashAndContinue()
@@ -226,6 +226,6 @@ public class Preloader : MonoSingleton<Preloader>
 		// A fixed delay; it does not wait for any subsystem to finish.
 		yield return new WaitForSeconds(SplashScreenViewTime);
 
-		ServiceLocator<global::Evolution.ServiceContainer>.Instance.GetService<IScreenManager>().ChangeScreen(UIScreen.MainMenu);
+		ServiceLocator<Evolution.ServiceContainer>.Instance.GetService<IScreenManager>().ChangeScreen(UIScreen.MainMenu);
 	}
 }
