@@ -48,7 +48,7 @@ namespace Evolution.UI
 
         private IWebserviceManager Webservice
         {
-            get { return _webservice ?? (_webservice = global::Singleton<ServiceContainer>.Instance.GetService<IWebserviceManager>()); }
+            get { return _webservice ?? (_webservice = Singleton<ServiceContainer>.Instance.GetService<IWebserviceManager>()); }
         }
 
         #region IViewModel<GameSession<T>>
@@ -75,7 +75,7 @@ namespace Evolution.UI
 
         private void Awake()
         {
-            _localization = global::Singleton<ServiceContainer>.Instance.GetService<ILocalization>();
+            _localization = Singleton<ServiceContainer>.Instance.GetService<ILocalization>();
         }
 
         /// <summary>
@@ -178,10 +178,10 @@ namespace Evolution.UI
         /// </summary>
         public virtual void OnClick()
         {
-            IGameSessionManager<T> manager = global::Singleton<ServiceContainer>.Instance.GetService<IGameSessionManager<T>>();
+            IGameSessionManager<T> manager = Singleton<ServiceContainer>.Instance.GetService<IGameSessionManager<T>>();
             manager.GameSession = _model;
 
-            global::Singleton<ServiceContainer>.Instance.GetService<Evolution.UI.ViewControllers.ICommand>("SessionListButtonClickedCommand").Invoke(null);
+            Singleton<ServiceContainer>.Instance.GetService<Evolution.UI.ViewControllers.ICommand>("SessionListButtonClickedCommand").Invoke(null);
         }
     }
 }

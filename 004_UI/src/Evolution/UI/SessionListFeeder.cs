@@ -31,7 +31,7 @@ namespace Evolution.UI
             _finishedSessions = finishedSessions;
             _runningSessions = runningSessions;
             WaitingForAgreement = waitingForAgreement;
-            _sessionManager = global::Singleton<ServiceContainer>.Instance.GetService<IGameSessionManager<T>>();
+            _sessionManager = Singleton<ServiceContainer>.Instance.GetService<IGameSessionManager<T>>();
             if (_sessionManager == null)
             {
                 // Without a manager no events are subscribed and no initial fill happens.

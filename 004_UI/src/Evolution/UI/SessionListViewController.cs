@@ -29,7 +29,7 @@ namespace Evolution.UI
         {
             SessionButtonPrefab = sessionButtonPrefab;
             this.transform = transform;
-            _sessionManager = global::Singleton<ServiceContainer>.Instance.GetService<IGameSessionManager<T>>();
+            _sessionManager = Singleton<ServiceContainer>.Instance.GetService<IGameSessionManager<T>>();
             if (_sessionManager == null)
             {
                 IHDebug.Logger.Error("Unable to get SessionManager. Did you forget to initialize it?");
